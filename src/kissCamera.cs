@@ -371,7 +371,7 @@ public class kissCamera : kissObject
             }
             // A duplicate is moved one depth step toward the viewer so it does not share a z
             // position with the camera it was copied from.
-            _cam.Pos = new Vector3(_cam.Pos.x, _cam.Pos.y, _cam.Pos.z - kissPrefs.DepthStepAmount.Value);
+            _cam.Pos = new Vector3(_cam.Pos.x, _cam.Pos.y, _cam.Pos.z - (float)kissPrefs.DepthStepAmount.Value);
 
 
             kissUtility.Reset_Children_Recursive(_cam.Tran);
@@ -587,7 +587,7 @@ public class kissCamera : kissObject
         int Max_W = 0;
         int Max_H = 0;
 
-        if (cam.ResizeHeightTo == kissObject.ResizeTo.GameView)
+        if (cam.ResizeHeightTo == kissObject.ResizeTo.ExpandToFill)
         {
             H = ScreenHeight;
         }
@@ -611,7 +611,7 @@ public class kissCamera : kissObject
         // directly.
         Camera_HeightClamp(cam, ref H);
 
-        if (cam.ResizeWidthTo == kissObject.ResizeTo.GameView)
+        if (cam.ResizeWidthTo == kissObject.ResizeTo.ExpandToFill)
         {
             W = ScreenWidth;
         }
@@ -695,7 +695,7 @@ public class kissCamera : kissObject
 
                 if (node.type == kissObjectType.Group)
                 {
-                    if (parent_cam.ResizeHeightTo != kissObject.ResizeTo.GameView)
+                    if (parent_cam.ResizeHeightTo != kissObject.ResizeTo.ExpandToFill)
                     {
                         if (parent_cam.ResizeHeightTo == kissObject.ResizeTo.CustomSize)
                         {
@@ -708,7 +708,7 @@ public class kissCamera : kissObject
                             MaxHeight = Mathf.Max(_H, (node.comp as kissGroup).Height);
                         }
                     }
-                    if (parent_cam.ResizeWidthTo != kissObject.ResizeTo.GameView)
+                    if (parent_cam.ResizeWidthTo != kissObject.ResizeTo.ExpandToFill)
                     {
                         if (parent_cam.ResizeWidthTo == kissObject.ResizeTo.CustomSize)
                         {
@@ -1011,7 +1011,7 @@ public class kissCamera : kissObject
         }
 
 
-        if (ResizeWidthTo == kissObject.ResizeTo.GameView)
+        if (ResizeWidthTo == kissObject.ResizeTo.ExpandToFill)
         {
             if ((Width != newWidth && size_changed) || fullscreen_stateChanged)
             {
@@ -1024,7 +1024,7 @@ public class kissCamera : kissObject
             Width = newWidth;
             WidthPercent = 100;
         }
-        if (ResizeHeightTo == kissObject.ResizeTo.GameView)
+        if (ResizeHeightTo == kissObject.ResizeTo.ExpandToFill)
         {
             if ((Height != newHeight && size_changed) || fullscreen_stateChanged)
             {

@@ -954,7 +954,7 @@ public class kissImage : kissObject
             {
                 // The image starts one depth step in front of its parent, since a negative z is
                 // closer.
-                img.Pos = new Vector3(0, 0, -kissPrefs.DepthStepAmount.Value);
+                img.Pos = new Vector3(0, 0, -(float)kissPrefs.DepthStepAmount.Value);
                 img.Tran.localPosition = new Vector3(img.Pos.x, img.Pos.y, img.Pos.z);
                 img.Tran.localScale = new Vector3(1f, 1f, 1f);
                 
@@ -984,7 +984,7 @@ public class kissImage : kissObject
             }
             else
             {
-                img.Pos = new Vector3(0, 0, -kissPrefs.DepthStepAmount.Value);
+                img.Pos = new Vector3(0, 0, -(float)kissPrefs.DepthStepAmount.Value);
                 img.Tran.localPosition = new Vector3(img.Pos.x, img.Pos.y, img.Pos.z);
                 img.Tran.localScale = new Vector3(1f, 1f, 1f);
                 if (img.Atlas == null)
@@ -1767,7 +1767,7 @@ public class kissImage : kissObject
 
     public void Clipping(galneZo.CollectionAction Action, kissObject navClippedBy)
     {
-        if (Action == galneZo.CollectionAction.Append)
+        if (Action == galneZo.CollectionAction.Add)
         {
             kissImage.ClippingBy_Add(this, navClippedBy);
         }
@@ -1779,7 +1779,7 @@ public class kissImage : kissObject
 
     public void Hiding(galneZo.CollectionAction Action, Transform SrcOfHiding)
     {
-        if (Action == galneZo.CollectionAction.Append)
+        if (Action == galneZo.CollectionAction.Add)
         {
             kissImage.HiddenBy_Add(this, SrcOfHiding);
         }
@@ -1791,7 +1791,7 @@ public class kissImage : kissObject
 
     public void Hiding(galneZo.CollectionAction Action, kissObject SrcOfHiding)
     {
-        if (Action == galneZo.CollectionAction.Append)
+        if (Action == galneZo.CollectionAction.Add)
         {
             kissImage.HiddenBy_Add(this, SrcOfHiding);
         }

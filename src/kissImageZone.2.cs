@@ -577,7 +577,7 @@ public partial class kissImageZone : MonoBehaviour
 		}
 		// The nine setters share the running index i, each continuing where the previous one
 		// stopped. This order therefore decides which vertices each zone writes.
-		if (img.VertType == kissImage.VertexType.UNIQUE)
+		if (img.VertType == kissImage.MeshVertType.Unique)
 		{
 			this.UniqueClipping_Set_BL(img, this.meshData, ref i);
 			this.UniqueClipping_Set_B(img, this.meshData, ref i);
@@ -627,10 +627,10 @@ public partial class kissImageZone : MonoBehaviour
 	{
 		this.clipInfo.img = img;
 		this.clipInfo.colsPerRow = 2;
-		// The current state's data is used unless its stateReUse is None; in that case the Normal
+		// The current state's data is used unless its stateReUse is ReuseNormalInfo; in that case the Normal
 		// state is used instead.
 		kissImageData imgData = img.StateData[(int)img.CurrentState];
-		if (imgData.stateReUse == kissImageData.StateReUse.None)
+		if (imgData.stateReUse == kissUtility.StateInfoReUsage.ReuseNormalInfo)
 		{
 			imgData = img.StateData[(int)kissState.Normal];
 		}

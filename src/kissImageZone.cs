@@ -665,7 +665,7 @@ public partial class kissImageZone : MonoBehaviour
                 tmpMatAtlas.wrapMode = TextureWrapMode.Repeat;
             }
 
-            if (imgBlock.fillMethod == kissImageData.FillMethod.Resize)
+            if (imgBlock.fillMethod == kissImageData.FillMethod.Stretch)
             {
                 tmpMatAtlas.filterMode = FilterMode.Point;
                 tmpMatAtlas.wrapMode = TextureWrapMode.Clamp;

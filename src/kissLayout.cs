@@ -211,10 +211,10 @@ public class kissLayout : kissObject {
 	[SerializeField]
 	bool _sorting_IsStyled = true;
 	[SerializeField]
-	galneZo.Order _displayOrder = galneZo.Order.Normal;
+	galneZo.Order _displayOrder = galneZo.Order.First2Last;
 
 	[SerializeField]
-	galneZo.Order _sorting = galneZo.Order.Normal;
+	galneZo.Order _sorting = galneZo.Order.First2Last;
 	/// <summary>
 	/// _displayOrder wins on read, so data that only set the obsolete field still sorts correctly.
 	/// </summary>
@@ -1585,7 +1585,7 @@ public class kissLayout : kissObject {
 			// For any sorting other than Normal, the children are walked from last to first.
 			// Child_Index still counts 0..n-1 in walk order, and the "not the last child" spacing
 			// checks use Child_Index.
-			if (parent_lo.Sorting != galneZo.Order.Normal) {
+			if (parent_lo.Sorting != galneZo.Order.First2Last) {
 				Child_index_temp = parent_lo.Node.Children.Count - 1 - i;
 			}
 			else {
@@ -1627,7 +1627,7 @@ public class kissLayout : kissObject {
 		for (int i = 0; i < parent_lo.Node.Children.Count; i++) {
 			parent_lo.Child_Index = i;
 
-			if (parent_lo.Sorting != galneZo.Order.Normal) {
+			if (parent_lo.Sorting != galneZo.Order.First2Last) {
 				Child_index_temp = parent_lo.Node.Children.Count - 1 - i;
 			}
 			else {
@@ -1675,7 +1675,7 @@ public class kissLayout : kissObject {
 		for (int i = 0; i < parent_lo.Node.Children.Count; i++) {
 			parent_lo.Child_Index = i;
 
-			if (parent_lo.Sorting != galneZo.Order.Normal) {
+			if (parent_lo.Sorting != galneZo.Order.First2Last) {
 				Child_index_temp = parent_lo.Node.Children.Count - 1 - i;
 			}
 			else {
@@ -1770,7 +1770,7 @@ public class kissLayout : kissObject {
 		for (int i = 0; i < parent_lo.Node.Children.Count; i++) {
 			parent_lo.Child_Index = i;
 
-			if (parent_lo.Sorting != galneZo.Order.Normal) {
+			if (parent_lo.Sorting != galneZo.Order.First2Last) {
 				Child_index_temp = parent_lo.Node.Children.Count - 1 - i;
 			}
 			else {

@@ -802,7 +802,7 @@ using galneZo;
             get {
                 // The type is resolved lazily from the transform while it is still None or
                 // Unknown. The flag prevents recursion if that lookup reads ObjectType again.
-                if (_objectType == kissObjectType.None || _objectType == kissObjectType.Unknown) {
+                if (_objectType == kissObjectType.NotChecked || _objectType == kissObjectType.Unknown) {
                     if (!_objectType_inDiscovery) {
                         _objectType_inDiscovery = true;
                         Component c = null;
@@ -944,7 +944,7 @@ using galneZo;
             if (ko == null)
                 return;
 
-            if (ko.Node.Parent == null || ko.Node.Parent.type == kissObjectType.Unknown || ko.Node.Parent.type == kissObjectType.None)
+            if (ko.Node.Parent == null || ko.Node.Parent.type == kissObjectType.Unknown || ko.Node.Parent.type == kissObjectType.NotChecked)
             {
                 // the parent is only optional for the project assets
                 // i.e. when we dont have a parent, AND we're not a project asset
@@ -1398,7 +1398,7 @@ using galneZo;
                 return;
             }
 
-            if (parent_obj.ObjectType == kissObjectType.None || parent_obj.ObjectType == kissObjectType.Unknown) {
+            if (parent_obj.ObjectType == kissObjectType.NotChecked || parent_obj.ObjectType == kissObjectType.Unknown) {
                 return;
             }
             else if (parent_obj.ObjectType == kissObjectType.Layout)

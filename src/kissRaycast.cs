@@ -2054,7 +2054,7 @@ public class kissRaycast : MonoBehaviour {
             kissImageZone kiz = hi.tran_HitZone.GetComponent<kissImageZone>();
             Vector2 vPixelPos = new Vector2();
             if (kiz == null) return isHit;
-            if (img.VertType == kissImage.MeshVertType.Normal || img.VertType == kissImage.MeshVertType.Shared) {
+            if (img.VertType == kissImage.MeshVertType.Unique || img.VertType == kissImage.MeshVertType.Shared) {
                 // An image with no ClippedBy entries, or with none of them enabled, is never
                 // clipped.
                 if(img.ClippedBy.Count == 0) return isHit;
@@ -2205,7 +2205,7 @@ public class kissRaycast : MonoBehaviour {
             if (hi.img_Hit.RaycastThroughTranspAreas == false) return isTransp;
             kissImage img = hi.img_Hit;
 
-            if (img.VertType == kissImage.MeshVertType.Normal || img.VertType == kissImage.MeshVertType.Shared) {
+            if (img.VertType == kissImage.MeshVertType.Unique || img.VertType == kissImage.MeshVertType.Shared) {
                 float left = hitInfo.img_Hit.Tran.position.x - img.Pivot.x - img.PivotOffset.x - _cam.Tran.position.x;
                 float bottom = hitInfo.img_Hit.Tran.position.y - img.Pivot.y - img.PivotOffset.y - _cam.Tran.position.y;
                 int PosX = (int)(hitInfo.MousePos.x - left);
@@ -2707,7 +2707,7 @@ public class kissRaycast : MonoBehaviour {
         }
 
         Vector2 pos = new Vector2();
-        if (hitInfo.img_Hit.VertType == kissImage.MeshVertType.Normal || hitInfo.img_Hit.VertType == kissImage.MeshVertType.Shared) {
+        if (hitInfo.img_Hit.VertType == kissImage.MeshVertType.Unique || hitInfo.img_Hit.VertType == kissImage.MeshVertType.Shared) {
             // The result is in pixels from the image's bottom-left corner. On plain meshes it
             // comes from the screen mouse position and the camera offset, on sliced meshes from
             // the zone UV.
@@ -3142,7 +3142,7 @@ public class kissRaycast : MonoBehaviour {
                 for (int j = 0; j < mh.list.Count; j++) {
                     kissInputHandlerEntry ime = mh.list[j];
                     if (ime.isActive) {
-                        if (ime.action == kiAction.InvokeMethod) {
+                        if (ime.action == kiAction.CallFunction) {
 
                             try {
 
@@ -3249,7 +3249,7 @@ public class kissRaycast : MonoBehaviour {
                                 int foundEntryIssue = 0;
                                 for (int k = 0; k < ehM.Params.Count; k++) {
                                     galneZo.EHMethodParam ehMP = ehM.Params[k];
-                                    if (ehMP.operation == Operation.SetExplicitValue) {
+                                    if (ehMP.operation == Operation.SetToCustomValue) {
                                         if (ehMP.isEnum) {
                                             //  Convert enumstring variable to Type, will get properly handled when "Get Method"
                                             Type tEnum = Type.GetType(ehMP.sType);
@@ -3319,7 +3319,7 @@ public class kissRaycast : MonoBehaviour {
                                                     foundRuntimeIssue = true;
                                                     Debug.LogWarning("Function parameter " + (k + 1) + " of Type{" + ehMP.sType + "} is not handled. Aborting!", img);
                                                 }
-                                            } else if (kih.action == kiAction.InvokeMethod) {
+                                            } else if (kih.action == kiAction.CallFunction) {
                                                 //  INVOKE METHOD
                                                 galneZo.EHMethod ehM2 = kih.ehMethods[kih.Method_Index];
                                                 if (ehM2.sReturnTypeShort == "string") {
@@ -3476,7 +3476,7 @@ public class kissRaycast : MonoBehaviour {
                                     if (kih.SaveReturnVal) {
                                         ent1Val = kih.boxedValue;
                                     }
-                                } else if (kih.action == kiAction.InvokeMethod) {
+                                } else if (kih.action == kiAction.CallFunction) {
                                     if (kih.SaveReturnVal) {
                                         ent1Val = kih.boxedValue;
                                     }
@@ -3515,7 +3515,7 @@ public class kissRaycast : MonoBehaviour {
                                     if (kih2.SaveReturnVal) {
                                         ent2Val = kih2.boxedValue;
                                     }
-                                } else if (kih2.action == kiAction.InvokeMethod) {
+                                } else if (kih2.action == kiAction.CallFunction) {
                                     if (kih2.SaveReturnVal) {
                                         ent2Val = kih2.boxedValue;
                                     }
@@ -3535,7 +3535,7 @@ public class kissRaycast : MonoBehaviour {
                                 } else if (kih.action == kiAction.GetVariable) {
                                     if (kih.Variable_Index > 0) {
                                     galneZo.EHVariable ehV = kih.ehVariables[kih.Variable_Index];
-                                    if (ime.mod == Modification.Assign || ime.mod == Modification.Subtract || ime.mod == Modification.Multiply || ime.mod == Modification.Divide) {
+                                    if (ime.mod == Modification.Add || ime.mod == Modification.Subtract || ime.mod == Modification.Multiply || ime.mod == Modification.Divide) {
                                             if (ehV.sTypeShort == "float") {
                                                 val1 = (float)kih.boxedValue;
                                             } else if (ehV.sTypeShort == "int") {
@@ -3547,10 +3547,10 @@ public class kissRaycast : MonoBehaviour {
                                             }
                                         }
                                     }
-                                } else if (kih.action == kiAction.InvokeMethod) {
+                                } else if (kih.action == kiAction.CallFunction) {
                                     if (kih.Method_Index > 0) {
                                     galneZo.EHMethod ehM = kih.ehMethods[kih.Method_Index];
-                                    if (ime.mod == Modification.Assign || ime.mod == Modification.Subtract || ime.mod == Modification.Multiply || ime.mod == Modification.Divide) {
+                                    if (ime.mod == Modification.Add || ime.mod == Modification.Subtract || ime.mod == Modification.Multiply || ime.mod == Modification.Divide) {
                                             if (ehM.sReturnTypeShort == "float") {
                                                 val1 = (float)kih.boxedValue;
                                             } else if (ehM.sReturnTypeShort == "int") {
@@ -3563,7 +3563,7 @@ public class kissRaycast : MonoBehaviour {
                                         }
                                     }
                                 } else if (kih.action == kiAction.ModifyReturnValue) {
-                                    if (ime.mod == Modification.Assign || ime.mod == Modification.Subtract || ime.mod == Modification.Multiply || ime.mod == Modification.Divide) {
+                                    if (ime.mod == Modification.Add || ime.mod == Modification.Subtract || ime.mod == Modification.Multiply || ime.mod == Modification.Divide) {
                                         if (kih.ModifyType_ShortName == "float") {
                                             val1 = (float)kih.boxedValue;
                                         } else if (kih.ModifyType_ShortName == "int") {
@@ -3581,7 +3581,7 @@ public class kissRaycast : MonoBehaviour {
                                 } else if (kih2.action == kiAction.GetVariable) {
                                     if (kih2.Variable_Index > 0) {
                                     galneZo.EHVariable ehV = kih2.ehVariables[kih2.Variable_Index];
-                                    if (ime.mod == Modification.Assign || ime.mod == Modification.Subtract || ime.mod == Modification.Multiply || ime.mod == Modification.Divide) {
+                                    if (ime.mod == Modification.Add || ime.mod == Modification.Subtract || ime.mod == Modification.Multiply || ime.mod == Modification.Divide) {
                                             if (ehV.sTypeShort == "float") {
                                                 val2 = (float)kih2.boxedValue;
                                             } else if (ehV.sTypeShort == "int") {
@@ -3594,10 +3594,10 @@ public class kissRaycast : MonoBehaviour {
                                         }
                                     }
 
-                                } else if (kih2.action == kiAction.InvokeMethod) {
+                                } else if (kih2.action == kiAction.CallFunction) {
                                     if (kih2.Method_Index > 0) {
                                         galneZo.EHMethod ehM = kih2.ehMethods[kih2.Method_Index];
-                                        if (ime.mod == Modification.Assign || ime.mod == Modification.Subtract || ime.mod == Modification.Multiply || ime.mod == Modification.Divide) {
+                                        if (ime.mod == Modification.Add || ime.mod == Modification.Subtract || ime.mod == Modification.Multiply || ime.mod == Modification.Divide) {
                                             if (ehM.sReturnTypeShort == "float") {
                                                 val2 = (float)kih2.boxedValue;
                                             } else if (ehM.sReturnTypeShort == "int") {
@@ -3610,7 +3610,7 @@ public class kissRaycast : MonoBehaviour {
                                         }
                                     }
                                 } else if (kih2.action == kiAction.ModifyReturnValue) {
-                                    if (ime.mod == Modification.Assign || ime.mod == Modification.Subtract || ime.mod == Modification.Multiply || ime.mod == Modification.Divide) {
+                                    if (ime.mod == Modification.Add || ime.mod == Modification.Subtract || ime.mod == Modification.Multiply || ime.mod == Modification.Divide) {
                                         if (kih2.ModifyType_ShortName == "float") {
                                             val2 = (float)kih2.boxedValue;
                                         } else if (kih2.ModifyType_ShortName == "int") {
@@ -3623,7 +3623,7 @@ public class kissRaycast : MonoBehaviour {
                                     }
                                 }
 
-                                if (ime.mod == Modification.Assign) {
+                                if (ime.mod == Modification.Add) {
                                     // Assign adds the two values. For example, 3 and 4 give 7.
                                     calcVal = val1 + val2;
                                 } else if (ime.mod == Modification.Subtract) {
@@ -3687,7 +3687,7 @@ public class kissRaycast : MonoBehaviour {
                                             }
                                         } else if (ime.action == kiAction.SetVariable) {
                                             //  SUPPORT SET VARIABLE
-                                            if (ime.operation == Operation.SetExplicitValue) {
+                                            if (ime.operation == Operation.SetToCustomValue) {
                                                 if (ehV.isEnum) {
                                                     //  Convert enumstring variable to Type
                                                     Type tEnum = Type.GetType(ehV.sType);
@@ -3747,7 +3747,7 @@ public class kissRaycast : MonoBehaviour {
                                                             val2Conv = kih.boxedValue.ToString();
                                                             isFound = true;
                                                         }
-                                                    } else if (kih.action == kiAction.InvokeMethod) {
+                                                    } else if (kih.action == kiAction.CallFunction) {
                                                         //  INVOKE METHOD
                                                         galneZo.EHMethod ehM2 = kih.ehMethods[kih.Method_Index];
                                                         if (ehM2.sReturnTypeShort == "string") {

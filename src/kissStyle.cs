@@ -436,7 +436,7 @@ public class kissStyle : ScriptableObject
 		}
 		// Copies states 0 through Error inclusive. Both cursor arrays must have at least
 		// (int)kissState.Error + 1 entries, or indexing throws.
-		for (int s = 0; s <= (int)galneZo.kissState.Error; s++)
+		for (int s = 0; s <= (int)galneZo.kissState.DisabledOn; s++)
 		{
 			style.stateCursors[s] = img.stateCursors[s];
 			// The hotspot is copied into a new Vector2.
@@ -637,7 +637,7 @@ public class kissStyle : ScriptableObject
 			// The resize mode is always taken from the style. Width and WidthPercent are copied
 			// only when the new mode is not Fixed, so a Fixed object keeps its current width.
 			grp.ResizeWidthTo = style.ResizeWidthTo;
-			if (grp.ResizeWidthTo != kissObject.ResizeTo.Fixed)
+			if (grp.ResizeWidthTo != kissObject.ResizeTo.CustomSize)
 			{
 				grp.Width = style.Width;
 				grp.WidthPercent = style.WidthPercent;
@@ -651,7 +651,7 @@ public class kissStyle : ScriptableObject
 		if (grp.Height_IsStyled)
 		{
 			grp.ResizeHeightTo = style.ResizeHeightTo;
-			if (grp.ResizeHeightTo != kissObject.ResizeTo.Fixed)
+			if (grp.ResizeHeightTo != kissObject.ResizeTo.CustomSize)
 			{
 				grp.Height = style.Height;
 				grp.HeightPercent = style.HeightPercent;
@@ -735,7 +735,7 @@ public class kissStyle : ScriptableObject
 		if (cam.Width_IsStyled)
 		{
 			cam.ResizeWidthTo = style.ResizeWidthTo;
-			if (cam.ResizeWidthTo != kissObject.ResizeTo.Fixed)
+			if (cam.ResizeWidthTo != kissObject.ResizeTo.CustomSize)
 			{
 				cam.Width = style.Width;
 				cam.WidthPercent = style.WidthPercent;
@@ -749,7 +749,7 @@ public class kissStyle : ScriptableObject
 		if (cam.Height_IsStyled)
 		{
 			cam.ResizeHeightTo = style.ResizeHeightTo;
-			if (cam.ResizeHeightTo != kissObject.ResizeTo.Fixed)
+			if (cam.ResizeHeightTo != kissObject.ResizeTo.CustomSize)
 			{
 				cam.Height = style.Height;
 				cam.HeightPercent = style.HeightPercent;
@@ -825,7 +825,7 @@ public class kissStyle : ScriptableObject
 		if (lo.Width_IsStyled)
 		{
 			lo.ResizeWidthTo = style.ResizeWidthTo;
-			if (lo.ResizeWidthTo != kissObject.ResizeTo.Fixed)
+			if (lo.ResizeWidthTo != kissObject.ResizeTo.CustomSize)
 			{
 				lo.Width = style.Width;
 				lo.WidthPercent = style.WidthPercent;
@@ -839,7 +839,7 @@ public class kissStyle : ScriptableObject
 		if (lo.Height_IsStyled)
 		{
 			lo.ResizeHeightTo = style.ResizeHeightTo;
-			if (lo.ResizeHeightTo != kissObject.ResizeTo.Fixed)
+			if (lo.ResizeHeightTo != kissObject.ResizeTo.CustomSize)
 			{
 				lo.Height = style.Height;
 				lo.HeightPercent = style.HeightPercent;
@@ -922,7 +922,7 @@ public class kissStyle : ScriptableObject
 		if (img.Width_IsStyled)
 		{
 			img.ResizeWidthTo = style.ResizeWidthTo;
-			if (img.ResizeWidthTo != kissObject.ResizeTo.Fixed)
+			if (img.ResizeWidthTo != kissObject.ResizeTo.CustomSize)
 			{
 				img.Width = style.Width;
 				img.WidthPercent = style.WidthPercent;
@@ -936,7 +936,7 @@ public class kissStyle : ScriptableObject
 		if (img.Height_IsStyled)
 		{
 			img.ResizeHeightTo = style.ResizeHeightTo;
-			if (img.ResizeHeightTo != kissObject.ResizeTo.Fixed)
+			if (img.ResizeHeightTo != kissObject.ResizeTo.CustomSize)
 			{
 				img.Height = style.Height;
 				img.HeightPercent = style.HeightPercent;
@@ -1035,7 +1035,7 @@ public class kissStyle : ScriptableObject
 		if (img.StateCursors_IsStyled)
 		{
 			// Indexes 0 through Error inclusive on both sides, the same bound used when saving.
-			for (int s = 0; s <= (int)galneZo.kissState.Error; s++)
+			for (int s = 0; s <= (int)galneZo.kissState.DisabledOn; s++)
 			{
 				img.stateCursors[s] = style.stateCursors[s];
 				img.stateCursorHotspots[s] = new Vector2(
@@ -1154,7 +1154,7 @@ public class kissStyle : ScriptableObject
 		if (txt.Width_IsStyled)
 		{
 			txt.ResizeWidthTo = style.ResizeWidthTo;
-			if (txt.ResizeWidthTo != kissObject.ResizeTo.Fixed)
+			if (txt.ResizeWidthTo != kissObject.ResizeTo.CustomSize)
 			{
 				txt.Width = style.Width;
 				txt.WidthPercent = style.WidthPercent;
@@ -1168,7 +1168,7 @@ public class kissStyle : ScriptableObject
 		if (txt.Height_IsStyled)
 		{
 			txt.ResizeHeightTo = style.ResizeHeightTo;
-			if (txt.ResizeHeightTo != kissObject.ResizeTo.Fixed)
+			if (txt.ResizeHeightTo != kissObject.ResizeTo.CustomSize)
 			{
 				txt.Height = style.Height;
 				txt.HeightPercent = style.HeightPercent;

@@ -562,7 +562,7 @@ public class kissTextMesh : MonoBehaviour
         fd1.doWidthSizeCheck = false;
         // Wrapping only applies when the parent width is not AsComputed; a computed width grows to
         // fit instead.
-        if (Parent.ResizeWidthTo != kissObject.ResizeTo.AsComputed)
+        if (Parent.ResizeWidthTo != kissObject.ResizeTo.Text)
         {
             fd1.doWidthSizeCheck = true;
         }
@@ -938,7 +938,7 @@ public class kissTextMesh : MonoBehaviour
         fd1.doWidthSizeCheck = false;
         Parent.Text_WidthClamp(ref fd1.MaxWidth);
 
-        if (Parent.ResizeWidthTo != kissObject.ResizeTo.AsComputed)
+        if (Parent.ResizeWidthTo != kissObject.ResizeTo.Text)
         {
             fd1.doWidthSizeCheck = true;
         }
@@ -1123,7 +1123,7 @@ public class kissTextMesh : MonoBehaviour
                         Size = new Vector2(fd1.MaxWidth, -height_to_use);
                         // With AsComputed width the parent takes the laid-out width; either way
                         // the width is clamped afterwards.
-                        if (Parent.ResizeWidthTo == kissObject.ResizeTo.AsComputed)
+                        if (Parent.ResizeWidthTo == kissObject.ResizeTo.Text)
                         {
                             Parent.Width = (int)Size.x;
                         }
@@ -1131,7 +1131,7 @@ public class kissTextMesh : MonoBehaviour
                         Parent.Text_WidthClamp(ref MaxWidth_Clamped);
                         Parent.Width = MaxWidth_Clamped;
 
-                        if (Parent.ResizeHeightTo == kissObject.ResizeTo.AsComputed)
+                        if (Parent.ResizeHeightTo == kissObject.ResizeTo.Text)
                         {
                             Parent.Height = (int)Size.y;
                         }
@@ -1416,7 +1416,7 @@ public class kissTextMesh : MonoBehaviour
 
            
             Size = new Vector2(fd1.MaxWidth, -height_to_use);
-            if (Parent.ResizeWidthTo == kissObject.ResizeTo.AsComputed)
+            if (Parent.ResizeWidthTo == kissObject.ResizeTo.Text)
             {
                 Parent.Width = (int)Size.x;
             }
@@ -1424,7 +1424,7 @@ public class kissTextMesh : MonoBehaviour
             Parent.Text_WidthClamp(ref MaxWidth_Clamped);
             Parent.Width = MaxWidth_Clamped;
 
-            if (Parent.ResizeHeightTo == kissObject.ResizeTo.AsComputed)
+            if (Parent.ResizeHeightTo == kissObject.ResizeTo.Text)
             {
                 Parent.Height = (int)Size.y;
             }
@@ -1737,8 +1737,8 @@ public class kissTextMesh : MonoBehaviour
     }
     private void UniqueClipping_Set(int idx)
     {
-        kissState state_current = this.Parent.StateData[(int)this.Parent.CurrentState];
-        kissState state_normal = this.Parent.StateData[(int)kissView.ControlState.Normal];
+        kissTextData state_current = this.Parent.StateData[(int)this.Parent.CurrentState];
+        kissTextData state_normal = this.Parent.StateData[(int)kissState.Normal];
 
 
         var glyph = Glyphs[idx];

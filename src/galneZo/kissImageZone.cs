@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace galneZo {
+using galneZo;
 	public partial class kissImageZone : MonoBehaviour {
 
 		// ==== shared uvs ====
@@ -696,4 +696,3 @@ namespace galneZo {
 		}
 
 	}
-}

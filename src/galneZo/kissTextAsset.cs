@@ -23,7 +23,7 @@ namespace galneZo
         public kissSides Margin = new kissSides();
         public AlignVerti AlignVertTo = AlignVerti.Middle;
         public AlignHori AlignHoriTo = AlignHori.Center;
-        public kissText.AlphaBlendType BlendType = kissText.AlphaBlendType.Alpha;
+        public kissText.AlphaBlendType BlendType = kissText.AlphaBlendType.AlphaBlend;
         public string Text = "My Text";
         public kissText.kissFontType fontType = kissText.kissFontType.BitmapFont;
         public Font UnityFont = null;
@@ -33,7 +33,7 @@ namespace galneZo
         public bool isVertical = false;
         public bool HasRGBFx = false;
         public bool RotateBy180 = false;
-        public kissText.WrapType TextWrapping = kissText.WrapType.normal;
+        public kissText.WrapType TextWrapping = kissText.WrapType.None;
 
 		public bool useFocusedState = false;
 		public bool usePressedState = false;

@@ -639,7 +639,7 @@ public class kissFocusGroup : MonoBehaviour
             kissFocusInfo fe_oldEntry = FocusList[FocusedIndex];
             kissImage img = fe_oldEntry.Self as kissImage;
 
-            galneZo.kissUtility.CurrentState_SetTo( img, galneZo.kissState.Normal, resetAlpha: false );
+            galneZo.kissUtility.CurrentState_SetTo( img, galneZo.kissState.Normal, false );
             img.hasAtlasChanged = true;
             kissImage.Update_ShaderFX( img );
         }
@@ -681,7 +681,7 @@ public class kissFocusGroup : MonoBehaviour
 
             // The highlight is applied even when _ray is null, so the visual state can differ from
             // the raycast's focus.
-            galneZo.kissUtility.CurrentState_SetTo( new_image, galneZo.kissState.Focused, resetAlpha: false );
+            galneZo.kissUtility.CurrentState_SetTo( new_image, galneZo.kissState.Focused, false );
             new_image.hasAtlasChanged = true;
             kissImage.Update_ShaderFX( new_image );
         }

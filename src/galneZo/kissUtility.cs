@@ -2429,7 +2429,7 @@ namespace galneZo
             if (img == null)
                 return;
 
-            if ((img.VertType == kissImage.MeshVertType.Normal) || (img.VertType == kissImage.MeshVertType.Shared))
+            if ((img.VertType == kissImage.MeshVertType.Unique) || (img.VertType == kissImage.MeshVertType.Shared))
             {
                 if (img.sliceZones.Count == 0)
                 {
@@ -2449,7 +2449,7 @@ namespace galneZo
                     return;
 
 
-                string matName = (img.BlendType == kissImage.MaterialBlendType.Clip) ? "kissImageClip" : "kissImageBlend";
+                string matName = (img.BlendType == kissImage.AlphaBlendType.AlphaClip) ? "kissImageClip" : "kissImageBlend";
 
 
                 string keyNew = matName + matDelim + matExisting.mainTexture.name;
@@ -2498,7 +2498,7 @@ namespace galneZo
             else
                 matName = "kissText.ef";
 
-            matName += (txt.BlendType == kissText.MaterialBlendType.Clip) ? ".Clip" : ".Blend";
+            matName += (txt.BlendType == kissText.AlphaBlendType.AlphaClip) ? ".Clip" : ".Blend";
 
 
 
@@ -2943,7 +2943,7 @@ namespace galneZo
 
 
         // uses: this checks wether these Image data is reusing other regions
-        static public kissImageData GetActiveImageData(kissImage img)
+        static public kissImageData GetActiveImageData(this kissImage img)
         {
             kissImageData imageData = img.StateData[(int)img.CurrentState];
 
@@ -3641,7 +3641,7 @@ namespace galneZo
         // uses: in kissImage inspector, with isToggledOn toggle buttons  
         //
         // This looks for ToggledStates, but uses non toggled states first, and falls back to the toggled versions ON > 5
-        public static void CurrentState_SetTo(kissImage img, kissState offState, bool ToggleWasInverted)
+        public static void CurrentState_SetTo(kissImage img, kissState offState, bool ToggleWasInverted = false)
         {
             if (img.HasToggleOnStates)
             {
@@ -3719,7 +3719,7 @@ namespace galneZo
 
                         if (txtData.isStateEnabled || InvertToggle)
                         {
-                            txt.CurrentState = (txtData.isStateEnabled ? state : kissState.None);
+                            txt.CurrentState = (txtData.isStateEnabled ? state : kissState.Normal);
 
                             txt.Update_State();
                         }
@@ -3746,7 +3746,7 @@ namespace galneZo
 
                         if (imgData.isStateEnabled || InvertToggle)
                         {
-                            img.CurrentState = ((imgData.isStateEnabled) ? state : ((img.isToggledOn == false) ? kissState.None : kissState.SelectedOn));
+                            img.CurrentState = ((imgData.isStateEnabled) ? state : ((img.isToggledOn == false) ? kissState.Normal : kissState.NormalOn));
 
                             img.hasAtlasChanged = true;
                             img.Update_State();
