@@ -54,6 +54,11 @@ static class Program
         Console.WriteLine("image vertices: " + button.sliceZones[0].mesh_filt.sharedMesh.vertices.Length);
         Console.WriteLine("label glyphs: " + label.CharsMesh.Glyphs.Count);
         Console.WriteLine("events: " + string.Join(", ", events));
+        Input.Run();
+        Styles.Run();
+        Text.Run();
+        Images.Run();
+        Layout.Run();
     }
 
     static void Print(kissObject ko)

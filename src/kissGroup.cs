@@ -588,7 +588,7 @@ public class kissGroup: kissObject {
 					else if(parent_grp.ResizeHeightTo == kissObject.ResizeTo.ContentSize)
 					{
 						Group_Children_GetMaxSize(child_grp, ref MaxWidthChild, ref MaxHeightChild);
-						MaxHeight = Mathf.Max(MaxHeightChild, child_grp.Height + parent_grp.Margin.bottom + parent_grp.Margin.top);
+						MaxHeight = Mathf.Max(MaxHeight, Mathf.Max(MaxHeightChild, child_grp.Height + parent_grp.Margin.bottom + parent_grp.Margin.top));
 					}
 				}
 				if(parent_grp.ResizeWidthTo != kissObject.ResizeTo.ExpandToFill)
@@ -599,7 +599,7 @@ public class kissGroup: kissObject {
 					{
 						if(MaxWidthChild == 0 && MaxHeightChild == 0)
 							Group_Children_GetMaxSize(child_grp, ref MaxWidthChild, ref MaxHeightChild);
-						MaxWidth = Mathf.Max(MaxWidthChild, child_grp.Width + parent_grp.Margin.left + parent_grp.Margin.right);
+						MaxWidth = Mathf.Max(MaxWidth, Mathf.Max(MaxWidthChild, child_grp.Width + parent_grp.Margin.left + parent_grp.Margin.right));
 					}
 				}
 			}
@@ -1223,6 +1223,11 @@ public class kissGroup: kissObject {
 		{
 			H = child_grp.Height;
 		}
+		else if(child_grp.ResizeHeightTo == kissObject.ResizeTo.ContentSize)
+		{
+			Group_Children_GetMaxSize(child_grp, ref W, ref H);
+			H += child_grp.Padding.bottom + child_grp.Padding.top;
+		}
 		else if(child_grp.ResizeHeightTo == kissObject.ResizeTo.Percentage)
 		{
 			int tempHeight = kissCamera.ScreenHeight - child_grp.Margin.bottom - child_grp.Margin.top;
@@ -1238,6 +1243,12 @@ public class kissGroup: kissObject {
 		else if(child_grp.ResizeWidthTo == kissObject.ResizeTo.CustomSize)
 		{
 			W = child_grp.Width;
+		}
+		else if(child_grp.ResizeWidthTo == kissObject.ResizeTo.ContentSize)
+		{
+			int H0 = 0;
+			Group_Children_GetMaxSize(child_grp, ref W, ref H0);
+			W += child_grp.Padding.left + child_grp.Padding.right;
 		}
 		else if(child_grp.ResizeWidthTo == kissObject.ResizeTo.Percentage)
 		{
@@ -1257,18 +1268,17 @@ public class kissGroup: kissObject {
 		{
 			new_H = kissRaycast.GameViewHeight;
 		}
-		else if(child_grp.ResizeHeightTo == kissObject.ResizeTo.CustomSize)
+		else
 		{
 			new_H = child_grp.Height;
 		}
 		new_H = Mathf.Clamp(new_H, child_grp.HeightMin, child_grp.HeightMax);
-		//no child_grp.heightPercentage
 		
 		if(child_grp.ResizeWidthTo == kissObject.ResizeTo.ExpandToFill)
 		{
 			new_W = kissRaycast.GameViewWidth;
 		}
-		else if(child_grp.ResizeWidthTo == kissObject.ResizeTo.CustomSize)
+		else
 		{
 			new_W = child_grp.Width;
 		}

@@ -1073,6 +1073,7 @@ public class kissImage : kissObject
                 
                 img_zone.Mesh_Init(img);
                 img_zone.Mesh_Create(img);
+                kissImage.ApplyLayerToZones(img);
 
                 // CurrentState is used as an index into StateData. It must stay within the 10
                 // entries that AddRegions creates.
@@ -2196,7 +2197,7 @@ public class kissImage : kissObject
         }
 
         bool visible = (img.IsVisible == false || true_count > 0) ? false : true;
-        kissImage.SetVisibility(img, !visible);
+        kissImage.SetVisibility(img, visible);
     }
 
     public static int HiddenBy_FindIndex(kissImage img, Transform tHide)
@@ -5318,7 +5319,7 @@ public class kissImage : kissObject
 
     public static void SetVisibility(kissImage img, bool isVisible)
     {
-        kissImage.ShowHideRegions(img, isVisible);
+        kissImage.ShowHideRegions(img, !isVisible);
     }
 
     public void Show()

@@ -302,7 +302,7 @@ public sealed class kissInputInfo
     }
 
     /// <summary>
-    /// KeyCode, KeyChar and EventUsed are not copied. Values go through the setters, so copying
+    /// EventUsed is not copied. Values go through the setters, so copying
     /// marks this entry dirty where they differ; TimeStamp is written directly and never marks it
     /// dirty.
     /// </summary>
@@ -316,6 +316,8 @@ public sealed class kissInputInfo
         Ctrl = copyFrom.Ctrl;
         Shift = copyFrom.Shift;
         MouseWheelDelta = copyFrom.MouseWheelDelta;
+        KeyCode = copyFrom.KeyCode;
+        KeyChar = copyFrom.KeyChar;
 
         Ray = copyFrom.Ray;
 

@@ -804,7 +804,7 @@ public class kissLayout : kissObject {
 							if (parent_lo.ResizeHeightTo == kissObject.ResizeTo.CustomSize) {
 
 								if (parent_lo.LayoutChildren == galneZo.LayoutType.Rows) {
-									MaxHeight = MaxHeight + (Mathf.Max(MaxHeight, ((kissGroup) node.comp).Height + ((kissGroup) node.comp).Margin.bottom + ((kissGroup) node.comp).Margin.top));
+									MaxHeight = MaxHeight + (((kissGroup) node.comp).Height + ((kissGroup) node.comp).Margin.bottom + ((kissGroup) node.comp).Margin.top);
 
 								}
 								else if (parent_lo.LayoutChildren == galneZo.LayoutType.Columns) {

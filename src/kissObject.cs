@@ -311,10 +311,6 @@ using galneZo;
                     {
                         // set last new
                         _posOff = new Vector3(Mathf.Round(_posOff.x), Mathf.Round(_posOff.y), _posOff.z);
-                        // PosOffsetLast is updated before the recalculation calls. The positioning
-                        // code compares PosOffset with PosOffsetLast, sees them equal and so does
-                        // not raise OnPosOffsetChanged from this path.
-                        PosOffsetLast = new Vector3(_posOff.x, _posOff.y, _posOff.z);
 
                         if (ObjectType == kissObjectType.Image)
                         {
@@ -1807,27 +1803,33 @@ using galneZo;
         /// </summary>
         public void SetSiblingToFirst()
         {
+            int oldIndex = Tran.GetSiblingIndex();
             Tran.SetAsFirstSibling();
             if (Node.Parent != null) {
                 Node.Parent.ReDiscoverChildren();
             }
             Refresh_Depth();
+            if (OnSiblingIndexChanged != null && oldIndex != Tran.GetSiblingIndex()) { OnSiblingIndexChanged(this, oldIndex, Tran.GetSiblingIndex()); }
         }
         public void SetSiblingToLast()
         {
+            int oldIndex = Tran.GetSiblingIndex();
             Tran.SetAsLastSibling();
             if (Node.Parent != null) {
                 Node.Parent.ReDiscoverChildren();
             }
             Refresh_Depth();
+            if (OnSiblingIndexChanged != null && oldIndex != Tran.GetSiblingIndex()) { OnSiblingIndexChanged(this, oldIndex, Tran.GetSiblingIndex()); }
         }
         public void SetSiblingToIndex(int New_Sibling_Index)
         {
+            int oldIndex = Tran.GetSiblingIndex();
             Tran.SetSiblingIndex(New_Sibling_Index);
             if (Node.Parent != null) {
                 Node.Parent.ReDiscoverChildren();
             }
             Refresh_Depth();
+            if (OnSiblingIndexChanged != null && oldIndex != Tran.GetSiblingIndex()) { OnSiblingIndexChanged(this, oldIndex, Tran.GetSiblingIndex()); }
         }
         internal void Refresh_Depth()
         {
@@ -1883,6 +1885,7 @@ using galneZo;
             NewParent.Node.ReDiscoverChildren();
             previousParent.ReDiscoverChildren();
             Refresh_Depth();
+            if (OnParentChanged != null) { OnParentChanged(this, previousParent.obj, NewParent); }
             return true;
         }
         public float GetPosOffsetX()
@@ -2481,6 +2484,7 @@ using galneZo;
                     }
                     if (parent_lo.HoriOrigin == OriginHori.Left) {
                         _PosBefore.x += child_ko.Margin.left;
+                        _PosAfter.x = -child_ko.Margin.left;
                     } else if (parent_lo.HoriOrigin == OriginHori.Right) {
                         _PosBefore.x -= child_ko.Width + child_ko.Margin.right;
                         _PosAfter.x = child_ko.Width + child_ko.Margin.right;
@@ -2522,6 +2526,7 @@ using galneZo;
                     }
                     if (parent_lo.HoriOrigin == OriginHori.Left) {
                         _PosBefore.x += child_ko.Margin.left;
+                        _PosAfter.x = -child_ko.Margin.left;
                     } else if (parent_lo.HoriOrigin == OriginHori.Right) {
                         _PosBefore.x -= child_ko.Width + child_ko.Margin.right;
                         _PosAfter.x = child_ko.Width + child_ko.Margin.right;

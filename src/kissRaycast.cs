@@ -36,11 +36,11 @@ public class kissRaycast : MonoBehaviour {
     [System.NonSerialized] public bool doesGameViewHaveFocus;
     [System.NonSerialized] private KeyCode RC_KeyCode;
     [System.NonSerialized] private float RC_KeyCode_HeldTime;
-    [System.NonSerialized] private int RC_KeyCode_Count;
-    [System.NonSerialized] private int RC_KeyCode_Count_Last;
+    [System.NonSerialized] private int RC_KeyCode_Count = -1;
+    [System.NonSerialized] private int RC_KeyCode_Count_Last = -1;
     [System.NonSerialized] private char RC_KeyChar;
-    [System.NonSerialized] private int RC_KeyChar_Count;
-    [System.NonSerialized] private int RC_KeyChar_Count_Last;
+    [System.NonSerialized] private int RC_KeyChar_Count = -1;
+    [System.NonSerialized] private int RC_KeyChar_Count_Last = -1;
     [System.NonSerialized] private float RC_KeyChar_HeldTime;
     [System.NonSerialized] private bool RC_KeyCtrl;
     [System.NonSerialized] private bool RC_KeyShift;
@@ -533,6 +533,11 @@ public class kissRaycast : MonoBehaviour {
             //  REPLAY playing
             kissInputInfo kip = inputs.que.Dequeue();
             inputs.current.Copy(kip);
+            // A played-back key goes through the same key handling as a live one.
+            if (inputs.current.KeyboardType == EventType.KeyDown || inputs.current.KeyboardType == EventType.KeyUp) {
+                OnGUI_HandleEvents(new Event { type = inputs.current.KeyboardType, keyCode = inputs.current.KeyCode, character = inputs.current.KeyChar, alt = inputs.current.Alt, control = inputs.current.Ctrl, shift = inputs.current.Shift }, inputs.current.MouseX, inputs.current.MouseY);
+                inputs.cache.IsDirty = false;
+            }
             if (inputs.current == null) {
                 inputs.current = new kissInputInfo();
             }
@@ -704,7 +709,7 @@ public class kissRaycast : MonoBehaviour {
         bool isProcOnEvent_Input = false;
         if (isImageUsable || isMouseDown) {
             if (isMouseButtonsAllowed) {
-                isProcOnEvent_Input = (hi.EventType != EventType.MouseDrag || hi.EventType_Keys != EventType.MouseDrag);
+                isProcOnEvent_Input = (hi.EventType != EventType.MouseMove || hi.EventType_Keys != EventType.Ignore);
             }
         }
 
@@ -720,6 +725,7 @@ public class kissRaycast : MonoBehaviour {
 
             PrevHit_Check_MouseLeave(hi, hi.isHitPassThrough);
             PrevHit_Check_MouseLeave_Cursor(hi, hi.isHitPassThrough);
+            InputChanged_Check_KeyboardEvents(hi, hi.isHitPassThrough);
             
             if (hi.EventType == EventType.MouseDown) {
                 MouseOverNothing_doMouseDown(hi);
@@ -727,6 +733,8 @@ public class kissRaycast : MonoBehaviour {
                 MouseOverNothing_doMouseUp(hi);
             } else if (hi.EventType == EventType.MouseMove) {
                 MouseOverNothing_doMouseMove(hi);
+            } else if (hi.EventType == EventType.ScrollWheel) {
+                MouseOverNothing_doScrollWheel(hi);
             }
             // Cleared after the leave handlers run, because those handlers still read the previous
             // hit.
@@ -1003,9 +1011,8 @@ public class kissRaycast : MonoBehaviour {
                 if (fg == focusGroup) {
                     FocusedGroupIndex = i;
                     kissFocusGroup fin = FocusGroups[FocusedGroupIndex];
-                    // FocusedIndex is used without a bounds check here. A null entry is counted
-                    // and reported below instead.
-                    if (fin.FocusList.Count > 0) {
+                    // A null entry is counted and reported below.
+                    if (fin.FocusedIndex >= 0 && fin.FocusedIndex < fin.FocusList.Count) {
                         if (fin.FocusList[fin.FocusedIndex].Self == null) {
                             brokenFocusGroups++;
                         } else {
@@ -1698,7 +1705,7 @@ public class kissRaycast : MonoBehaviour {
                     hi.img_Hit = hi.tran_Hit.GetComponent<kissImage>();
                 }
                 if (hitInfo.img_MouseDown == null || hitInfo.tran_MouseDown != hitInfo.img_MouseDown.Tran) {
-                    hitInfo.img_MouseDown = hitInfo.tran_Hit.GetComponent<kissImage>();
+                    hitInfo.img_MouseDown = hitInfo.tran_MouseDown.GetComponent<kissImage>();
                 }
                 isHitDropTarget = hi.img_Hit.DragDropKind == kissImage.DragDropType.DropTarget;
                 if (isHitDropTarget && hi.tran_Hit != hitInfo.tran_MouseDown) {
@@ -1709,7 +1716,7 @@ public class kissRaycast : MonoBehaviour {
             bool isValidMouse = IsMouseButtonForPressExecutable(hi, hi.img_MouseDown);
             if (isValidMouse) {
                 if (hi.img_MouseDown == null || hi.tran_MouseDown != hi.img_MouseDown.Tran) {
-                    hi.img_MouseDown = hi.tran_Hit.GetComponent<kissImage>();
+                    hi.img_MouseDown = hi.tran_MouseDown.GetComponent<kissImage>();
                 }
                 Process_EventHandlers(hi, hi.img_MouseDown, InputHandlerType.MouseUp);
             }
@@ -1995,6 +2002,8 @@ public class kissRaycast : MonoBehaviour {
             kissModifier kmod = (kissModifier)((RC_KeyAlt ? 1 : 0) | (RC_KeyShift ? 2 : 0) | (RC_KeyCtrl ? 4 : 0));
             OverNothing_OnMouseWheel((int)hi.ScrollWheel_Delta.x,(int)hi.ScrollWheel_Delta.y, kmod);
         }
+        hi.EventType = EventType.Ignore;
+        inputs.current.MouseType = EventType.Ignore;
     }
     /// <summary>
     /// A press counts only if the button is enabled in the Pressed state's mask and every modifier
@@ -2206,10 +2215,10 @@ public class kissRaycast : MonoBehaviour {
             kissImage img = hi.img_Hit;
 
             if (img.VertType == kissImage.MeshVertType.Unique || img.VertType == kissImage.MeshVertType.Shared) {
-                float left = hitInfo.img_Hit.Tran.position.x - img.Pivot.x - img.PivotOffset.x - _cam.Tran.position.x;
-                float bottom = hitInfo.img_Hit.Tran.position.y - img.Pivot.y - img.PivotOffset.y - _cam.Tran.position.y;
-                int PosX = (int)(hitInfo.MousePos.x - left);
-                int PosY = (int)(hitInfo.MousePos.y - bottom);
+                float left = hi.img_Hit.Tran.position.x - img.Pivot.x - img.PivotOffset.x - _cam.Tran.position.x;
+                float bottom = hi.img_Hit.Tran.position.y - img.Pivot.y - img.PivotOffset.y - _cam.Tran.position.y;
+                int PosX = (int)(hi.MousePos.x - left);
+                int PosY = (int)(hi.MousePos.y - bottom);
                 Color c = Color.white;
                 bool foundTransp = false;
 
@@ -2398,8 +2407,8 @@ public class kissRaycast : MonoBehaviour {
                 int aH = img.Atlas.height;
 
                 //  Multiply UV by Pixel Sizing
-                int PosX = (int)(aW * hitInfo.hit.textureCoord.x);
-                int PosY = (int)(aH * hitInfo.hit.textureCoord.y);
+                int PosX = (int)(aW * hi.hit.textureCoord.x);
+                int PosY = (int)(aH * hi.hit.textureCoord.y);
 
                 //  Add Position of Hit Zone to the UVs
                 if (kiz.sliceZone == kissImage.SliceZone.BottomLeft) {
@@ -2518,9 +2527,9 @@ public class kissRaycast : MonoBehaviour {
     object GetComponentCached(kissImage img, string sComponent, object oTarget) {
 
         object oC = null;
-        // Components are cached by image instance id and component name. A destroyed component
+        // Components are cached by target instance id and component name. A destroyed component
         // stringifies to "null", and its entry is then dropped and looked up again.
-        string css = img.GetInstanceID() + ":" + sComponent;
+        string css = (oTarget as UnityEngine.Object).GetInstanceID() + ":" + sComponent;
         bool getResult;
         if (dictComps.ContainsKey(css)) {
             getResult = dictComps.TryGetValue(css, out oC);
@@ -2590,6 +2599,10 @@ public class kissRaycast : MonoBehaviour {
                 if (_isTopHitInfo) {
                     inputs.cache.MouseType = e.type;
                     inputs.cache.MouseWheelDelta = e.delta;
+                }
+            } else if (e.type == EventType.MouseMove) {
+                if (_isTopHitInfo) {
+                    inputs.cache.MouseType = e.type;
                 }
             } else if (e.type == EventType.KeyDown) {
                 if (e.keyCode != KeyCode.None) {
@@ -2707,12 +2720,12 @@ public class kissRaycast : MonoBehaviour {
         }
 
         Vector2 pos = new Vector2();
-        if (hitInfo.img_Hit.VertType == kissImage.MeshVertType.Unique || hitInfo.img_Hit.VertType == kissImage.MeshVertType.Shared) {
+        if (img.VertType == kissImage.MeshVertType.Unique || img.VertType == kissImage.MeshVertType.Shared) {
             // The result is in pixels from the image's bottom-left corner. On plain meshes it
             // comes from the screen mouse position and the camera offset, on sliced meshes from
             // the zone UV.
-            float left = hitInfo.img_Hit.Tran.position.x - hitInfo.img_Hit.Pivot.x - hitInfo.img_Hit.PivotOffset.x - _cam.Tran.position.x;
-            float bottom = hitInfo.img_Hit.Tran.position.y - hitInfo.img_Hit.Pivot.y - hitInfo.img_Hit.PivotOffset.y - _cam.Tran.position.y;
+            float left = img.Tran.position.x - img.Pivot.x - img.PivotOffset.x - _cam.Tran.position.x;
+            float bottom = img.Tran.position.y - img.Pivot.y - img.PivotOffset.y - _cam.Tran.position.y;
             pos.x = Mathf.Round(hitInfo.MousePos.x - left);
             pos.y = Mathf.Round(hitInfo.MousePos.y - bottom);
         } else {
@@ -2971,7 +2984,6 @@ public class kissRaycast : MonoBehaviour {
             }
         }
         if (img.OnMouseMoved != null && mht == InputHandlerType.MouseMoved) {
-            if (hi.MouseButton == (int)kissMouseButton.Left || hi.MouseButton == (int)kissMouseButton.Right || hi.MouseButton == (int)kissMouseButton.Middle) {
                 bool isMouseOver = (img.Tran == (hi.tran_Hit == null ? null : hi.tran_Hit));
                 eventInfo.TargetType = kissObjectType.Image;
                 eventInfo.TargetImage = img;
@@ -2982,10 +2994,8 @@ public class kissRaycast : MonoBehaviour {
                 eventInfo.Ctrl = RC_KeyCtrl;
                 eventInfo.Shift = RC_KeyShift;
                 img.OnMouseMoved.Invoke(eventInfo);
-            }
         }
         if (img.OnMouseWheel != null && mht == InputHandlerType.MouseWheel) {
-            if (hi.MouseButton == (int)kissMouseButton.Left || hi.MouseButton == (int)kissMouseButton.Right || hi.MouseButton == (int)kissMouseButton.Middle) {
                 bool isMouseOver = (img.Tran == (hi.tran_Hit == null ? null : hi.tran_Hit));
                 eventInfo.TargetType = kissObjectType.Image;
                 eventInfo.TargetImage = img;
@@ -2997,7 +3007,6 @@ public class kissRaycast : MonoBehaviour {
                 eventInfo.Shift = RC_KeyShift;
                 eventInfo.MouseWheelDelta = hi.ScrollWheel_Delta;
                 img.OnMouseWheel.Invoke(eventInfo);
-            }
         }
 
         if (img.OnKeyCodeDown != null && mht == InputHandlerType.KeyDown) {
@@ -3208,6 +3217,7 @@ public class kissRaycast : MonoBehaviour {
                                         }
                                     } else {
                                         switch (ehMP.sTypeShort) {
+                                            case "bool":
                                             case "string":
                                                 ptypes[k] = Type.GetType(ehMP.sType);
                                                 break;
@@ -3410,11 +3420,11 @@ public class kissRaycast : MonoBehaviour {
                                 // MonoBehaviour, so it never gets called here.
                                 if (isActive && foundRuntimeIssue == false && foundEntryIssue == 0) {
                                     // Parameterless void methods are called through delegates
-                                    // cached per image, component and method; everything else goes
+                                    // cached per target, component and method; everything else goes
                                     // through reflection on each call.
                                     if (m.ReturnType == typeof(void) && pvalues.Length == 0) {
 
-                                        string cached_script_info = img.GetInstanceID() + ":" + sComponent + ";" + m.Name;
+                                        string cached_script_info = ime.Target.GetInstanceID() + ":" + sComponent + ";" + m.Name;
 
                                         delGenericFunc1 func1;
                                         bool getResult;

@@ -335,7 +335,7 @@ public class kissStyle : ScriptableObject
 		style.Padding.top = lo.Padding.top;
 		style.HideChildren = lo.HideChildren;
 		style.ClipChildren = lo.ClipChildren;
-		style.LayoutChildren = lo.LayoutChildren;
+		style.LayoutChildren = style.OrientChildren = lo.LayoutChildren;
 		style.Sorting = lo.Sorting;
 		style.HoriSpacing = lo.HoriSpacing;
 		style.VertiSpacing = lo.VertiSpacing;

@@ -1017,6 +1017,7 @@ public class kissText : kissObject
 			// Ten state slots, indexes 0 to 9, are made in every case. When a default style
 			// exists, the enabled flag and fill come from its state of the same index. Slot 0 is
 			// always enabled so that the Normal state has data.
+			txt.StateData.Clear();
 			for(int i=0; i<=9; i++)
 			{
 				kissTextData state=new kissTextData();
@@ -2972,7 +2973,7 @@ public class kissText : kissObject
 					Bottom=0;
 
 
-			MeshRenderer mr=txt.GetComponent<MeshRenderer>();
+			MeshRenderer mr=txt.GetComponentInChildren<MeshRenderer>();
 			if(mr==null) return;
 
 			Material mat=null; 

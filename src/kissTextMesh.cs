@@ -191,7 +191,7 @@ public class kissTextMesh : MonoBehaviour
                 if (glyph.UnityFont != null)
                 {
                     if (glyph.UnityFont.characterInfo.Length == 0)
-                        glyph.UnityFont.RequestCharactersInTexture("ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz1234567890-=`[]\\;',./~!@#$%^&*()_+{}|:\"<>?");
+                        glyph.UnityFont.RequestCharactersInTexture(" ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz1234567890-=`[]\\;',./~!@#$%^&*()_+{}|:\"<>?");
                 }
             }
 
@@ -538,13 +538,12 @@ public class kissTextMesh : MonoBehaviour
 
     /// <summary>
     /// Lays out the given text without building a mesh and returns (width, height), using the same
-    /// rules as Glyphs_Format. Glyphs are rebuilt from the old EstimateText before Text is stored,
-    /// so the result reflects the text from the previous call.
+    /// rules as Glyphs_Format.
     /// </summary>
     public Vector2 GetEstimateSize(string Text)
     {
-        EstimateGlyphs_Reset();
         EstimateText = Text;
+        EstimateGlyphs_Reset();
 
         kissGlyph glyph;
 
@@ -560,7 +559,7 @@ public class kissTextMesh : MonoBehaviour
         fd1.MaxCharHeight = 0;
 
         fd1.doWidthSizeCheck = false;
-        // Wrapping only applies when the parent width is not AsComputed; a computed width grows to
+        // Wrapping only applies when the parent width is not sized to the Text; a computed width grows to
         // fit instead.
         if (Parent.ResizeWidthTo != kissObject.ResizeTo.Text)
         {
@@ -599,7 +598,7 @@ public class kissTextMesh : MonoBehaviour
             if (glyph.isBMFont == false)
             {
                 if (glyph.UnityFont.characterInfo.Length == 0)
-                    glyph.UnityFont.RequestCharactersInTexture("ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz1234567890-=`[]\\;',./~!@#$%^&*()_+{}|:\"<>?");
+                    glyph.UnityFont.RequestCharactersInTexture(" ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz1234567890-=`[]\\;',./~!@#$%^&*()_+{}|:\"<>?");
             }
 
             fd1.currentChr = Convert.ToChar(glyph.CharID);
@@ -740,7 +739,7 @@ public class kissTextMesh : MonoBehaviour
                     {
                         if (fd1.Word_Wrapping && fd1.wasLastCharASpace == true)
                         {
-                            Vector2 nextWordSize = GetNextWordSize(fd1.idx);
+                            Vector2 nextWordSize = GetNextWordSize(fd1.idx, EstimateGlyphs);
                             if (fd1.posX + nextWordSize.x >= Parent.Width)
                             {
                                 fd1.lineNumber++;
@@ -945,7 +944,7 @@ public class kissTextMesh : MonoBehaviour
 
         fd1.Word_Wrapping = false;
         fd1.Char_Wrapping = false;
-        fd1.Size = new Vector2(-1, -1);
+        Size = new Vector2(-1, -1);
         if (Parent.TextWrapping == kissText.WrapType.Word)
         {
             fd1.Word_Wrapping = true;
@@ -982,7 +981,7 @@ public class kissTextMesh : MonoBehaviour
                 // Asks the dynamic font to fill its texture with the common printable characters
                 // the first time it has none, so GetCharacterInfo below returns data.
                 if (glyph.UnityFont.characterInfo.Length == 0)
-                    glyph.UnityFont.RequestCharactersInTexture("ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz1234567890-=`[]\\;',./~!@#$%^&*()_+{}|:\"<>?");
+                    glyph.UnityFont.RequestCharactersInTexture(" ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz1234567890-=`[]\\;',./~!@#$%^&*()_+{}|:\"<>?");
             }
 
             fd1.currentChr = Convert.ToChar(glyph.CharID);
@@ -1121,7 +1120,7 @@ public class kissTextMesh : MonoBehaviour
                         // posY starts at +LineSpacing and only decreases, so -height_to_use is
                         // positive.
                         Size = new Vector2(fd1.MaxWidth, -height_to_use);
-                        // With AsComputed width the parent takes the laid-out width; either way
+                        // With a width sized to the Text the parent takes the laid-out width; either way
                         // the width is clamped afterwards.
                         if (Parent.ResizeWidthTo == kissObject.ResizeTo.Text)
                         {
@@ -1171,7 +1170,7 @@ public class kissTextMesh : MonoBehaviour
                             // A word-wrap check runs only at the first character after a space,
                             // measuring the whole upcoming word so the line breaks before the word
                             // rather than inside it.
-                            Vector2 nextWordSize = GetNextWordSize(fd1.idx);
+                            Vector2 nextWordSize = GetNextWordSize(fd1.idx, Glyphs);
                             // The trailing space stays on the ending line because lineCharEnd is
                             // this index and the new line begins at idx + 1.
                             if (fd1.posX + nextWordSize.x >= Parent.Width)
@@ -1180,6 +1179,8 @@ public class kissTextMesh : MonoBehaviour
                                 fd1.lineCharEnd = fd1.idx;//Include this Char in current line then
                                 fd1.charNumber = 0;
                                 fd1.posX = 0;
+                                glyph.LineNumber = fd1.lineNumber;
+                                glyph.CharNumber = fd1.charNumber;
 
                                 //Lines Data
                                 kissLine newLine = new kissLine();
@@ -1532,9 +1533,10 @@ public class kissTextMesh : MonoBehaviour
     /// <summary>
     /// Measures the word starting at startAt: it stops at a newline, the FullSize quad, or the
     /// glyph after a space, so a trailing space still counts in the width. It returns (-1, -1) when
-    /// nothing is measured. It always reads Glyphs, even when called from the estimate pass.
+    /// nothing is measured. It reads the glyph list it is given (Glyphs, or EstimateGlyphs from the
+    /// estimate pass).
     /// </summary>
-    internal Vector2 GetNextWordSize(int startAt)
+    internal Vector2 GetNextWordSize(int startAt, List<kissGlyph> Glyphs)
     {
         Vector2 size = new Vector2(-1, -1);
         bool lastCharWasASpace = false;
@@ -1681,6 +1683,7 @@ public class kissTextMesh : MonoBehaviour
         {
             Glyphs[i].UnityFont = Parent.UnityFont;
         }
+        Update_Material();
     }
 
     /// <summary>

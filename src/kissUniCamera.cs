@@ -138,11 +138,12 @@ public class kissUniCamera : MonoBehaviour
 
         }
 
-        // Puts this camera at the parent's position minus its Pos and PosOffset, plus its pivots,
-        // then shifts by half the screen so world (0,0) sits at the bottom-left corner.
+        // Puts this camera at the parent's position minus its Pos, PosOffset and pivot (as placed:
+        // Pivot - PivotOffset), then shifts by half the screen so world (0,0) sits at the
+        // bottom-left corner.
         tmpPos.x = parent_tran.position.x - parent_cam.Pos.x - parent_cam.PosOffset.x;
         tmpPos.y = parent_tran.position.y - parent_cam.Pos.y - parent_cam.PosOffset.y;
-        tmpPos += parent_cam.Pivot + parent_cam.PivotOffset;
+        tmpPos -= parent_cam.Pivot - parent_cam.PivotOffset;
         tmpPos.x += (halfWidth + OffsetX);
         tmpPos.y += (halfHeight + OffsetY);
         tmpPos.z = 0;

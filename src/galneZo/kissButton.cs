@@ -701,6 +701,9 @@ namespace galneZo {
             this.entryToUse = oldMethodParam.entryToUse;
             this.entryToUse_ListIndex = oldMethodParam.entryToUse_ListIndex;
             this.entryToUseID = oldMethodParam.entryToUseID;
+            this.isEnum = oldMethodParam.isEnum;
+            this.enumNames = oldMethodParam.enumNames;
+            this.enumValues = oldMethodParam.enumValues;
 
         }//end constructor
 

@@ -156,8 +156,10 @@ namespace galneZo
 
         internal void Children_CheckForChanges()
         {
-            // The event value is read and thrown away; no handler is called here.
-            _ = this.obj.OnChildAdded;
+            // Each child not in the previous list is reported through OnChildAdded.
+            if (this.obj.OnChildAdded != null)
+                foreach (kissNode child in Children)
+                    if (!ChildrenLast.Exists(last => last.obj == child.obj)) this.obj.OnChildAdded(this.obj, child.obj);
             // Both names now point to the same list, which is safe only because ReDiscoverChildren
             // replaces Children rather than changing it in place.
             ChildrenLast = Children;

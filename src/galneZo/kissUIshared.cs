@@ -96,12 +96,12 @@ public static class kissPrefs
 {
     // original auto-depth depth amount value.
     internal static string key_galneZoDepthAmount = "galneZoDepthAmount";
-    public static float galneZoDepthAmount = 0.1f;
+    public static float galneZoDepthAmount { get { return DepthStepAmount.ToFloat(); } set { DepthStepAmount.Value = value; } }
 
     // auto-depth sorting is On = true / Off = false
     // galneZo_Auto_Depth_Sorting = true
     internal static string key_AutoDepthSorting = "galneZo_Auto_Depth_Sorting";
-    internal static bool AutoDepthSorting = true;
+    internal static bool AutoDepthSorting { get { return AutoDepthSortingPref.ToBool(); } set { AutoDepthSortingPref.Value = value; } }
 
 
     // section name for miscellaneous preferences
@@ -112,6 +112,7 @@ public static class kissPrefs
     /// SetFloat.
     /// </summary>
     public static kissPref DepthStepAmount = new kissPref(keySect: sSect7, keyName: "Depth Step Amount", defaultVal: 0.1f);
+    public static kissPref AutoDepthSortingPref = new kissPref(keySect: sSect7, keyName: key_AutoDepthSorting, defaultVal: true);
 }
 #endregion
 

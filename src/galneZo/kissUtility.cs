@@ -32,7 +32,7 @@ namespace galneZo
         [System.NonSerialized]
         public static bool areMaterialsCached = false;
 
-        public static bool AutoDepthSorting = true;
+        public static bool AutoDepthSorting { get { return kissPrefs.AutoDepthSorting; } set { kissPrefs.AutoDepthSorting = value; } }
 
         [System.NonSerialized]
         public static Dictionary<string, int> dImageMatsCount = new Dictionary<string, int>();
@@ -2954,7 +2954,7 @@ namespace galneZo
             {
                 imageData = img.StateData[0];
             }
-            else if ((int)imageData.ReUseRegionsFromState <= 9)
+            else if (imageData.stateReUse == StateInfoReUsage.ReuseNormalInfo)
             {
                 imageData = img.StateData[(int)imageData.ReUseRegionsFromState];
             }
@@ -3626,7 +3626,7 @@ namespace galneZo
 
 
                 // did we reach the last level?
-                if (levels < 0)
+                if (levels <= 1)
                     return;
 
                 levels--;
@@ -3694,7 +3694,7 @@ namespace galneZo
             kissImage img = null;
             kissText txt = null;
 
-            for (int i = 0; i < imgCurrent.MirrorTos.Count - 1; ++i) // variable count +1 because it includes "None" option
+            for (int i = 0; i < imgCurrent.MirrorTos.Count; ++i)
             {
                 // only Text/Images support state mirroring atm
                 if (imgCurrent.MirrorTos[i] == MirrorTo.Text)

@@ -196,7 +196,25 @@ namespace UnityEngine
         public bool isActiveAndEnabled { get { return m_Enabled && !destroyed && owner != null && owner.activeInHierarchy; } }
     }
 
-    public class MonoBehaviour : Behaviour { }
+    public class MonoBehaviour : Behaviour
+    {
+        // Runs the routine to its first yield now; Engine.RunFrame resumes it once a frame after
+        // LateUpdate. A yielded IEnumerator (e.g. a CustomYieldInstruction) runs nested until it ends.
+        public Coroutine StartCoroutine(System.Collections.IEnumerator routine)
+        {
+            var c = new Coroutine { owner = this };
+            c.stack.Push(routine);
+            Engine.coroutines.Add(c);
+            Engine.Step(c);
+            return c;
+        }
+    }
+
+    public sealed class Coroutine
+    {
+        internal MonoBehaviour owner;
+        internal readonly Stack<System.Collections.IEnumerator> stack = new Stack<System.Collections.IEnumerator>();
+    }
 
     public class Transform : Component
     {

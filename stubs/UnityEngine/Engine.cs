@@ -57,6 +57,21 @@ namespace UnityEngine
         internal static readonly List<Transform> roots = new List<Transform>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
         static readonly Queue<Event> events = new Queue<Event>();
+        internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+
+        // Resumes a coroutine: the innermost routine steps; one that ends hands over to the routine
+        // below it in the same frame; a yielded IEnumerator starts nested at once.
+        internal static void Step(Coroutine c)
+        {
+            while (c.stack.Count > 0) {
+                System.Collections.IEnumerator top = c.stack.Peek();
+                if (!top.MoveNext()) { c.stack.Pop(); continue; }
+                if (top.Current is System.Collections.IEnumerator nested) { c.stack.Push(nested); continue; }
+                return;
+            }
+            coroutines.Remove(c);
+        }
+
         internal static bool inFrame;
         internal static Vector2 mousePosition;
 
@@ -77,6 +92,7 @@ namespace UnityEngine
                 }
                 foreach (Behaviour b in list) if (Runs(b) && b.started) Send(b, "Update");
                 foreach (Behaviour b in list) if (Runs(b) && b.started) Send(b, "LateUpdate");
+                foreach (Coroutine c in coroutines.ToArray()) if (Runs(c.owner)) Step(c);
 
                 GUI.windowTitles.Clear();
                 GUI.labels.Clear();
@@ -113,6 +129,7 @@ namespace UnityEngine
             roots.Clear();
             destroyQueue.Clear();
             events.Clear();
+            coroutines.Clear();
             mousePosition = Vector2.zero;
             Time.realtimeSinceStartup = 0f;
             Screen.width = 800;

@@ -349,7 +349,20 @@ namespace UnityEngine
         public int ascent { get; set; }
         public CharacterInfo[] characterInfo { get; set; } = new CharacterInfo[0];
 
-        public void RequestCharactersInTexture(string characters) { }
+        // Stand-in only: the glyphs a dynamic font can render (none: a font with fixed characterInfo).
+        public CharacterInfo[] dynamicGlyphs { get; set; } = new CharacterInfo[0];
+
+        // A dynamic font adds the requested characters it can render to characterInfo.
+        public void RequestCharactersInTexture(string characters)
+        {
+            var list = new List<CharacterInfo>(characterInfo ?? new CharacterInfo[0]);
+            foreach (char ch in characters ?? "") {
+                foreach (CharacterInfo ci in dynamicGlyphs ?? new CharacterInfo[0]) {
+                    if (ci.index == ch && !list.Exists(x => x.index == ch)) list.Add(ci);
+                }
+            }
+            characterInfo = list.ToArray();
+        }
 
         // Looks the character up in characterInfo by index.
         public bool GetCharacterInfo(char ch, out CharacterInfo info)

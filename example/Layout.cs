@@ -1,0 +1,74 @@
+// The layout's part of the start: authors groups and layouts in a fresh scene, plays frames, changes
+// the screen, moves and destroys objects, and prints what the library sized, placed and stacked.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using galneZo;
+
+static class Layout
+{
+    public static void Run()
+    {
+        Engine.Reset();
+        Screen.width = 640;
+        Screen.height = 480;
+        var events = new List<string>();
+        kissObject.del_OnParentChanged onParent = (ko, o, n) => events.Add("parent " + ko.name + " " + o.name + ">" + n.name);
+        kissObject.OnParentChanged += onParent;
+
+        kissCamera cam = kissCamera.Create_kissCamera(false, null, "Camera").GetComponent<kissCamera>();
+        kissLayout rows = New<kissLayout>(kissLayout.Create_kissLayout(false, cam.transform, "Rows"));
+        rows.VertiSpacing = 10;
+        kissGroup a = Sized(rows, "a", 0, 40), b = Group(rows, "b"), c = Group(rows, "c");
+        a.ResizeWidthTo = kissObject.ResizeTo.ExpandToFill;
+        c.HeightMin = 300;
+        kissLayout flow = New<kissLayout>(kissLayout.Create_kissLayout(false, cam.transform, "Flow"));
+        flow.LayoutChildren = LayoutType.FlowingRows;
+        flow.ResizeWidthTo = flow.ResizeHeightTo = kissObject.ResizeTo.CustomSize;
+        flow.Width = 300;
+        flow.Height = 100;
+        var items = new List<kissGroup>();
+        for (int i = 0; i < 3; i++) { kissGroup g = Sized(flow, "f" + i, 50, 40); g.Margin.left = 3; items.Add(g); }
+        kissGroup box = Group(cam, "Box");
+        Sized(box, "big", 120, 90);
+        Sized(box, "small", 60, 30);
+        box.ResizeWidthTo = box.ResizeHeightTo = kissObject.ResizeTo.ContentSize;
+
+        Application.isEditor = false;
+        Application.isPlaying = true;
+        for (int i = 0; i < 20; i++) Engine.RunFrame();
+        Transform rig = cam.transform.GetChild(0);
+        Console.WriteLine($"layout rows: a {a.Height} at {At(a).y}, b {b.Height} at {At(b).y}, c {c.Height} at {At(c).y}");
+        Console.WriteLine("layout flowing rows: " + string.Join(" ", items.ConvertAll(g => "(" + At(g).x + "," + At(g).y + ")")));
+        Console.WriteLine($"layout content box: {box.Width}x{box.Height}; depths a {At(a).z} box {At(box).z}");
+        Console.WriteLine($"layout unity camera: size {rig.GetComponent<Camera>().orthographicSize} at {rig.position.x},{rig.position.y}");
+
+        Screen.width = 1024;
+        Screen.height = 768;
+        Engine.RunFrame();
+        Engine.RunFrame();
+        box.ParentTo(rows);
+        UnityEngine.Object.Destroy(b.gameObject);
+        Engine.RunFrame();
+        Console.WriteLine($"layout after resize: camera {cam.Width}x{cam.Height}, a {a.Height}, c {c.Height}, box {box.Height} at {At(box).y}; events: {string.Join(", ", events)}");
+        kissObject.OnParentChanged -= onParent;
+    }
+
+    static Vector3 At(kissObject ko) { return ko.transform.localPosition; }
+
+    static T New<T>(GameObject go) { return go.GetComponent<T>(); }
+
+    static kissGroup Group(Component parent, string name)
+    {
+        return kissGroup.Create_kissGroup(false, parent.transform, name).GetComponent<kissGroup>();
+    }
+
+    static kissGroup Sized(Component parent, string name, int w, int h)
+    {
+        kissGroup g = Group(parent, name);
+        g.ResizeWidthTo = g.ResizeHeightTo = kissObject.ResizeTo.CustomSize;
+        g.Width = w;
+        g.Height = h;
+        return g;
+    }
+}
