@@ -49,7 +49,103 @@ static class Input
         Send(new Event { type = EventType.MouseDown, button = 0 }, 500, 500);
         Console.WriteLine("input: " + string.Join(", ", log));
         Console.WriteLine("input: focused " + (ray.hitInfo.tran_Focused == null ? "none" : ray.hitInfo.tran_Focused.name) + ", info window " + string.Join(" / ", GUI.labels));
+
+        // A second scene for handlers, replay, hit filtering and drag and drop. The library finds user
+        // scripts in Assembly-CSharp, as in a player; here that name resolves to this assembly.
+        AppDomain.CurrentDomain.AssemblyResolve += (o, a) => a.Name.StartsWith("Assembly-CSharp") ? typeof(InputProbe).Assembly : null;
+        Engine.Reset(); log.Clear();
+        cam_go = kissCamera.Create_kissCamera(false, null, "UI Camera");
+        panel_go = kissGroup.Create_kissGroup(false, cam_go.transform, "Panel");
+        ray = cam_go.GetComponent<kissRaycast>();
+        kissImage h = Button(panel_go, "H", 100, 50, 80, 40), r = Button(panel_go, "R", 300, 50, 80, 40, kissState.Focused), t = Button(panel_go, "T", 100, 200, 200, 100);
+        kissImage s = Button(t.gameObject, "S", 20, 10, 40, 20), u = Button(panel_go, "U", 400, 200, 80, 40), x = Button(u.gameObject, "X", 0, 0, 80, 40);
+        var probe_go = new GameObject("Probe");
+        InputProbe probe = probe_go.AddComponent<InputProbe>();
+        var hnd = new kissInputHandler { Type = InputHandlerType.MouseDown };
+        kissInputHandlerEntry call = Entry(hnd, 0, probe_go, kiAction.CallFunction), get = Entry(hnd, 1, probe_go, kiAction.GetVariable);
+        kissInputHandlerEntry mod = Entry(hnd, 2, probe_go, kiAction.ModifyReturnValue), set = Entry(hnd, 3, probe_go, kiAction.SetVariable);
+        call.Method_Index = call.ehMethods.FindIndex(m => m.sName == "Take");
+        string[] values = { "7", "2.5", "hi", "true", "Beta" };
+        for (int k = 0; k < 5; k++) call.ehMethods[call.Method_Index].Params[k].sValue = values[k];
+        get.Variable_Index = set.Variable_Index = get.ehVariables.FindIndex(v => v.sName == "count");
+        mod.entryToUse_ListIndex = mod.entryToUse = 1; mod.ModifyType_ShortName = "int"; mod.strValue2 = "4";
+        set.operation = Operation.SetToEntryReturnValue; set.entryToUse = 2;
+        h.listMouseHandlers.Add(hnd);
+        t.DragDropKind = kissImage.DragDropType.DropTarget;
+        s.DragDropKind = kissImage.DragDropType.DragSource;
+        s.RaycastThroughAfterHandlingEvents = true;
+        foreach (kissImage i in new[] { r, u, x }) i.OnMouseDown += e => log.Add(e.TargetImage.name + " down at " + e.MousePos);
+        r.OnKeyCharDown += e => log.Add("R char " + e.KeyChar);
+        t.OnMouseDrop += e => log.Add("T drop from " + e.DragSourceImage.name);
+        Application.isEditor = false;
+        Application.isPlaying = true;
+        Frames(15);
+        var counts = new List<int>();
+        foreach (Modification m in new[] { Modification.Add, Modification.Subtract, Modification.Multiply, Modification.Divide }) {
+            mod.mod = m;
+            Click(120, 60);
+            counts.Add(probe.count);
+        }
+        Console.WriteLine("input handlers: Take got " + probe.last + "; count 6 with 4 added, subtracted, multiplied, divided: " + string.Join(", ", counts));
+        var recorded = new List<kissInputInfo>();
+        ray.inputs.OnUserInput += (o, e) => recorded.Add(e);
+        ray.SetFocusTo(r);
+        Send(new Event { type = EventType.MouseMove }, 320, 60);
+        Click(320, 60);
+        Send(new Event { type = EventType.KeyDown, keyCode = KeyCode.A, character = 'a' }, 320, 60);
+        Send(new Event { type = EventType.KeyUp, keyCode = KeyCode.A }, 320, 60);
+        string live = recorded.Count + " live inputs recorded (" + string.Join(", ", log) + ")";
+        Send(new Event { type = EventType.MouseMove }, 700, 500);
+        log.Clear();
+        foreach (kissInputInfo e in recorded.GetRange(0, 5)) ray.inputs.Add(e);
+        Frames(10);
+        Console.WriteLine("record and replay: " + live + ", " + recorded.Count + " after playback; played back: " + string.Join(", ", log));
+        var got = new List<string>();
+        Action hit = () => { log.Clear(); Click(420, 210); got.Add(string.Join("+", log.ConvertAll(l => l.Substring(0, 1)))); };
+        hit();
+        x.RaycastThroughAfterHandlingEvents = true; hit();
+        x.RaycastThroughAfterHandlingEvents = false; x.IsInteractable = false; hit();
+        x.IsInteractable = true; x.Hiding(CollectionAction.Add, panel_go.GetComponent<kissGroup>()); hit();
+        x.HiddenBy.Clear(); x.ClippedBy.Add(new kissClippedBy()); x.ClipSide.left = -30; hit();
+        x.ClippedBy.Clear(); x.ClipSide.left = 0; x.RaycastThroughTranspAreas = true;
+        // A clear texture: every pixel at the hit point has alpha 0.
+        x.sliceZones[0].mesh_rend.sharedMaterial = new Material((Material)Resources.Load("Materials/kissImageBlend", typeof(Material))) { mainTexture = new Texture2D(256, 256, TextureFormat.RGBA32, false) };
+        hit();
+        Console.WriteLine("hit filtering: pressed plain, pass-through, not interactable, hidden, clipped, transparent: " + string.Join(", ", got));
+        // Last: the drag source leaves the level below set to ignore presses until a pass-through image is entered.
+        Send(new Event { type = EventType.MouseMove }, 130, 215);
+        Send(new Event { type = EventType.MouseDown, button = 0 }, 130, 215);
+        Send(new Event { type = EventType.MouseDrag, button = 0 }, 135, 216);
+        Send(new Event { type = EventType.MouseUp, button = 0 }, 135, 216);
+        Console.WriteLine("drag and drop: " + string.Join(", ", log.FindAll(l => l.Contains("drop"))));
     }
+
+    static kissImage Button(GameObject parent, string name, int x, int y, int w, int h, params kissState[] states)
+    {
+        GameObject go = null;
+        kissImage.Create_kissImage(false, parent.transform, name, ref go);
+        kissImage b = go.GetComponent<kissImage>();
+        b.ResizeWidthTo = b.ResizeHeightTo = kissObject.ResizeTo.CustomSize;
+        b.Width = w; b.Height = h; b.PosOffset = new Vector3(x, y, 0);
+        foreach (kissState st in states) b.StateData[(int)st].isStateEnabled = true;
+        b.Refresh();
+        return b;
+    }
+
+    // Entry i of a handler (it starts with one) on the target's InputProbe, as the inspector sets it up.
+    static kissInputHandlerEntry Entry(kissInputHandler h, int i, GameObject target, kiAction action)
+    {
+        if (h.list.Count <= i) h.list.Add(new kissInputHandlerEntry());
+        kissInputHandlerEntry e = h.list[i];
+        e.Target = target; e.action = action;
+        e.RePopulateUserScripts();
+        e.COMP_Index = e.COMP_Names.IndexOf("InputProbe");
+        e.RePopulate_Methods(); e.RePopulate_Variables();
+        return e;
+    }
+
+    // A press and release, then 0.7 s so that the next press is no double click.
+    static void Click(float x, float y) { Send(new Event { type = EventType.MouseDown, button = 0 }, x, y); Send(new Event { type = EventType.MouseUp, button = 0 }, x, y); Frames(43); }
 
     static void Frames(int n) { for (int i = 0; i < n; i++) Engine.RunFrame(); }
 
@@ -60,4 +156,14 @@ static class Input
         Engine.QueueEvent(e);
         Frames(2);
     }
+}
+
+public enum ProbeMode { Alpha, Beta, Gamma }
+
+// The user's script: input handlers call Take and get and set count.
+public class InputProbe : MonoBehaviour
+{
+    public int count = 6;
+    public string last = "";
+    public void Take(int i, float f, string s, bool b, ProbeMode m) { last = i + "|" + f + "|" + s + "|" + b + "|" + m; }
 }

@@ -14,7 +14,13 @@ static class Layout
         Screen.height = 480;
         var events = new List<string>();
         kissObject.del_OnParentChanged onParent = (ko, o, n) => events.Add("parent " + ko.name + " " + o.name + ">" + n.name);
+        kissObject.del_OnSiblingIndexChanged onSibling = (ko, o, n) => events.Add("sibling " + ko.name + " " + o + ">" + n);
+        kissObject.del_OnObjectCreated onCreated = ko => events.Add("created " + ko.name);
+        kissObject.del_OnObjectDestroyed onDestroyed = ko => events.Add("destroyed " + ko.name);
         kissObject.OnParentChanged += onParent;
+        kissObject.OnSiblingIndexChanged += onSibling;
+        kissObject.OnObjectCreated += onCreated;
+        kissObject.OnObjectDestroyed += onDestroyed;
 
         kissCamera cam = kissCamera.Create_kissCamera(false, null, "Camera").GetComponent<kissCamera>();
         kissLayout rows = New<kissLayout>(kissLayout.Create_kissLayout(false, cam.transform, "Rows"));
@@ -43,6 +49,11 @@ static class Layout
         Console.WriteLine($"layout content box: {box.Width}x{box.Height}; depths a {At(a).z} box {At(box).z}");
         Console.WriteLine($"layout unity camera: size {rig.GetComponent<Camera>().orthographicSize} at {rig.position.x},{rig.position.y}");
 
+        a.OnSizeChanged += () => events.Add("size a " + a.Width);
+        a.OnPosOffsetChanged += () => events.Add("offset a " + a.PosOffset.x);
+        Console.WriteLine($"layout node tree: first group {cam.Node.Find(kissObjectType.Group).name}, groups {cam.Node.FindAll(kissObjectType.Group, false, true, true).Count}");
+        c.SetSiblingToFirst();
+        a.PosOffset = new Vector3(7, 0, 0);
         Screen.width = 1024;
         Screen.height = 768;
         Engine.RunFrame();
@@ -51,7 +62,12 @@ static class Layout
         UnityEngine.Object.Destroy(b.gameObject);
         Engine.RunFrame();
         Console.WriteLine($"layout after resize: camera {cam.Width}x{cam.Height}, a {a.Height}, c {c.Height}, box {box.Height} at {At(box).y}; events: {string.Join(", ", events)}");
+        kissCamera.ChangeLayerMask_Recursive(cam.transform, 12);
+        Console.WriteLine($"layout layer: rows {rows.gameObject.layer}, a {a.gameObject.layer}, culling mask {rig.GetComponent<Camera>().cullingMask}");
         kissObject.OnParentChanged -= onParent;
+        kissObject.OnSiblingIndexChanged -= onSibling;
+        kissObject.OnObjectCreated -= onCreated;
+        kissObject.OnObjectDestroyed -= onDestroyed;
     }
 
     static Vector3 At(kissObject ko) { return ko.transform.localPosition; }

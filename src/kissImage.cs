@@ -1074,6 +1074,8 @@ public class kissImage : kissObject
                 img_zone.Mesh_Init(img);
                 img_zone.Mesh_Create(img);
                 kissImage.ApplyLayerToZones(img);
+                // The first refresh gives the new zone its shared atlas material.
+                img.hasAtlasChanged = true;
 
                 // CurrentState is used as an index into StateData. It must stay within the 10
                 // entries that AddRegions creates.

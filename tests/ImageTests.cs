@@ -203,9 +203,8 @@ public class ImageTests : SceneTest
         Assert.Equal(0.75f, block.GetFloat("_brightness"));
     }
 
-    // Job 6: a new zone has no material; once the atlas is marked changed (a hover over the
-    // image does that) the next size check gives the zone the shared material for its atlas
-    // name and blend type: one for both Blend images, another for the Clip one.
+    // Job 6: a new image's first refresh gives its zone the shared material for its atlas name
+    // and blend type: one for both Blend images, another for the Clip one.
     [Fact]
     public void SharedAtlasMaterialByBlendType()
     {
@@ -217,16 +216,9 @@ public class ImageTests : SceneTest
         for (int i = 0; i < 3; i++)
         {
             imgs[i].PosOffset = new Vector3(100 * i, 0, 0);
-            imgs[i].StateData[(int)kissState.Hover].isStateEnabled = true;
             Sized(imgs[i], 40, 30);
         }
         Play(15);
-        Assert.Null(a.sliceZones[0].mesh_rend.sharedMaterial);
-        foreach (kissImage i in imgs)
-            Send(EventType.MouseMove, new Vector2(i.transform.position.x + 20, i.transform.position.y + 15));
-        Send(EventType.MouseMove, new Vector2(600, 400));
-        foreach (kissImage i in imgs)
-            i.Refresh();
         Material ma = a.sliceZones[0].mesh_rend.sharedMaterial;
         Material mc = clip.sliceZones[0].mesh_rend.sharedMaterial;
         Assert.NotNull(ma);
