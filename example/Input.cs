@@ -112,7 +112,7 @@ static class Input
         x.sliceZones[0].mesh_rend.sharedMaterial = new Material((Material)Resources.Load("Materials/kissImageBlend", typeof(Material))) { mainTexture = new Texture2D(256, 256, TextureFormat.RGBA32, false) };
         hit();
         Console.WriteLine("hit filtering: pressed plain, pass-through, not interactable, hidden, clipped, transparent: " + string.Join(", ", got));
-        // Last: the drag source leaves the level below set to ignore presses until a pass-through image is entered.
+        // Last: a drag source that passes the ray on, dropped on the drop target below it.
         Send(new Event { type = EventType.MouseMove }, 130, 215);
         Send(new Event { type = EventType.MouseDown, button = 0 }, 130, 215);
         Send(new Event { type = EventType.MouseDrag, button = 0 }, 135, 216);

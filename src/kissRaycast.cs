@@ -694,10 +694,10 @@ public class kissRaycast : MonoBehaviour {
                 if (isOverSomething) {
                     hi.hiUnder.tran_PrevHit = hi.tran_PrevHit;
                     hi.hiUnder.img_PrevHit = hi.img_PrevHit;
-                    // A drag source makes the level below ignore mouse buttons, so only MouseUp
-                    // reaches it, and that MouseUp is what triggers the drop.
-                    hi.hiUnder.ignoreMouseButtons = hi.img_Hit.DragDropKind == kissImage.DragDropType.DragSource;
                 }
+                // A drag source makes the level below ignore mouse buttons, so only MouseUp
+                // reaches it, and that MouseUp is what triggers the drop.
+                hi.hiUnder.ignoreMouseButtons = hi.img_Hit.DragDropKind == kissImage.DragDropType.DragSource;
             } else {
                 isOverSomething = hi.tran_Hit != hi.tran_PrevHit;
             }

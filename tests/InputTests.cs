@@ -512,6 +512,30 @@ public class InputTests : SceneTest
         Assert.Equal(new[] { "X", "U+X", "U", "U", "U", "U" }, got);
     }
 
+    // The level below ignores buttons only while the image over it is a drag source: after the
+    // pointer left a pass-through drag source, a pass-through image it is already over (made so
+    // while hovered) hands the press on.
+    [Fact]
+    public void PassThroughPressAfterADragSourceReachesTheImageBelow()
+    {
+        NewScene();
+        kissImage src = NewButton(panel, "S", 300, 50, 40, 20);
+        kissImage u = NewButton(panel, "U", 100, 50, 80, 40);
+        kissImage x = NewButton(u, "X", 0, 0, 80, 40);
+        src.DragDropKind = kissImage.DragDropType.DragSource;
+        src.RaycastThroughAfterHandlingEvents = true;
+        Track(u);
+        Track(x);
+        Start();
+        Mouse(EventType.MouseMove, 310, 60);
+        Mouse(EventType.MouseMove, 120, 60);
+        x.RaycastThroughAfterHandlingEvents = true;
+        Frames(3);
+        log.Clear();
+        Mouse(EventType.MouseDown, 120, 60);
+        Assert.Equal(new[] { "U", "X" }, log.FindAll(l => l.Contains(" down")).ConvertAll(l => l.Substring(0, 1)));
+    }
+
     // Job 10: the hovered and pressed states' cursors are set, the default comes back on leave;
     // the "Mouse Over" window shows the position and the image under the pointer.
     [Fact]
