@@ -21,6 +21,16 @@ public class TextTests : SceneTest
         };
     }
 
+    // A 30 wide group that clips its children.
+    static kissGroup ClippingGroup(kissCamera cam)
+    {
+        kissGroup grp = NewGroup(cam);
+        grp.ResizeWidthTo = kissObject.ResizeTo.CustomSize;
+        grp.Width = 30;
+        grp.ClipChildren = true;
+        return grp;
+    }
+
     static Mesh MeshOf(kissText txt) { return txt.CharsMesh.mesh_filt.sharedMesh; }
 
     static void AssertV(float x, float y, Vector3 v) { Assert.Equal(x, v.x); Assert.Equal(y, v.y); }
@@ -196,10 +206,7 @@ public class TextTests : SceneTest
     public void ClipsGlyphsByAClippingParentAndHidesWithIt()
     {
         kissCamera cam = NewCamera();
-        kissGroup grp = NewGroup(cam);
-        grp.ResizeWidthTo = kissObject.ResizeTo.CustomSize;
-        grp.Width = 30;
-        grp.ClipChildren = true;
+        kissGroup grp = ClippingGroup(cam);
         kissText txt = NewText(grp, "Hello");
         Play();
         kissUtility.AddClipping(cam);
@@ -275,10 +282,7 @@ public class TextTests : SceneTest
     public void SingleQuadClipsThroughTheMeshMaterial()
     {
         kissCamera cam = NewCamera();
-        kissGroup grp = NewGroup(cam);
-        grp.ResizeWidthTo = kissObject.ResizeTo.CustomSize;
-        grp.Width = 30;
-        grp.ClipChildren = true;
+        kissGroup grp = ClippingGroup(cam);
         kissText txt = NewText(grp, "Hello");
         txt.PlaneType = kissText.QuadStructure.SingleQuad;
         Play();
