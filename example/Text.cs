@@ -31,6 +31,11 @@ static class Text
         chars.Width = 40;
         word.TextWrapping = kissText.WrapType.Word;
         chars.TextWrapping = kissText.WrapType.Character;
+        kissText auto = NewText(grp, "hello world foo"), tail = NewText(grp, "abcdefghij");
+        auto.TextWrapping = kissText.WrapType.Word;
+        tail.TextWrapping = kissText.WrapType.Character;
+        tail.ResizeWidthTo = kissObject.ResizeTo.CustomSize;
+        tail.Width = 40;
         kissText engine = NewText(grp, "A A");
         var fontMat = new Material(Resources.Load("Materials/kissText.ef.Blend", typeof(Material)) as Material);
         fontMat.mainTexture = new Texture2D(64, 64, TextureFormat.RGBA32, false) { name = "engine64" };
@@ -60,6 +65,9 @@ static class Text
         Console.WriteLine($"text resized: {sized.Width}x{sized.Height}, collider {sized.CharsMesh.box_cldr.size}");
         kissGlyph e = word.CharsMesh.Glyphs[6], f = chars.CharsMesh.Glyphs[5];
         Console.WriteLine($"text wrap: word {word.Width}x{word.Height} 'e' line {e.LineNumber} at {e.Pos.x},{e.Pos.y}; char {chars.Width}x{chars.Height} 'f' line {f.LineNumber} at {f.Pos.x},{f.Pos.y}");
+        int tw = 0, th = 0;
+        tail.Text_GetSize(ref tw, ref th);
+        Console.WriteLine($"text wrap at text width: word {auto.Width}x{auto.Height}; char at 40 laid out {tail.Width}x{tail.Height}, estimated {tw}x{th}");
         BFontChar bc = null;
         BFontKern bk = null;
         Console.WriteLine($"text bfont: 'A' #{quads.BitmapFont.GetCharacterInfo('A', ref bc)} x {bc.x} y {bc.y}, kern A-V #{quads.BitmapFont.GetKerningInfo('A', 'V', ref bk)} {bk.Amount}, 'é' #{quads.BitmapFont.GetCharacterInfo('\u00e9', ref bc)}");
@@ -68,6 +76,12 @@ static class Text
         engine.CharsMesh.mesh_rend.GetPropertyBlock(block);
         Material bf = quads.CharsMesh.mesh_rend.sharedMaterial, ef = engine.CharsMesh.mesh_rend.sharedMaterial;
         Console.WriteLine($"text materials: {bf.name}/{bf.mainTexture.name} shared {ReferenceEquals(bf, sized.CharsMesh.mesh_rend.sharedMaterial)}, {ef.name}/{ef.mainTexture.name} _MainTex_Invert {block.GetFloat("_MainTex_Invert")}");
+        string bfKey = "kissText.bf.Blend: " + bf.mainTexture.name;
+        int users = kissUtility.dTextMatsCount[bfKey];
+        auto.BitmapFont = UnityEngine.Object.Instantiate(auto.BitmapFont);
+        int usersSwapped = kissUtility.dTextMatsCount[bfKey];
+        UnityEngine.Object.Destroy(auto.gameObject);
+        Console.WriteLine($"text material users: {users}, after a font on the same page {usersSwapped}, after destroying that text {kissUtility.dTextMatsCount[bfKey]}");
         kissUtility.CurrentState_SetTo(img, kissState.Pressed);
         Console.WriteLine($"text state mirrored: {mirrored.CurrentState}, colour0 {mirrored.CharsMesh.mesh_filt.sharedMesh.colors[0]}");
         kissUtility.AddClipping(cam);

@@ -737,7 +737,7 @@ public class kissTextMesh : MonoBehaviour
                     }
                     else
                     {
-                        if (fd1.Word_Wrapping && fd1.wasLastCharASpace == true)
+                        if (fd1.doWidthSizeCheck == true && fd1.Word_Wrapping && fd1.wasLastCharASpace == true)
                         {
                             Vector2 nextWordSize = GetNextWordSize(fd1.idx, EstimateGlyphs);
                             if (fd1.posX + nextWordSize.x >= Parent.Width)
@@ -826,10 +826,11 @@ public class kissTextMesh : MonoBehaviour
 
                         if (fd1.posX + nextGlyphWidth >= Parent.Width)
                         {
+                            bool isLastChar = fd1.idx + 1 == EstimateGlyphs.Count;
                             bool isNextCharLine = fd1.idx + 1 < EstimateGlyphs.Count ? EstimateGlyphs[fd1.idx + 1].type == kissGlyphType.NewLine : false;
                             // Unlike Glyphs_Format, the estimate pass closes no line here, so
                             // EstimateLines holds only newline and word-wrap breaks.
-                            if (fd1.doWidthSizeCheck == true && fd1.Char_Wrapping == true && isNextCharLine == false)
+                            if (fd1.doWidthSizeCheck == true && fd1.Char_Wrapping == true && isLastChar == false && isNextCharLine == false)
                             {
                                 fd1.lineNumber++;
                                 fd1.charNumber = 0;
@@ -1165,7 +1166,7 @@ public class kissTextMesh : MonoBehaviour
 
 
 
-                        if (fd1.Word_Wrapping && fd1.wasLastCharASpace == true)
+                        if (fd1.doWidthSizeCheck == true && fd1.Word_Wrapping && fd1.wasLastCharASpace == true)
                         {
                             // A word-wrap check runs only at the first character after a space,
                             // measuring the whole upcoming word so the line breaks before the word

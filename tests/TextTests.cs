@@ -309,6 +309,49 @@ public class TextTests : SceneTest
     }
 
     [Fact]
+    public void WrapsOnlyAtASetWidthAndEstimatesAsItLaysOut()
+    {
+        kissGroup grp = NewGroup(NewCamera());
+        kissText word = NewText(grp, "hello world foo", "Word"), set = NewText(grp, "abcdefghij", "Set");
+        word.TextWrapping = kissText.WrapType.Word;
+        set.TextWrapping = kissText.WrapType.Character;
+        set.ResizeWidthTo = kissObject.ResizeTo.CustomSize;
+        set.Width = 40;
+        Play();
+
+        // A width sized to the text grows to fit: one line of 112, in the layout and the estimate.
+        Assert.Equal(112, word.Width);
+        Assert.Equal(16, word.Height);
+        int w = 0, h = 0;
+        word.Text_GetSize(ref w, ref h);
+        Assert.Equal(16, h);
+        // "abcde" / "fghij": the last glyph reaching the width starts no third line.
+        Assert.Equal(32, set.Height);
+        set.Text_GetSize(ref w, ref h);
+        Assert.Equal(40, w);
+        Assert.Equal(32, h);
+    }
+
+    [Fact]
+    public void CountsEachTextMaterialUserOnce()
+    {
+        kissGroup grp = NewGroup(NewCamera());
+        kissText p = NewText(grp, "p", "P"), q = NewText(grp, "q", "Q");
+        Play();
+        string key = "kissText.bf.Blend: " + p.BitmapFont.Pages[0].name;
+        Assert.Equal(2, kissUtility.dTextMatsCount[key]);
+
+        // Another font on the same page texture keeps the same material and its two users.
+        p.BitmapFont = UnityEngine.Object.Instantiate(p.BitmapFont);
+        Assert.Equal(2, kissUtility.dTextMatsCount[key]);
+        Material mat = q.CharsMesh.mesh_rend.sharedMaterial;
+        UnityEngine.Object.Destroy(p.gameObject);
+        UnityEngine.Object.Destroy(q.gameObject);
+        Assert.False(kissUtility.dTextMatsCount.ContainsKey(key));
+        Assert.True(mat == null);
+    }
+
+    [Fact]
     public void ResetAgainKeepsTenStateSlots()
     {
         kissText txt = NewText(NewGroup(NewCamera()), "Hi");

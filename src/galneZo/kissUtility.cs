@@ -2698,6 +2698,8 @@ namespace galneZo
             {
                 matDriven = dTextMats[keyNew];
                 dTextMatsCount[keyNew]++;
+                if (keyReadable == keyNew)
+                    RemoveExistingTextMaterial(keyReadable);
             }
 
             // test to make sure it's not an obsolete material name (Used <= v0.1.5)
@@ -2763,6 +2765,8 @@ namespace galneZo
             {
                 matDriven = dTextMats[keyNew];
                 dTextMatsCount[keyNew]++;
+                if (keyReadable == keyNew)
+                    RemoveExistingTextMaterial(keyReadable);
             }
 
             // test to make sure it's not an obsolete material name (Used <= v0.1.5)
@@ -2831,6 +2835,8 @@ namespace galneZo
             {
                 matDriven = dTextMats[keyNew];
                 dTextMatsCount[keyNew]++;
+                if (keyReadable == keyNew)
+                    RemoveExistingTextMaterial(keyReadable);
             }
 
             // test to make sure it's not an obsolete material name (Used <= v0.1.5)
@@ -2897,6 +2903,8 @@ namespace galneZo
             {
                 matDriven = dTextMats[keyNew];
                 dTextMatsCount[keyNew]++;
+                if (keyReadable == keyNew)
+                    RemoveExistingTextMaterial(keyReadable);
             }
 
             // test to make sure it's not an obsolete material name (Used <= v0.1.5)
