@@ -68,6 +68,41 @@ static class Layout
         kissObject.OnSiblingIndexChanged -= onSibling;
         kissObject.OnObjectCreated -= onCreated;
         kissObject.OnObjectDestroyed -= onDestroyed;
+
+        // A fresh scene: flowing wraps, a capped expander, a content box's later child, root sizes.
+        Engine.Reset();
+        cam = kissCamera.Create_kissCamera(false, null, "Camera").GetComponent<kissCamera>();
+        kissLayout wrapRows = Lay(cam, LayoutType.FlowingRows, 300, 100), wrapCols = Lay(cam, LayoutType.FlowingColumns, 100, 300);
+        kissLayout capped = Lay(cam, LayoutType.Rows, 100, 300), root = Lay(null, LayoutType.Rows, 0, 0);
+        for (int i = 0; i < 5; i++) { Sized(wrapRows, "r" + i, i == 2 ? 80 : 50, 40); Sized(wrapCols, "c" + i, 50, i == 2 ? 60 : 40); }
+        Sized(capped, "d0", 100, 40);
+        kissGroup d1 = Group(capped, "d1"), d2 = Group(capped, "d2"), fit = Group(cam, "Fit");
+        capped.VertiSpacing = 10;
+        d1.HeightMax = 50;
+        fit.ResizeWidthTo = fit.ResizeHeightTo = root.ResizeWidthTo = root.ResizeHeightTo = kissObject.ResizeTo.ContentSize;
+        kissGroup late = Sized(fit, "late", 70, 120);
+        late.Margin.left = late.Margin.right = late.Margin.top = late.Margin.bottom = 5;
+        Sized(root, "row", 120, 45);
+        kissGroup screen = New<kissGroup>(kissGroup.Create_kissGroup(false, null, "Screen"));
+        screen.WidthMax = 0;
+        Application.isEditor = false;
+        Application.isPlaying = true;
+        for (int i = 0; i < 5; i++) Engine.RunFrame();
+        late.Width = 90;
+        late.Refresh();
+        root.Refresh();
+        screen.Refresh();
+        Console.WriteLine($"layout wraps: third column x {At(wrapRows.Node.Children[4].obj).x}, third row y {At(wrapCols.Node.Children[4].obj).y}; capped rows d1 {d1.Height}, d2 {d2.Height} at {At(d2).y}; content box {fit.Width}x{fit.Height}; root layout {root.Width}x{root.Height}, root group with max 0 {screen.Width} wide");
+    }
+
+    static kissLayout Lay(Component parent, LayoutType type, int w, int h)
+    {
+        kissLayout lo = New<kissLayout>(kissLayout.Create_kissLayout(false, parent == null ? null : parent.transform, type.ToString()));
+        lo.LayoutChildren = type;
+        lo.ResizeWidthTo = lo.ResizeHeightTo = kissObject.ResizeTo.CustomSize;
+        lo.Width = w;
+        lo.Height = h;
+        return lo;
     }
 
     static Vector3 At(kissObject ko) { return ko.transform.localPosition; }

@@ -271,6 +271,7 @@ public class kissGroup: kissObject {
 				grp.Camera = parent_cam;
 		}
 #endif
+		kissUtility.AddResizedByContent(grp);
 		grp.Refresh ();
 		return go;
 	}
@@ -584,22 +585,22 @@ public class kissGroup: kissObject {
 				if(parent_grp.ResizeHeightTo != kissObject.ResizeTo.ExpandToFill)
 				{
 					if(parent_grp.ResizeHeightTo == kissObject.ResizeTo.CustomSize)
-						MaxHeight = Mathf.Max(MaxHeight, child_grp.Height + parent_grp.Margin.bottom + parent_grp.Margin.top);
+						MaxHeight = Mathf.Max(MaxHeight, child_grp.Height + child_grp.Margin.bottom + child_grp.Margin.top);
 					else if(parent_grp.ResizeHeightTo == kissObject.ResizeTo.ContentSize)
 					{
 						Group_Children_GetMaxSize(child_grp, ref MaxWidthChild, ref MaxHeightChild);
-						MaxHeight = Mathf.Max(MaxHeight, Mathf.Max(MaxHeightChild, child_grp.Height + parent_grp.Margin.bottom + parent_grp.Margin.top));
+						MaxHeight = Mathf.Max(MaxHeight, Mathf.Max(MaxHeightChild, child_grp.Height + child_grp.Margin.bottom + child_grp.Margin.top));
 					}
 				}
 				if(parent_grp.ResizeWidthTo != kissObject.ResizeTo.ExpandToFill)
 				{
 					if(parent_grp.ResizeWidthTo == kissObject.ResizeTo.CustomSize)
-						MaxWidth = Mathf.Max(MaxWidth, child_grp.Width + parent_grp.Margin.left + parent_grp.Margin.right);
+						MaxWidth = Mathf.Max(MaxWidth, child_grp.Width + child_grp.Margin.left + child_grp.Margin.right);
 					else if(parent_grp.ResizeWidthTo == kissObject.ResizeTo.ContentSize)
 					{
 						if(MaxWidthChild == 0 && MaxHeightChild == 0)
 							Group_Children_GetMaxSize(child_grp, ref MaxWidthChild, ref MaxHeightChild);
-						MaxWidth = Mathf.Max(MaxWidth, Mathf.Max(MaxWidthChild, child_grp.Width + parent_grp.Margin.left + parent_grp.Margin.right));
+						MaxWidth = Mathf.Max(MaxWidth, Mathf.Max(MaxWidthChild, child_grp.Width + child_grp.Margin.left + child_grp.Margin.right));
 					}
 				}
 			}
@@ -611,10 +612,10 @@ public class kissGroup: kissObject {
 				kissLayout.Layout_Children_GetMaxSize(child_layout, ref MaxWidthChild, ref MaxHeightChild);
 				if(MaxWidthChild < MaxWidth)
 					MaxWidthChild = MaxWidth;
-				MaxWidth = Mathf.Max(MaxWidthChild, child_layout.Width + parent_grp.Margin.left + parent_grp.Margin.right);
+				MaxWidth = Mathf.Max(MaxWidthChild, child_layout.Width + child_layout.Margin.left + child_layout.Margin.right);
 				if(MaxHeightChild < MaxHeight)
 					MaxHeightChild = MaxHeight;
-				MaxHeight = Mathf.Max(MaxHeightChild, child_layout.Height + parent_grp.Margin.bottom + parent_grp.Margin.top);
+				MaxHeight = Mathf.Max(MaxHeightChild, child_layout.Height + child_layout.Margin.bottom + child_layout.Margin.top);
 			}
 			else if(child_node.type == kissObjectType.Image)
 			{
@@ -842,6 +843,8 @@ public class kissGroup: kissObject {
 							child_grp.isClamped_Exp2Fill_Height = true;
 							child_grp.Clamped_Exp2Fill_Height = new_H;
 							parent_lo.Clamping_UsedHeight += new_H + child_grp.Margin.bottom + child_grp.Margin.top;
+							if(parent_lo.Child_Index < parent_lo.Node.Children.Count-1)
+								parent_lo.Clamping_UsedHeight += parent_lo.VertiSpacing;
 						}
 						else
 							child_grp.isClamped_Exp2Fill_Height = false;
@@ -885,6 +888,8 @@ public class kissGroup: kissObject {
 							child_grp.isClamped_Exp2Fill_Width = true;
 							child_grp.Clamped_Exp2Fill_Width = new_W;
 							parent_lo.Clamping_UsedWidth += new_W + child_grp.Margin.left + child_grp.Margin.right;
+							if(parent_lo.Child_Index < parent_lo.Node.Children.Count-1)
+								parent_lo.Clamping_UsedWidth += parent_lo.HoriSpacing;
 						}
 						else
 							child_grp.isClamped_Exp2Fill_Width = false;
@@ -1272,7 +1277,7 @@ public class kissGroup: kissObject {
 		{
 			new_H = child_grp.Height;
 		}
-		new_H = Mathf.Clamp(new_H, child_grp.HeightMin, child_grp.HeightMax);
+		Group_HeightClamp(child_grp, ref new_H);
 		
 		if(child_grp.ResizeWidthTo == kissObject.ResizeTo.ExpandToFill)
 		{
@@ -1282,7 +1287,7 @@ public class kissGroup: kissObject {
 		{
 			new_W = child_grp.Width;
 		}
-		new_W = Mathf.Clamp(new_W, child_grp.WidthMin, child_grp.WidthMax);
+		Group_WidthClamp(child_grp, ref new_W);
 		CheckIfSizeChanged(child_grp, new_W, new_H);
 	}
 

@@ -3965,6 +3965,10 @@ public class kissImage : kissObject
                                 child_img.isClamped_Exp2Fill_Height = true;
                                 child_img.Clamped_Exp2Fill_Height = new_height;
                                 parent_lo.Clamping_UsedHeight += new_height + child_img.Margin.bottom + child_img.Margin.top;
+                                if (parent_lo.Child_Index < parent_lo.Node.Children.Count - 1)
+                                {
+                                    parent_lo.Clamping_UsedHeight += parent_lo.VertiSpacing;
+                                }
                             }
                             else
                             {
@@ -4028,6 +4032,10 @@ public class kissImage : kissObject
 
                                 int free_margin = (child_img.Margin.left + child_img.Margin.right);
                                 parent_lo.Clamping_UsedWidth += new_width + free_margin;
+                                if (parent_lo.Child_Index < parent_lo.Node.Children.Count - 1)
+                                {
+                                    parent_lo.Clamping_UsedWidth += parent_lo.HoriSpacing;
+                                }
                             }
                             else
                             {

@@ -510,6 +510,7 @@ public class kissLayout : kissObject {
 		Component parent_comp = null;
 		kissUtility.GetObjectType(parent_tran, ref parent_type, ref parent_comp);
 
+		kissUtility.AddResizedByContent(created_obj_lo);
 		created_obj_lo.Refresh();
 
 		return created_obj;
@@ -1131,6 +1132,9 @@ public class kissLayout : kissObject {
 					child_lo.Clamped_Exp2Fill_Height = newHeight;
 
 					parent_lo.Clamping_UsedHeight += newHeight + child_lo.Margin.bottom + child_lo.Margin.top;
+					if (parent_lo.Child_Index < parent_lo.Node.Children.Count - 1) {
+						parent_lo.Clamping_UsedHeight += parent_lo.VertiSpacing;
+					}
 				}
 				else {
 					child_lo.isClamped_Exp2Fill_Height = false;
@@ -1165,6 +1169,9 @@ public class kissLayout : kissObject {
 					child_lo.Clamped_Exp2Fill_Width = newWidth;
 
 					parent_lo.Clamping_UsedWidth += newWidth + (child_lo.Margin.left + child_lo.Margin.right);
+					if (parent_lo.Child_Index < parent_lo.Node.Children.Count - 1) {
+						parent_lo.Clamping_UsedWidth += parent_lo.HoriSpacing;
+					}
 				}
 				else {
 					child_lo.isClamped_Exp2Fill_Width = false;
@@ -1454,6 +1461,9 @@ public class kissLayout : kissObject {
 		int newWidth = 0;
 		int newHeight = 0;
 
+		int newMaxWidth = 0;
+		int newMaxHeight = 0;
+
 		if (child_lo.ResizeHeightTo == ResizeTo.ExpandToFill) {
 			// Expand-to-fill takes the full screen height, with no margin taken off. Percentage
 			// does take the margins off.
@@ -1462,6 +1472,13 @@ public class kissLayout : kissObject {
 		else if (child_lo.ResizeHeightTo == ResizeTo.CustomSize) {
 
 			newHeight = child_lo.Height;
+		}
+		else if (child_lo.ResizeHeightTo == ResizeTo.ContentSize) {
+			Layout_Children_GetMaxSize(child_lo, ref newMaxWidth, ref newMaxHeight);
+			newHeight = newMaxHeight + child_lo.Padding.bottom + child_lo.Padding.top;
+			if (child_lo.LayoutChildren == galneZo.LayoutType.Rows) {
+				newHeight += GetExtraSpacingForChildren(child_lo);
+			}
 		}
 		else if (child_lo.ResizeHeightTo == ResizeTo.Percentage) {
 			int camHeight = kissCamera.ScreenHeight - child_lo.Margin.bottom - child_lo.Margin.top;
@@ -1476,6 +1493,15 @@ public class kissLayout : kissObject {
 		}
 		else if (child_lo.ResizeWidthTo == ResizeTo.CustomSize) {
 			newWidth = child_lo.Width;
+		}
+		else if (child_lo.ResizeWidthTo == ResizeTo.ContentSize) {
+			if (newMaxWidth == 0 && newMaxHeight == 0) {
+				Layout_Children_GetMaxSize(child_lo, ref newMaxWidth, ref newMaxHeight);
+			}
+			newWidth = newMaxWidth + child_lo.Padding.left + child_lo.Padding.right;
+			if (child_lo.LayoutChildren == galneZo.LayoutType.Columns) {
+				newWidth += GetExtraSpacingForChildren(child_lo);
+			}
 		}
 		else if (child_lo.ResizeWidthTo == ResizeTo.Percentage) {
 			int camWidth = kissCamera.ScreenWidth - child_lo.Margin.left - child_lo.Margin.right;

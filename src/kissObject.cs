@@ -2471,12 +2471,12 @@ using galneZo;
 
                         if (parent_lo.HoriOrigin == OriginHori.Left) {
                             // Shifts to the next column by the previous column's widest extent,
-                            // then resets the tracker for the new column.
+                            // then starts the new column's tracker with this child.
                             _PosBefore.x += parent_lo.format.MaxWidth;
                         } else if (parent_lo.HoriOrigin == OriginHori.Right) {
                             _PosBefore.x -= parent_lo.format.MaxWidth;
                         }
-                        parent_lo.format.MaxWidth = 0;
+                        parent_lo.format.MaxWidth = child_ko.Margin.left + child_ko.Width + child_ko.Margin.right + parent_lo.HoriSpacing;
                     }
 
                     if (parent_lo.Child_Index < parent_lo.Node.Children.Count-1) {
@@ -2518,7 +2518,7 @@ using galneZo;
                         } else if (parent_lo.HoriOrigin == OriginHori.Right) {
                             _PosBefore.x -= parent_lo.format.MaxWidth;
                         }
-                        parent_lo.format.MaxWidth = 0;
+                        parent_lo.format.MaxWidth = child_ko.Margin.left + child_ko.Width + child_ko.Margin.right + parent_lo.HoriSpacing;
                     }
 
                     if (parent_lo.Child_Index < parent_lo.Node.Children.Count-1) {
@@ -2621,7 +2621,7 @@ using galneZo;
                         } else if (parent_lo.VertiOrigin == OriginVerti.Top) {
                             _PosBefore.y -= parent_lo.format.MaxHeight;
                         }
-                        parent_lo.format.MaxHeight = 0;
+                        parent_lo.format.MaxHeight = child_ko.Margin.bottom + child_ko.Height + child_ko.Margin.top + parent_lo.VertiSpacing;
                     }
 
                     if (parent_lo.Child_Index < parent_lo.Node.Children.Count-1) {
@@ -2667,7 +2667,7 @@ using galneZo;
                         } else if (parent_lo.VertiOrigin == OriginVerti.Top) {
                             _PosBefore.y -= parent_lo.format.MaxHeight;
                         }
-                        parent_lo.format.MaxHeight = 0;
+                        parent_lo.format.MaxHeight = child_ko.Margin.bottom + child_ko.Height + child_ko.Margin.top + parent_lo.VertiSpacing;
                     }
 
                     if (parent_lo.Child_Index < parent_lo.Node.Children.Count-1) {

@@ -1942,6 +1942,7 @@ public class kissText : kissObject
 				txt.isClamped_Exp2Fill_Height=true;
 				txt.Clamped_Exp2Fill_Height=Height;
 				parent_lo.Clamping_UsedHeight+=(ChildHeightSpace);
+				if(parent_lo.Child_Index<(parent_lo.Node.Children.Count-1)) parent_lo.Clamping_UsedHeight+=parent_lo.VertiSpacing;
 			}
 			else
 			{
@@ -2060,6 +2061,7 @@ public class kissText : kissObject
 				txt.isClamped_Exp2Fill_Width=true;
 				txt.Clamped_Exp2Fill_Width=Width;
 				parent_lo.Clamping_UsedWidth+=(ChildWidthSpace);
+				if(parent_lo.Child_Index<(parent_lo.Node.Children.Count-1)) parent_lo.Clamping_UsedWidth+=parent_lo.HoriSpacing;
 			}
 			else
 			{

@@ -139,6 +139,50 @@ public class LayoutTests : SceneTest
         Assert.Equal(new Vector2(56, 20), (Vector2)At(f[3]));
     }
 
+    static kissLayout Padded(Component parent, LayoutType type)
+    {
+        kissLayout lo = NewLayout(parent);
+        lo.LayoutChildren = type;
+        lo.ResizeWidthTo = lo.ResizeHeightTo = kissObject.ResizeTo.CustomSize;
+        lo.Width = 500; lo.Height = 300;
+        lo.Padding.left = 10; lo.Padding.right = 20; lo.Padding.bottom = 15; lo.Padding.top = 25;
+        lo.HoriSpacing = 8; lo.VertiSpacing = 6;
+        return lo;
+    }
+
+    [Fact]
+    public void FlowingLayoutsCountTheChildThatStartsEachColumnOrRow()
+    {
+        kissCamera cam = NewCamera();
+        kissLayout rows = Padded(cam, LayoutType.FlowingRows), cols = Padded(cam, LayoutType.FlowingColumns);
+        var r = new List<kissGroup>();
+        var c = new List<kissGroup>();
+        for (int i = 0; i < 5; i++) {
+            r.Add(Sized(rows, "r" + i, i == 2 ? 150 : 100, 90));
+            c.Add(Sized(cols, "c" + i, 150, i == 2 ? 60 : 40));
+            r[i].Margin.left = c[i].Margin.left = 4;
+        }
+        Play();
+        // Two a column; column two is as wide as its 150 child: 10 + 112 + 162 + 4.
+        Assert.Equal(new[] { 14f, 14f, 126f, 126f, 288f }, r.ConvertAll(g => At(g).x));
+        // Two a row; row two is as high as its 60 child: 300 - 25 - 46 - 66 - 40.
+        Assert.Equal(new[] { 235f, 235f, 169f, 189f, 123f }, c.ConvertAll(g => At(g).y));
+    }
+
+    [Fact]
+    public void ExpandToFillSharesStayWhenAChildIsCapped()
+    {
+        kissCamera cam = NewCamera();
+        kissLayout lo = Padded(cam, LayoutType.Rows);
+        Sized(lo, "d0", 100, 40);
+        var d = new List<kissGroup> { NewGroup(lo, "d1"), NewGroup(lo, "d2"), NewGroup(lo, "d3") };
+        d[0].HeightMax = 50;
+        Play();
+        lo.Refresh();
+        // 260 - 40 - 6, less the capped 50 and its spacing 6: 76 + 6 + 76 down to the bottom padding.
+        Assert.Equal(new[] { "50@179", "76@97", "76@15" }, d.ConvertAll(g => g.Height + "@" + At(g).y));
+    }
+
     [Fact]
     public void ContentSizeGroupFitsAndFollowsItsChildren()
     {
@@ -157,6 +201,21 @@ public class LayoutTests : SceneTest
     }
 
     [Fact]
+    public void ContentSizeCountsChildMarginsAndFollowsALaterChild()
+    {
+        kissCamera cam = NewCamera();
+        kissGroup box = NewGroup(cam, "box");
+        box.ResizeWidthTo = box.ResizeHeightTo = kissObject.ResizeTo.ContentSize;
+        kissGroup late = Sized(box, "late", 70, 120);
+        late.Margin.left = late.Margin.right = late.Margin.top = late.Margin.bottom = 5;
+        Play();
+        Assert.Equal(new[] { 80, 130 }, new[] { box.Width, box.Height });
+        late.Width = 90;
+        late.Refresh();
+        Assert.Equal(new[] { 100, 130 }, new[] { box.Width, box.Height });
+    }
+
+    [Fact]
     public void ContentSizeMeasuresNestedLayoutsAndRootGroups()
     {
         Screen.width = 640; Screen.height = 480;
@@ -172,18 +231,24 @@ public class LayoutTests : SceneTest
         kissGroup pct = kissGroup.Create_kissGroup(false, null, "pct").GetComponent<kissGroup>();
         pct.ResizeWidthTo = kissObject.ResizeTo.Percentage; pct.WidthPercent = 50;
         pct.ResizeHeightTo = kissObject.ResizeTo.Percentage; pct.HeightPercent = 25;
+        pct.WidthMax = 0;
         kissGroup fit = kissGroup.Create_kissGroup(false, null, "fit").GetComponent<kissGroup>();
         Sized(fit, "child", 70, 30);
         fit.ResizeWidthTo = kissObject.ResizeTo.ContentSize;
         fit.ResizeHeightTo = kissObject.ResizeTo.ContentSize;
+        kissLayout rows = kissLayout.Create_kissLayout(false, null, "rows").GetComponent<kissLayout>();
+        Sized(rows, "row", 120, 45);
+        rows.ResizeWidthTo = rows.ResizeHeightTo = kissObject.ResizeTo.ContentSize;
         Play();
         pct.Refresh();
         fit.Refresh();
+        rows.Refresh();
         // Rows 40 + 30 stacked, the layout's own width 50; the last small child does not win.
         Assert.Equal(new[] { 50, 70 }, new[] { outer.Width, outer.Height });
-        // Root groups: a share of the screen, and the size of their content.
+        // Root groups and layouts: a share of the screen (a max of 0 is no limit), and the size of their content.
         Assert.Equal(new[] { 320, 120 }, new[] { pct.Width, pct.Height });
         Assert.Equal(new[] { 70, 30 }, new[] { fit.Width, fit.Height });
+        Assert.Equal(new[] { 120, 45 }, new[] { rows.Width, rows.Height });
     }
 
     [Fact]
