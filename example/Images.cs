@@ -58,6 +58,15 @@ static class Images
         child.ResizeWidthTo = child.ResizeHeightTo = kissObject.ResizeTo.CustomSize;
         child.Width = 60;
         child.Height = 50;
+        // Left edge and middle tiled; the middle rect 7 x 2 of a 32 x 22 atlas gives no vertical source.
+        kissImage tiled = New(box_go, "Tiled");
+        tiled.Atlas = new Texture2D(32, 22, TextureFormat.RGBA32, false);
+        tiled.StateData[0].rc_Middle = new Rect(50, 50, 7, 2);
+        tiled.StateData[0].ts_Left = tiled.StateData[0].ts_Middle = kissImageData.FillMethod.Tile;
+        tiled.ResizeWidthTo = tiled.ResizeHeightTo = kissObject.ResizeTo.CustomSize;
+        tiled.Width = 40;
+        tiled.Height = 30;
+        tiled.PosOffset = new Vector3(0, 300, 0);
 
         Application.isEditor = false;
         Application.isPlaying = true;
@@ -75,6 +84,8 @@ static class Images
         Console.WriteLine($"image renderer enabled: after Hide {hidden}, after Show {z.mesh_rend.enabled}");
         Console.WriteLine($"image sizing: Percentage 50/25 {pct.Width}x{pct.Height} zone {pct.sliceZones[0].Width}x{pct.sliceZones[0].Height}, ContentSize {content.Width}x{content.Height} zone {content.sliceZones[0].Width}x{content.sliceZones[0].Height}");
         Console.WriteLine($"image pivot: centre/top + (5,0) = {pct.Pivot}, zone local position {pct.sliceZones[0].transform.localPosition}");
+        MeshData td = tiled.sliceZones[0].meshData;
+        Console.WriteLine($"image tiled left/middle, no vertical source: one stretched span, quadsLeft {td.quadsLeft}, quadsCenterRows {td.quadsCenterRows} ({td.quadsMiddleCols} middle columns)");
         Material mat = pct.sliceZones[0].mesh_rend.sharedMaterial;
         Console.WriteLine($"image material: Pct and Child share one {mat == child.sliceZones[0].mesh_rend.sharedMaterial}, = ImageBlend circle1 {mat == kissUtility.ImageBlend_GetMaterial("circle1", null)}, texture {mat.mainTexture.name}; ImageClip circle1 another {kissUtility.ImageClip_GetMaterial("circle1", null) != mat}");
     }

@@ -33,6 +33,8 @@ static class Input
         panel_go.AddComponent<kissFocusGroup>();
         kissRaycast ray = cam_go.GetComponent<kissRaycast>();
         ray.OverNothing_OnMouseDown += (btn, mod, pos) => log.Add("nothing down at " + pos);
+        int moved = 0;
+        ray.OverNothing_OnMouseMoved += pos => moved++;
 
         Application.isEditor = false;
         Application.isPlaying = true;
@@ -46,6 +48,9 @@ static class Input
         Send(new Event { type = EventType.KeyUp, keyCode = KeyCode.A }, 120, 60);
         Send(new Event { type = EventType.KeyDown, keyCode = KeyCode.Tab }, 120, 60);
         Send(new Event { type = EventType.KeyUp, keyCode = KeyCode.Tab }, 120, 60);
+        Send(new Event { type = EventType.MouseMove }, 600, 450);
+        Frames(10);
+        Console.WriteLine("input: one move over nothing, then 10 frames: OverNothing_OnMouseMoved " + moved + " time(s)");
         Send(new Event { type = EventType.MouseDown, button = 0 }, 500, 500);
         Console.WriteLine("input: " + string.Join(", ", log));
         Console.WriteLine("input: focused " + (ray.hitInfo.tran_Focused == null ? "none" : ray.hitInfo.tran_Focused.name) + ", info window " + string.Join(" / ", GUI.labels));
@@ -112,6 +117,11 @@ static class Input
         x.sliceZones[0].mesh_rend.sharedMaterial = new Material((Material)Resources.Load("Materials/kissImageBlend", typeof(Material))) { mainTexture = new Texture2D(256, 256, TextureFormat.RGBA32, false) };
         hit();
         Console.WriteLine("hit filtering: pressed plain, pass-through, not interactable, hidden, clipped, transparent: " + string.Join(", ", got));
+        // The last press and release (X transparent) played back at once: one entry per pass.
+        log.Clear();
+        foreach (kissInputInfo e in recorded.GetRange(recorded.Count - 2, 2)) ray.inputs.Add(e);
+        Frames(45);
+        Console.WriteLine("replay through a passed image: " + string.Join(", ", log));
         // Last: a drag source that passes the ray on, dropped on the drop target below it.
         Send(new Event { type = EventType.MouseMove }, 130, 215);
         Send(new Event { type = EventType.MouseDown, button = 0 }, 130, 215);

@@ -237,7 +237,7 @@ public class kissRaycast : MonoBehaviour {
             }
         } else {
             //  If Touch Type, then do an initial Update so Events are up to date for FixedUpdate
-            Update(hitInfo);
+            Update(null);
         }
 
         if(GameViewWidth == 0 && GameViewHeight == 0) {
@@ -528,8 +528,9 @@ public class kissRaycast : MonoBehaviour {
         int queueCount = inputs.que.Count;
         bool hasInput = false;
         // Queued replay input comes first; while playback runs with an empty queue nothing is
-        // handled; otherwise live input is taken only if the cache is dirty.
-        if (queueCount > 0) {
+        // handled; otherwise live input is taken only if the cache is dirty. Only the outermost
+        // call of a pass (hi null) takes input; the calls it makes for lower levels take none.
+        if (queueCount > 0 && hi == null) {
             //  REPLAY playing
             kissInputInfo kip = inputs.que.Dequeue();
             inputs.current.Copy(kip);
@@ -542,7 +543,7 @@ public class kissRaycast : MonoBehaviour {
                 inputs.current = new kissInputInfo();
             }
             hasInput = true;
-        } else if (inputs.InPlayback) {
+        } else if (inputs.InPlayback || hi != null) {
             //  NO INPUT
             hasInput = false;
         } else {
@@ -1996,6 +1997,8 @@ public class kissRaycast : MonoBehaviour {
         }
         hi.MousePosLast.x = hi.MousePos.x;
         hi.MousePosLast.y = hi.MousePos.y;
+        hi.EventType = EventType.Ignore;
+        inputs.current.MouseType = EventType.Ignore;
     }
     void MouseOverNothing_doScrollWheel(HitInfo hi) {
         if (OverNothing_OnMouseWheel != null) {

@@ -148,6 +148,28 @@ public class ImageTests : SceneTest
         }
     }
 
+    // Tiling the left edge and the middle of a 32 x 22 atlas whose middle rect is 7 x 2 (no
+    // vertical source once its 1-pixel border is off): as in the horizontal case, one stretched
+    // span up to the top-left corner (v 11/22), with Unique and Shared verts; 4 middle columns.
+    [Fact]
+    public void TiledWithNoVerticalSourceStretches()
+    {
+        NewScene();
+        foreach (kissImage.MeshVertType vt in new[] { kissImage.MeshVertType.Unique, kissImage.MeshVertType.Shared })
+        {
+            kissImage img = NewImage(grp, vt.ToString());
+            img.VertType = vt;
+            img.Atlas = new Texture2D(32, 22, TextureFormat.RGBA32, false);
+            kissImageData d = img.StateData[0];
+            d.rc_Middle = new Rect(50, 50, 7, 2);
+            d.ts_Left = d.ts_Middle = kissImageData.FillMethod.Tile;
+            Sized(img, 40, 30);
+            MeshData md = img.sliceZones[0].meshData;
+            Assert.Equal(new[] { 1, 1, 4 }, new[] { md.quadsLeft, md.quadsCenterRows, md.quadsMiddleCols });
+            NearV(0, 11 / 22f, ZoneMesh(img).uv[14]);
+        }
+    }
+
     // Job 4: uv = (rect - padding) / 24, y flipped (24 - y). Unique: corners whole, middle inset
     // by 1; Shared: middle inset by 1 + AntiAlias_UVOffset (0.5 here).
     [Fact]

@@ -191,6 +191,22 @@ public class InputTests : SceneTest
         Assert.Equal(kissState.Normal, a.CurrentState);
     }
 
+    // Each move over empty space raises OverNothing_OnMouseMoved once, not on every later pass:
+    // the move is consumed there as the release and the wheel are.
+    [Fact]
+    public void OneMovedPerMoveOverNothing()
+    {
+        NewScene();
+        int moved = 0;
+        ray.OverNothing_OnMouseMoved += p => moved++;
+        Start();
+        Mouse(EventType.MouseMove, 600, 500);
+        Frames(10);
+        Mouse(EventType.MouseMove, 610, 505);
+        Frames(10);
+        Assert.Equal(2, moved);
+    }
+
     // Job 3: a wheel over an image before any click: OnMouseWheel gets the delta once, and the
     // raycaster reports it rounded.
     [Fact]
@@ -427,16 +443,17 @@ public class InputTests : SceneTest
         Assert.Equal(6, recorded.Count);
     }
 
-    // Played-back input over an image that the ray passes (not interactable): one entry is
-    // played per frame, so the press and release both reach the image below.
+    // Played-back input over an image that passes the ray on, then over one made not
+    // interactable once shown: only the outermost call of a pass takes an entry (not the
+    // re-cast nor the lower level), so one entry is played per pass, as live input is taken.
     [Fact]
     public void ReplayThroughAPassedImage()
     {
         NewScene();
         kissImage u = NewButton(panel, "U", 100, 50, 80, 40);
         kissImage x = NewButton(u, "X", 0, 0, 80, 40);
-        x.IsInteractable = false;
-        Track(u);
+        x.RaycastThroughAfterHandlingEvents = true;
+        foreach (kissImage i in new[] { u, x }) { string n = i.name; i.OnMouseDown += e => Add(n + " down"); i.OnMouseUp += e => Add(n + " up"); }
         Start();
         var entries = new List<kissInputInfo>();
         foreach (EventType t in new[] { EventType.MouseMove, EventType.MouseDown, EventType.MouseUp }) {
@@ -446,7 +463,13 @@ public class InputTests : SceneTest
         }
         foreach (var e in entries) ray.inputs.Add(e);
         Frames(6);
-        Assert.Equal("U enter, U down Left (20.00, 10.00), U up (20.00, 10.00) over True", Log());
+        Assert.Equal("X down, X up", Log());
+        x.RaycastThroughAfterHandlingEvents = false;
+        x.IsInteractable = false;
+        Wait(0.7f);
+        foreach (var e in entries) ray.inputs.Add(e);
+        Frames(6);
+        Assert.Equal("U down, U up", Log());
     }
 
     // Job 8: a drag source (passing the ray on) over a drop target: the release drops it there.

@@ -537,10 +537,12 @@ using galneZo;
 			if (row % 2 == 1) {
 				if (imgData.ts_Left == kissImageData.FillMethod.Tile) {
 					if (row == meshData.rowsPerCol - 1) {
-						// The modulo needs a nonzero SourceMiddleHeight, since no guard is applied
-						// here. For example, a source of 8 and an actual height of 20 gives 8 - 20
-						// % 8 = 4 pixels trimmed.
-						var fhLast = (meshData.SourceMiddleHeight - meshData.ActualMiddleHeight % meshData.SourceMiddleHeight);
+						// The guard keeps the modulo from dividing by zero; a zero source height leaves
+						// fhLast at 0, so the full span is used. For example, a source of 8 and an
+						// actual height of 20 gives 8 - 20 % 8 = 4 pixels trimmed.
+						var fhLast = 0;
+						if (meshData.SourceMiddleHeight > 0)
+							fhLast = (meshData.SourceMiddleHeight - meshData.ActualMiddleHeight % meshData.SourceMiddleHeight);
 						if (meshData.SourceMiddleHeight == fhLast)
 							fhLast = 0;
 						// The extra overlap is trimmed only when there is no top-left corner above
@@ -566,7 +568,9 @@ using galneZo;
 			if (row % 2 == 1) {
 				if (imgData.ts_Left == kissImageData.FillMethod.Tile) {
 					if (row == meshData.rowsPerCol - 1) {
-						var fhLast = (meshData.SourceMiddleHeight - meshData.ActualMiddleHeight % meshData.SourceMiddleHeight);
+						var fhLast = 0;
+						if (meshData.SourceMiddleHeight > 0)
+							fhLast = (meshData.SourceMiddleHeight - meshData.ActualMiddleHeight % meshData.SourceMiddleHeight);
 						if (meshData.SourceMiddleHeight == fhLast)
 							fhLast = 0;
 						meshData.uvY = meshData.uvY2 - meshData.onePixH * fhLast;
@@ -638,7 +642,9 @@ using galneZo;
 			if (row % 2 == 1) {
 				if (imgData.ts_Middle == kissImageData.FillMethod.Tile) {
 					if (row == meshData.rowsPerCol - 1) {
-						var fhLast = (meshData.SourceMiddleHeight - meshData.ActualMiddleHeight % meshData.SourceMiddleHeight);
+						var fhLast = 0;
+						if (meshData.SourceMiddleHeight > 0)
+							fhLast = (meshData.SourceMiddleHeight - meshData.ActualMiddleHeight % meshData.SourceMiddleHeight);
 						if (meshData.SourceMiddleHeight == fhLast)
 							fhLast = 0;
 						// The vertical overlap trim depends on whether a top edge region exists
@@ -681,7 +687,9 @@ using galneZo;
 			if (row % 2 == 1) {
 				if (imgData.ts_Middle == kissImageData.FillMethod.Tile) {
 					if (row == meshData.rowsPerCol - 1) {
-						var fhLast = (meshData.SourceMiddleHeight - meshData.ActualMiddleHeight % meshData.SourceMiddleHeight);
+						var fhLast = 0;
+						if (meshData.SourceMiddleHeight > 0)
+							fhLast = (meshData.SourceMiddleHeight - meshData.ActualMiddleHeight % meshData.SourceMiddleHeight);
 						if (meshData.SourceMiddleHeight == fhLast)
 							fhLast = 0;
 						meshData.uvY = meshData.uvY2 - meshData.onePixH * fhLast;
