@@ -21,6 +21,7 @@ static class Images
         kissImage img = New(grp_go, "Image");
         kissImageZone z = img.sliceZones[0];
         Console.WriteLine($"image new: {img.StateData.Count} states ({img.StateData.FindAll(s => s.isStateEnabled).Count} enabled), state 0 top-left {img.StateData[0].rc_TopLeft}, min {img.WidthMin}x{img.HeightMin}, atlas {img.Atlas.name}, zone '{z.name}' {z.Width} wide, {z.mesh_filt.sharedMesh.vertices.Length} vertices");
+        Console.WriteLine($"image joined at creation: Panel node holds [{string.Join(", ", grp.Node.Children.ConvertAll(n => n.obj.name))}], image {img.Width}x{img.Height} (ExpandToFill in 30x20, min 22)");
         kissImage sq = New(grp_go, "Single");
         sq.PlaneType = kissImage.QuadStructure.SingleQuad;
         sq.gameObject.AddComponent<MeshRenderer>();
@@ -43,7 +44,6 @@ static class Images
         kissImageData hover = img.StateData[(int)kissState.Hover];
         hover.isStateEnabled = true;
         hover.stateReUse = kissUtility.StateInfoReUsage.UseCustomInfo;
-        img.Refresh();
         kissUtility.Children_SetClippedBy(grp, grp, true);
         GameObject box_go = kissGroup.Create_kissGroup(false, cam_go.transform, "Box");
         kissImage pct = New(box_go, "Pct"), content = New(box_go, "Content"), child = New(content.gameObject, "Child");

@@ -22,7 +22,6 @@ static class Input
             b.Width = 80; b.Height = 40;
             b.PosOffset = new Vector3(100 + 200 * i, 50, 0);
             b.StateData[(int)kissState.Hover].isStateEnabled = b.StateData[(int)kissState.Pressed].isStateEnabled = b.StateData[(int)kissState.Focused].isStateEnabled = true;
-            b.Refresh();
             string n = b.name;
             b.OnMouseDown += e => log.Add(n + " down at " + e.MousePos);
             b.OnMouseUp += e => log.Add(n + " up");
@@ -138,7 +137,6 @@ static class Input
         b.ResizeWidthTo = b.ResizeHeightTo = kissObject.ResizeTo.CustomSize;
         b.Width = w; b.Height = h; b.PosOffset = new Vector3(x, y, 0);
         foreach (kissState st in states) b.StateData[(int)st].isStateEnabled = true;
-        b.Refresh();
         return b;
     }
 

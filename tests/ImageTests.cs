@@ -28,7 +28,6 @@ public class ImageTests : SceneTest
         img.ResizeHeightTo = kissObject.ResizeTo.CustomSize;
         img.Width = w;
         img.Height = h;
-        img.Refresh();
         return img;
     }
 
@@ -39,7 +38,8 @@ public class ImageTests : SceneTest
     static void NearV(float x, float y, Vector2 v) { Near(x, v.x); Near(y, v.y); }
 
     // Job 1: Reset gives ten states with state 0's default rects at padding 40, the corner
-    // minimum size, the default atlas and the zone child with its 36-vertex mesh and collider.
+    // minimum size, the default atlas and the zone child with its 36-vertex mesh and collider
+    // (laid out at once in the group, still 0 x 0 before play: the 22 minimum).
     [Fact]
     public void NewImageGetsDefaultRegionsAndZoneMesh()
     {
@@ -60,7 +60,7 @@ public class ImageTests : SceneTest
         kissImageZone z = img.sliceZones[0];
         Assert.Equal("Image Mesh Verts", z.name);
         Assert.Equal(img.transform, z.transform.parent);
-        Assert.Equal(24, z.Width);
+        Assert.Equal(22, z.Width);
         Assert.Equal(36, ZoneMesh(img).vertices.Length);
         Assert.Equal(54, ZoneMesh(img).triangles.Length);
         Assert.NotNull(z.GetComponent<BoxCollider>());
@@ -86,7 +86,6 @@ public class ImageTests : SceneTest
         content.ResizeWidthTo = kissObject.ResizeTo.ContentSize;
         content.ResizeHeightTo = kissObject.ResizeTo.ContentSize;
         Sized(NewImage(content, "Child"), 60, 50);
-        content.Refresh();
         Play();
         var sizes = new[] { custom, fill, pct, tex, content };
         Assert.Equal(new[] { "22x100", "500x480", "320x120", "24x24", "60x50" },
@@ -226,14 +225,17 @@ public class ImageTests : SceneTest
     }
 
     // Job 6: a new image's first refresh gives its zone the shared material for its atlas name
-    // and blend type: one for both Blend images, another for the Clip one.
+    // and blend type: one for both Blend images, another for the one a style sets to Clip.
     [Fact]
     public void SharedAtlasMaterialByBlendType()
     {
         kissImage a = NewScene();
         kissImage b = NewImage(grp, "B");
         kissImage clip = NewImage(grp, "Clip");
-        clip.BlendType = kissImage.AlphaBlendType.AlphaClip;
+        kissStyleImage style = ScriptableObject.CreateInstance<kissStyleImage>();
+        kissStyle.TransferImageDataToStyleData(clip, style);
+        style.BlendType = kissImage.AlphaBlendType.AlphaClip;
+        clip.Style = style;
         kissImage[] imgs = { a, b, clip };
         for (int i = 0; i < 3; i++)
         {

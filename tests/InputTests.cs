@@ -47,7 +47,6 @@ public class InputTests : SceneTest
         img.Height = h;
         img.PosOffset = new Vector3(x, y, 0);
         foreach (kissState s in states) img.StateData[(int)s].isStateEnabled = true;
-        img.Refresh();
         return img;
     }
 
