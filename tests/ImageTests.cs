@@ -162,7 +162,7 @@ public class ImageTests : SceneTest
             kissImageData d = img.StateData[0];
             d.rc_Middle = new Rect(50, 50, 7, 2);
             d.ts_Left = d.ts_Middle = kissImageData.FillMethod.Tile;
-            Sized(img, 40, 30);
+            Sized(img, 40, 30).Refresh();
             MeshData md = img.sliceZones[0].meshData;
             Assert.Equal(new[] { 1, 1, 4 }, new[] { md.quadsLeft, md.quadsCenterRows, md.quadsMiddleCols });
             NearV(0, 11 / 22f, ZoneMesh(img).uv[14]);
