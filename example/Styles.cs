@@ -12,6 +12,9 @@ static class Styles
         GameObject cam_go = kissCamera.Create_kissCamera(false, null, "UI Camera");
         kissGroup a = kissGroup.Create_kissGroup(false, cam_go.transform, "A").GetComponent<kissGroup>();
         kissGroup b = kissGroup.Create_kissGroup(false, cam_go.transform, "B").GetComponent<kissGroup>();
+        GameObject img_go = null;
+        kissImage.Create_kissImage(false, b.transform, "I", ref img_go);
+        kissImage img = img_go.GetComponent<kissImage>();
         Application.isEditor = false;
         Application.isPlaying = true;
         for (int i = 0; i < 3; i++) Engine.RunFrame();
@@ -26,7 +29,12 @@ static class Styles
         int before = b.Margin.left;
         style.Margin.left = 9;
         kissStyle.RefreshObjectsUsingStyle(style);
-        Console.WriteLine($"styles: camera depth {cam.CamDepth} from {cam.Style.name}; B margin {before} captured, {b.Margin.left} after refresh");
+        kissStyleImage imgStyle = ScriptableObject.CreateInstance<kissStyleImage>();
+        kissStyle.TransferImageDataToStyleData(img, imgStyle);
+        img.Style = imgStyle;
+        imgStyle.AntiAlias_QuadDepth = 0.5f;
+        kissStyle.RefreshObjectsUsingStyle(imgStyle);
+        Console.WriteLine($"styles: camera depth {cam.CamDepth} from {cam.Style.name}; B margin {before} captured, {b.Margin.left} after refresh; image I in B quad depth {img.AntiAlias_QuadDepth} after refresh");
         // 2. Paths in the folder tree.
         Console.WriteLine($"style paths: {cam.Style.GetAssetPath()} | {cam.Style.GetResourcePath()}");
         // 3. Prefs: depth stacking uses the depth step pref.

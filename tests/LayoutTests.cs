@@ -407,17 +407,17 @@ public class LayoutTests : SceneTest
     {
         kissCamera cam = NewCamera();
         kissGroup g = Sized(cam, "G", 300, 200);
-        kissImage a = NewImage(g, "A"), b = NewImage(g, "B"), c = NewImage(cam, "C");
+        kissImage a = NewImage(g, "A"), b = NewImage(g, "B");
         Play(5);
         Assert.Equal(new kissObject[] { a, b }, g.Node.Children.ConvertAll(n => n.obj));
         Assert.Equal(new[] { 300, 200, 300, 200 }, new[] { a.Width, a.Height, b.Width, b.Height });
         Assert.Equal(new[] { -0.1f, -0.2f }, new[] { At(a).z, At(b).z });
         kissStyleImage style = ScriptableObject.CreateInstance<kissStyleImage>();
-        kissStyle.TransferImageDataToStyleData(c, style);
-        c.Style = style;
+        kissStyle.TransferImageDataToStyleData(a, style);
+        a.Style = style;
         style.AntiAlias_QuadDepth = 0.5f;
         kissStyle.RefreshObjectsUsingStyle(style);
-        Assert.Equal(0.5f, c.AntiAlias_QuadDepth);
+        Assert.Equal(0.5f, a.AntiAlias_QuadDepth);
     }
 
     [Fact]

@@ -195,7 +195,11 @@ namespace galneZo
                     this.Parent = parentO.Node;
                     if (parentO.Node != null)
                     {
-                        bool f = false;
+                        // When the parent does not list this transform yet, a full scan of the
+                        // parent's children adds it first (as a placeholder, since this node is
+                        // still being built), and the loop below puts this node in its place.
+                        if (!parentO.Node.Children.Exists(n => n.tran == this.tran))
+                            Parent.ReDiscoverChildren();
                         for (int x = 0; x < parentO.Node.Children.Count; x++)
                         {
                             if (parentO.Node.Children[x].tran == this.tran)
@@ -213,15 +217,7 @@ namespace galneZo
                                     parentO.Node.Children[x - 1].next_index = parentO.Node.Children[x].index;
 								else
 									parentO.Node.Children[x].next_index = -1;
-                                f = true;
                             }
-                        }
-
-                        // When the parent does not list this transform, a full scan of the
-                        // parent's children rebuilds the links.
-                        if (!f)
-                        {
-                            Parent.ReDiscoverChildren();
                         }
                     }
                 }
