@@ -1418,6 +1418,7 @@ public class kissImage : kissObject
         {
             img = go.AddComponent<kissImage>();
         }
+        kissUtility.AddResizedByContent(img);
         img.Refresh();
 
         

@@ -885,6 +885,7 @@ public class kissText : kissObject
 
 			kissText txt=go.GetComponent<kissText>();
 			if(txt==null)txt=go.AddComponent<kissText>();
+			kissUtility.AddResizedByContent(txt);
 
 		}
 

@@ -208,11 +208,22 @@ public class LayoutTests : SceneTest
         box.ResizeWidthTo = box.ResizeHeightTo = kissObject.ResizeTo.ContentSize;
         kissGroup late = Sized(box, "late", 70, 120);
         late.Margin.left = late.Margin.right = late.Margin.top = late.Margin.bottom = 5;
+        kissImage pic = NewImage(box, "pic");
+        pic.ResizeWidthTo = pic.ResizeHeightTo = kissObject.ResizeTo.CustomSize;
+        pic.Width = pic.Height = 30;
+        kissText txt = NewText(box, "hi");
         Play();
         Assert.Equal(new[] { 80, 130 }, new[] { box.Width, box.Height });
         late.Width = 90;
         late.Refresh();
         Assert.Equal(new[] { 100, 130 }, new[] { box.Width, box.Height });
+        // Images and texts made after the box are followed too.
+        pic.Height = 150;
+        pic.Refresh();
+        Assert.Equal(150, box.Height);
+        txt.Text = "a much longer line of text";
+        txt.Refresh();
+        Assert.Equal(txt.Width, box.Width);
     }
 
     [Fact]
