@@ -127,6 +127,14 @@ static class Input
         Send(new Event { type = EventType.MouseDrag, button = 0 }, 135, 216);
         Send(new Event { type = EventType.MouseUp, button = 0 }, 135, 216);
         Console.WriteLine("drag and drop: " + string.Join(", ", log.FindAll(l => l.Contains("drop"))));
+        // One click on the pass-through X over U, then two quick clicks: each level counts its own.
+        x.RaycastThroughTranspAreas = false; x.RaycastThroughAfterHandlingEvents = true;
+        foreach (kissImage i in new[] { u, x }) i.OnMouseDoubleClick += e => log.Add(e.TargetImage.name + " double");
+        Frames(43); log.Clear(); Click(420, 210);
+        string once = log.FindAll(l => l.Contains("double")).Count + " double click(s)";
+        log.Clear();
+        for (int k = 0; k < 2; k++) { Send(new Event { type = EventType.MouseDown, button = 0 }, 420, 210); Send(new Event { type = EventType.MouseUp, button = 0 }, 420, 210); }
+        Console.WriteLine("double click through a passed image: one click " + once + "; two quick clicks " + string.Join(", ", log.FindAll(l => l.Contains("double"))));
     }
 
     static kissImage Button(GameObject parent, string name, int x, int y, int w, int h, params kissState[] states)

@@ -1620,19 +1620,19 @@ public class kissRaycast : MonoBehaviour {
                     // Double click: the first press records its time. On the second press, if more
                     // than MouseDown_HeldAmount has passed since the first, the count starts over
                     // from this press.
-                    if (hitInfo.RC_MouseDown_DblClick_Count == 0) {
-                        hitInfo.RC_MouseDown_DblClick1_Time = Time.realtimeSinceStartup;
-                    } else if (hitInfo.RC_MouseDown_DblClick_Count == 1) {
-                        hitInfo.RC_MouseDown_DblClick2_Time = Time.realtimeSinceStartup;
+                    if (hi.RC_MouseDown_DblClick_Count == 0) {
+                        hi.RC_MouseDown_DblClick1_Time = Time.realtimeSinceStartup;
+                    } else if (hi.RC_MouseDown_DblClick_Count == 1) {
+                        hi.RC_MouseDown_DblClick2_Time = Time.realtimeSinceStartup;
                         //  Are mouse downs close enough?
-                        float heldTime = hitInfo.RC_MouseDown_DblClick2_Time - hitInfo.RC_MouseDown_DblClick1_Time;
+                        float heldTime = hi.RC_MouseDown_DblClick2_Time - hi.RC_MouseDown_DblClick1_Time;
                         // The same 0.6 s default serves as both the hold time and the double-click
                         // window.
                         bool isHeldLongEnough = heldTime > MouseDown_HeldAmount;// UPDATE: using regular held amount
                         if (isHeldLongEnough) {
                             //  Reset
-                            hitInfo.RC_MouseDown_DblClick_Count = 0;
-                            hitInfo.RC_MouseDown_DblClick1_Time = Time.realtimeSinceStartup;
+                            hi.RC_MouseDown_DblClick_Count = 0;
+                            hi.RC_MouseDown_DblClick1_Time = Time.realtimeSinceStartup;
                         }
                     }
                 }
@@ -1725,21 +1725,21 @@ public class kissRaycast : MonoBehaviour {
             // The first release within the window counts one click; after that a release within
             // the window of the second press sends MouseDoubleClick, and the count is reset either
             // way.
-            if (hitInfo.RC_MouseDown_DblClick_Count == 0) {
-                float held = Time.realtimeSinceStartup - hitInfo.RC_MouseDown_DblClick1_Time;
+            if (hi.RC_MouseDown_DblClick_Count == 0) {
+                float held = Time.realtimeSinceStartup - hi.RC_MouseDown_DblClick1_Time;
                 bool isWithinClickThreshold = held < MouseDown_HeldAmount;
                 if (isWithinClickThreshold) {
-                    hitInfo.RC_MouseDown_DblClick_Count++;
+                    hi.RC_MouseDown_DblClick_Count++;
                     return;
                 }
             } else {
-                float held = Time.realtimeSinceStartup - hitInfo.RC_MouseDown_DblClick2_Time;
+                float held = Time.realtimeSinceStartup - hi.RC_MouseDown_DblClick2_Time;
                 bool isWithinClickThreshold = held < MouseDown_HeldAmount;
                 if (isWithinClickThreshold) {
                     Process_EventHandlers(hi, hi.img_Hit, InputHandlerType.MouseDoubleClick);
                     
                 }
-                hitInfo.RC_MouseDown_DblClick_Count = 0;
+                hi.RC_MouseDown_DblClick_Count = 0;
                 return;
             }
         } else if (hi.EventType == EventType.ScrollWheel) {

@@ -471,6 +471,26 @@ public class InputTests : SceneTest
         Assert.Equal("U down, U up", Log());
     }
 
+    // Each level counts the clicks it handles: one click on a pass-through image is no double
+    // click; two quick clicks are one for it and one for the image below.
+    [Fact]
+    public void DoubleClickIsCountedPerLevel()
+    {
+        NewScene();
+        kissImage l = NewButton(panel, "L", 300, 200, 200, 120);
+        kissImage u = NewButton(l, "U", 20, 20, 80, 40);
+        u.RaycastThroughAfterHandlingEvents = true;
+        foreach (kissImage i in new[] { l, u }) { string n = i.name; i.OnMouseUp += e => Add(n + " up"); i.OnMouseDoubleClick += e => Add(n + " double"); }
+        Start();
+        Mouse(EventType.MouseMove, 340, 240);
+        Mouse(EventType.MouseDown, 340, 240);
+        Mouse(EventType.MouseUp, 340, 240);
+        Assert.Equal("L up, U up", Log());
+        Wait(0.7f);
+        for (int k = 0; k < 2; k++) { Mouse(EventType.MouseDown, 340, 240); Mouse(EventType.MouseUp, 340, 240); }
+        Assert.Equal("L up, U up, L up, L double, U up, U double", Log());
+    }
+
     // Job 8: a drag source (passing the ray on) over a drop target: the release drops it there.
     [Fact]
     public void DragSourceDroppedOnDropTarget()
