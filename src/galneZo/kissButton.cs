@@ -356,10 +356,10 @@ namespace galneZo {
                     typeFromName = System.Type.GetType("System.Void");
                     break;
                 case "GameObject":
-                    typeFromName = System.Type.GetType("UnityEngine.GameObject");
+                    typeFromName = typeof(UnityEngine.GameObject);
                     break;
                  case "Transform":
-                    typeFromName = System.Type.GetType("UnityEngine.Transform");
+                    typeFromName = typeof(UnityEngine.Transform);
                     break;
                 default:
                     typeFromName = null;
