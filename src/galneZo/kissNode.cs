@@ -138,6 +138,7 @@ namespace galneZo
                         ch.Node.level = level + 1;
                         ch.Node.index = Index;
                         ch.Node.prev_index = count == 0?-1:Children[count - 1].index;
+                        ch.Node.next_index = -1;
                         
                         if (count > 0 && Index < tran.childCount)
                             Children[count - 1].next_index = ch.Node.index;
@@ -211,12 +212,11 @@ namespace galneZo
                                     parentO.Node.Children[x].prev_index = parentO.Node.Children[x - 1].index;
 								else
 									parentO.Node.Children[x].prev_index = -1;
-                                // This compares against this node's own child count, not the
-                                // parent's, so for a leaf with x > 0 the else branch runs.
-                                if (x > 0 && x < tran.childCount)
+                                // The previous sibling points to this node, and this node points to
+                                // the next sibling or -1 when it is the last one.
+                                if (x > 0)
                                     parentO.Node.Children[x - 1].next_index = parentO.Node.Children[x].index;
-								else
-									parentO.Node.Children[x].next_index = -1;
+								parentO.Node.Children[x].next_index = x + 1 < parentO.Node.Children.Count ? parentO.Node.Children[x + 1].index : -1;
                             }
                         }
                     }
