@@ -149,6 +149,16 @@ public class StyleTests : SceneTest
         Assert.NotSame(loc.Numbers.Settings, copy.Numbers.Settings);
         Assert.Equal(",", copy.Numbers.Settings["Decimal Symbol"]);
         Assert.Equal(6, copy.Numbers.Settings.Count);
+
+        // A key stored twice (the inspector copies the last element into a new one) keeps its first value.
+        string twice = Path.Combine(AppContext.BaseDirectory, "Resources", "Twice.asset");
+        File.WriteAllText(twice, "{\"type\": \"kissLocale\", \"Numbers\": {\"_keys\": [\"a\", \"b\", \"b\"], \"_values\": [\"1\", \"2\", \"3\"]}}");
+        try {
+            kissLocale stored = Resources.Load("Twice", typeof(kissLocale)) as kissLocale;
+            Assert.Equal(new[] { "1", "2" }, stored.Numbers.Settings.Values);
+        } finally {
+            File.Delete(twice);
+        }
     }
 
     // Job 6: locale defaults and lookups, and the two loaders of user assets.

@@ -37,9 +37,10 @@ namespace galneZo
             Settings = new Dictionary<string, string>();
 
             // Pairs are matched by position; extra entries in the longer list are dropped. A
-            // duplicate key makes Add throw partway through the load.
+            // duplicate key keeps the value of its first occurrence.
             for (int i = 0; i != Math.Min(_keys.Count, _values.Count); i++)
-                Settings.Add(_keys[i], _values[i]);
+                if (!Settings.ContainsKey(_keys[i]))
+                    Settings.Add(_keys[i], _values[i]);
         }
     }
 }
