@@ -89,17 +89,10 @@ namespace galneZo
 
         /// <summary>
         /// Runs on ScriptableObject creation, before serialized values are applied, so a saved
-        /// asset's own BitmapFont and states replace what is set here.
+        /// asset's own states replace what is set here.
         /// </summary>
         kissTextAsset()
         {
-            if (BitmapFont == null)
-            {
-                // Fallback font from a Resources folder; if the asset is absent the cast gives
-                // null and BitmapFont stays null.
-                BitmapFont = Resources.Load("Fonts/bf.Tahoma.14", typeof(BFont)) as BFont;
-            }
-
             // initialize states
             states = new kissTextAsset_StateData[10];
             // Upper bound 9 must match the array length of 10 and the count of kissState values;
@@ -108,6 +101,16 @@ namespace galneZo
             {
                 states[i] = new kissTextAsset_StateData();
                 states[i].state = (kissState)i;
+            }
+        }
+
+        private void OnEnable()
+        {
+            if (BitmapFont == null)
+            {
+                // Fallback font from a Resources folder; if the asset is absent the cast gives
+                // null and BitmapFont stays null.
+                BitmapFont = Resources.Load("Fonts/bf.Tahoma.14", typeof(BFont)) as BFont;
             }
         }
 

@@ -208,6 +208,16 @@ namespace UnityEngine
             }
         }
 
+        // A ScriptableObject's message (OnEnable when it is created or loaded).
+        internal static void Send(ScriptableObject so, string message)
+        {
+            try {
+                FindMessage(so.GetType(), message)?.Invoke(so, null);
+            } catch (TargetInvocationException e) {
+                Debug.LogError(so.GetType().Name + "." + message + ": " + e.InnerException);
+            }
+        }
+
         // A new behaviour on an active object: Awake, then OnEnable if enabled.
         internal static void Awaken(Behaviour b)
         {

@@ -113,11 +113,13 @@ namespace UnityEngine
     {
         public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 
-        // Runs non-public parameterless constructors too.
+        // Runs non-public parameterless constructors too, then OnEnable, as the engine does.
         public static ScriptableObject CreateInstance(Type type)
         {
             if (type == null || type.IsAbstract || !typeof(ScriptableObject).IsAssignableFrom(type)) return null;
-            return (ScriptableObject)Activator.CreateInstance(type, true);
+            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Engine.Send(so, "OnEnable");
+            return so;
         }
 
         internal override Object CloneObject()
