@@ -278,6 +278,13 @@ public class InputTests : SceneTest
         Assert.Equal(c, ray.hitInfo.img_Focused);
         Assert.Equal(kissState.Focused, c.CurrentState);
         Assert.Equal(kissState.Normal, a.CurrentState);
+        // Destroying B, before the focused C, keeps the focus on C and links A to C.
+        UnityEngine.Object.DestroyImmediate(b.gameObject);
+        Assert.Equal(1, fg.FocusedIndex);
+        ray.SetFocusTo(a);
+        Key(EventType.KeyDown, KeyCode.Tab);
+        Key(EventType.KeyUp, KeyCode.Tab);
+        Assert.Equal(c, ray.hitInfo.img_Focused);
     }
 
     // Job 5: Ctrl+Tab moves between focus groups and wraps; AddFocusGroup adds once,
@@ -316,6 +323,10 @@ public class InputTests : SceneTest
         Assert.Equal(new[] { g1 }, ray.FocusGroups);
         Assert.Equal(0, ray.FocusedGroupIndex);
         Assert.Equal("Group lost, Panel2 received, Group received", Log());
+        // An image moved to the other group leaves this group's ring and joins that one.
+        a.ParentTo(p2);
+        Assert.Empty(g1.FocusList);
+        Assert.Equal(2, g2.FocusList.Count);
     }
 
     // SetActiveFocusGroupTo after kissFocusGroup.SetFocusTo was given an image outside the group

@@ -311,7 +311,7 @@ public class kissFocusGroup : MonoBehaviour
             _autoFocusing = value;
             if( _changed ) {
                 if( _autoFocusing ) {
-                    EnableAutoFocusing();
+                    if( isActiveAndEnabled ) EnableAutoFocusing();
                 } else {
                     DisableAutoFocusing();
                 }
@@ -438,12 +438,13 @@ public class kissFocusGroup : MonoBehaviour
         if( ko.ObjectType != galneZo.kissObjectType.Image )
             return;
 
-        if( newParent == null ) return;
+        if( newParent == null && oldParent == null ) return;
 
         // Reparenting or reordering rebuilds the whole list. Clear must come before
         // RediscoverImages, which returns early on a non-empty list.
-        kissObject parent = newParent.FindOtherInParents( this, true );
-        if( newParent == this_ko || parent == this_ko  )
+        kissObject parent = (newParent != null) ? newParent.FindOtherInParents( this, true ) : null;
+        kissObject oldGroup = (oldParent != null) ? oldParent.FindOtherInParents( this, true ) : null;
+        if( newParent == this_ko || parent == this_ko || oldParent == this_ko || oldGroup == this_ko )
         {
             FocusList.Clear();
             RediscoverImages();
@@ -590,12 +591,28 @@ public class kissFocusGroup : MonoBehaviour
 
         int FEindex = GetFocusEntryIndex( img );
 
-        // Removal leaves the neighbours' links to the removed image in place. Callers run
-        // FocusList_SuplementalCheck, which repairs only the head and tail links.
+        // Removal relinks the neighbours around the removed image and keeps FocusedIndex on the
+        // same entry. Callers also run FocusList_SuplementalCheck for the head and tail links.
         if( FEindex >= 0 && FEindex < FocusList.Count )
         {
             kissFocusInfo feRemoving = FocusList[ FEindex ];
             FocusList.Remove( feRemoving );
+
+            if( FocusList.Count > 1 )
+            {
+                int iL = (FEindex - 1 + FocusList.Count) % FocusList.Count;
+                int iR = FEindex % FocusList.Count;
+                FocusList[iL].FocusRight = FocusList[iR].Self;
+                FocusList[iR].FocusLeft = FocusList[iL].Self;
+            }
+            else if( FocusList.Count == 1 )
+            {
+                FocusList[0].FocusLeft = null;
+                FocusList[0].FocusRight = null;
+            }
+
+            if( FocusedIndex > FEindex ) FocusedIndex--;
+            else if( FocusedIndex == FEindex ) FocusedIndex = -1;
         }
     }
 
@@ -605,12 +622,11 @@ public class kissFocusGroup : MonoBehaviour
     public int GetFocusEntryIndex( kissImage Focusable )
     {
         int fe_index = -1;
-        // The search runs over the image's own FocusGroup list, which may not be this one. A
-        // result of -1 means not found.
-        if( Focusable == null || Focusable.FocusGroup == null || Focusable.FocusGroup.FocusList.Count == 0 )
+        // The search runs over this group's own FocusList. A result of -1 means not found.
+        if( Focusable == null || FocusList.Count == 0 )
             return fe_index;
 
-        kissFocusGroup _grp = Focusable.FocusGroup;
+        kissFocusGroup _grp = this;
         for( int i = 0; i < _grp.FocusList.Count; i++ )
         {
             if( _grp.FocusList[i].Self == Focusable )
