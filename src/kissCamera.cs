@@ -282,7 +282,7 @@ public class kissCamera : kissObject
                 // A root camera takes the style's layer; a nested camera inherits its parent's
                 // layer.
                 _cam.gameObject.layer = _cam.Tran.parent == null ? _style_last.ActiveLayer : _cam.Tran.parent.gameObject.layer;
-                _cam.ActiveLayer = _style_last.ActiveLayer;
+                _cam.ActiveLayer = _cam.gameObject.layer;
                 _cam.isUniCamHidden = true;
                 _cam.Tran.localPosition = new Vector3(0, 0, _style_last.CamClipFar);
                 _cam.Tran.localScale = new Vector3(1, 1, 1);

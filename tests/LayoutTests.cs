@@ -392,6 +392,9 @@ public class LayoutTests : SceneTest
         Assert.Equal(12, cam.ActiveLayer);
         Assert.Equal(new[] { 12, 12, 12, 12 }, new[] { cam.gameObject.layer, lo.gameObject.layer, g.gameObject.layer, unity.gameObject.layer });
         Assert.Equal(1 << 12, unity.cullingMask);
+        // A camera added inside the tree takes its parent's layer and culls by it.
+        kissCamera inner = kissCamera.Create_kissCamera(false, g.transform, "Inner").GetComponent<kissCamera>();
+        Assert.Equal(1 << 12, inner.transform.GetChild(0).GetComponent<Camera>().cullingMask);
     }
 
     [Fact]
