@@ -126,7 +126,7 @@ public partial class kissImageZone : MonoBehaviour
 					mat.SetFloat("_tileX1", txMax * (float)col_x);
 					mat.SetFloat("_tileX2", txMax * (float)(col_x + col_wid));
 					mat.SetFloat("_tileY1", tyMax * (float)(img.Atlas.height - col_y - col_hei));
-					mat.SetFloat("_tileY2", tyMax * (float)(img.Atlas.height - col_hei - (col_y + col_hei)));
+					mat.SetFloat("_tileY2", tyMax * (float)(img.Atlas.height - col_y));
 				}
 			}
 		}
@@ -230,7 +230,7 @@ public partial class kissImageZone : MonoBehaviour
 					mat.SetFloat("_tileX1", txMax * (float)col_x);
 					mat.SetFloat("_tileX2", txMax * (float)(col_x + col_wid));
 					mat.SetFloat("_tileY1", tyMax * (float)(img.Atlas.height - col_y - col_hei));
-					mat.SetFloat("_tileY2", tyMax * (float)(img.Atlas.height - col_hei - (col_y + col_hei)));
+					mat.SetFloat("_tileY2", tyMax * (float)(img.Atlas.height - col_y));
 				}
 			}
 		}
@@ -334,7 +334,7 @@ public partial class kissImageZone : MonoBehaviour
 					mat.SetFloat("_tileX1", txMax * (float)col_x);
 					mat.SetFloat("_tileX2", txMax * (float)(col_x + col_wid));
 					mat.SetFloat("_tileY1", tyMax * (float)(img.Atlas.height - col_y - col_hei));
-					mat.SetFloat("_tileY2", tyMax * (float)(img.Atlas.height - col_hei - (col_y + col_hei)));
+					mat.SetFloat("_tileY2", tyMax * (float)(img.Atlas.height - col_y));
 				}
 			}
 		}
@@ -518,7 +518,7 @@ public partial class kissImageZone : MonoBehaviour
 					mat.SetFloat("_tileX1", txMax * (float)col_x);
 					mat.SetFloat("_tileX2", txMax * (float)(col_x + col_wid));
 					mat.SetFloat("_tileY1", tyMax * (float)(img.Atlas.height - col_y - col_hei));
-					mat.SetFloat("_tileY2", tyMax * (float)(img.Atlas.height - col_hei - (col_y + col_hei)));
+					mat.SetFloat("_tileY2", tyMax * (float)(img.Atlas.height - col_y));
 				}
 			}
 		}
