@@ -126,7 +126,7 @@ public partial class kissImageZone : MonoBehaviour
         }
         mesh.name = "kissImage Plane T";
         //TOP
-        var x = img.Width - (int)img.StateData[0].rc_BottomLeft.width- (int)img.StateData[0].rc_BottomRight.width;
+        var x = img.Width - (int)img.StateData[0].rc_TopLeft.width- (int)img.StateData[0].rc_TopRight.width;
         var y = (int)img.StateData[0].rc_Top.height;
         Mesh_Update(img, imgBlock, x, y);
     }
@@ -269,8 +269,8 @@ public partial class kissImageZone : MonoBehaviour
         mesh.name = "kissImage Plane R";
 
         //RIGHT
-        var x = (int)img.StateData[0].rc_Left.width;
-        var y = img.Height - (int)img.StateData[0].rc_BottomLeft.height - (int)img.StateData[0].rc_TopLeft.height;
+        var x = (int)img.StateData[0].rc_Right.width;
+        var y = img.Height - (int)img.StateData[0].rc_BottomRight.height - (int)img.StateData[0].rc_TopRight.height;
 
         Mesh_Update(img, imgBlock, x, y);
     }
@@ -803,10 +803,10 @@ public partial class kissImageZone : MonoBehaviour
             mat.SetFloat("_tileX1", tmp1 * x);
             mat.SetFloat("_tileX2", tmp1 * (x + width));
             mat.SetFloat("_tileY1", tmp2 * (img.Atlas.height-y-height));
-            // This value is tmp2 times (atlas height - 2*height - y), not the top edge that pairs
+            // This value is tmp2 times (atlas height - y), the top edge that pairs
             // with _tileY1. With atlas height 256, y 16 and height 32 the two values are 208 and
-            // 176 before scaling.
-            mat.SetFloat("_tileY2", tmp2 * (img.Atlas.height-height- (y + height)));
+            // 240 before scaling.
+            mat.SetFloat("_tileY2", tmp2 * (img.Atlas.height - y));
         } catch {  }
 
     }
