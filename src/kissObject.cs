@@ -1882,6 +1882,7 @@ using galneZo;
                 return false;
             }
             Tran.parent = NewParent.Tran;
+            _parentTran = NewParent.Tran;
             NewParent.Node.ReDiscoverChildren();
             previousParent.ReDiscoverChildren();
             Refresh_Depth();
@@ -2497,7 +2498,7 @@ using galneZo;
                         - child_ko.Margin.bottom - child_ko.Height - child_ko.Margin.top);
                     if (diff >= 0) {
                         _PosBefore.y -= child_ko.Margin.top + child_ko.Height;
-                        _PosAfter.y = child_ko.Margin.bottom;
+                        _PosAfter.y = -child_ko.Margin.bottom;
 
                         if (parent_lo.format.MaxWidth < child_ko.Margin.left + child_ko.Width + child_ko.Margin.right + parent_lo.HoriSpacing) {
                             parent_lo.format.MaxWidth = child_ko.Margin.left + child_ko.Width + child_ko.Margin.right + parent_lo.HoriSpacing;
@@ -2507,7 +2508,7 @@ using galneZo;
                         // On wrap, the child is placed under the top padding at the layout's top
                         // edge.
                         _PosBefore.y = -(parent_lo.Pivot.y - parent_lo.PivotOffset.y) + parent_lo.Height - parent_lo.Padding.top - child_ko.Margin.top - child_ko.Height ;
-                        _PosAfter.y = child_ko.Margin.bottom;
+                        _PosAfter.y = -child_ko.Margin.bottom;
 
                         if (parent_lo.format.MaxWidth <= 0 && parent_lo.format.MaxWidth < child_ko.Margin.left + child_ko.Width + child_ko.Margin.right + parent_lo.HoriSpacing) {
                             parent_lo.format.MaxWidth = child_ko.Margin.left + child_ko.Width + child_ko.Margin.right + parent_lo.HoriSpacing;
@@ -2645,7 +2646,7 @@ using galneZo;
                         - child_ko.Margin.left - child_ko.Width - child_ko.Margin.right;
                     if (diff >= 0) {
                         _PosBefore.x -= child_ko.Margin.right + child_ko.Width;
-                        _PosAfter.x = child_ko.Margin.left;
+                        _PosAfter.x = -child_ko.Margin.left;
 
                         if (parent_lo.format.MaxHeight < child_ko.Margin.bottom + child_ko.Height + child_ko.Margin.top + parent_lo.VertiSpacing) {
                             parent_lo.format.MaxHeight = child_ko.Margin.bottom + child_ko.Height + child_ko.Margin.top + parent_lo.VertiSpacing;
@@ -2656,7 +2657,7 @@ using galneZo;
                         // right edge.
                         _PosBefore.x = -(parent_lo.Pivot.x - parent_lo.PivotOffset.x) + parent_lo.Width - parent_lo.Padding.right
                                     - child_ko.Margin.right - child_ko.Width;
-                        _PosAfter.x = child_ko.Margin.left;
+                        _PosAfter.x = -child_ko.Margin.left;
 
                         if (parent_lo.format.MaxHeight <= 0 && parent_lo.format.MaxHeight < child_ko.Margin.bottom + child_ko.Height + child_ko.Margin.top + parent_lo.VertiSpacing) {
                             parent_lo.format.MaxHeight = child_ko.Margin.bottom + child_ko.Height + child_ko.Margin.top + parent_lo.VertiSpacing;

@@ -170,6 +170,27 @@ public class LayoutTests : SceneTest
     }
 
     [Fact]
+    public void FlowingLayoutsFromTheTopOrRightStepPastTheMargins()
+    {
+        kissCamera cam = NewCamera();
+        kissLayout rows = Padded(cam, LayoutType.FlowingRows), cols = Padded(cam, LayoutType.FlowingColumns);
+        rows.VertiOrigin = OriginVerti.Top;
+        cols.HoriOrigin = OriginHori.Right;
+        var r = new List<kissGroup>();
+        var c = new List<kissGroup>();
+        for (int i = 0; i < 2; i++) {
+            r.Add(Sized(rows, "r" + i, 100, 90));
+            c.Add(Sized(cols, "c" + i, 150, 40));
+            r[i].Margin.bottom = c[i].Margin.left = 4;
+        }
+        Play();
+        // Down from 300 - 25: 90 high, then 4 + 6 below it.
+        Assert.Equal(new[] { 185f, 85f }, r.ConvertAll(g => At(g).y));
+        // Left from 500 - 20: 150 wide, then 4 + 8 left of it.
+        Assert.Equal(new[] { 330f, 168f }, c.ConvertAll(g => At(g).x));
+    }
+
+    [Fact]
     public void ExpandToFillSharesStayWhenAChildIsCapped()
     {
         kissCamera cam = NewCamera();
@@ -357,7 +378,9 @@ public class LayoutTests : SceneTest
             Frames(2);
             a.PosOffset = new Vector3(5, 0, 0);
             b.SetSiblingToFirst();
+            Assert.Equal(cam.transform, b.ParentTran);
             b.ParentTo(a);
+            Assert.Equal(a.transform, b.ParentTran);
             Object.DestroyImmediate(b.gameObject);
             Assert.Equal(new[] { "created Camera", "created a", "child b", "created b", "property Width", "size 1000",
                 "offset 5", "sibling b 2>0", "parent b Camera>a", "destroyed b" }, seen);
