@@ -1469,6 +1469,7 @@ public class kissText : kissObject
 			{
 				// custom height..
 				Height=this.Height;
+				Text_HeightClamp(ref Height);
 
 				// subtract from remaining free height space
 				parent_lo.FreeHeight-=(Height+this.Margin.bottom+this.Margin.top);
@@ -1486,6 +1487,7 @@ public class kissText : kissObject
 						Text_GetSize(ref nWidthX,ref nHeightY);
 
 						Height=nHeightY;
+						Text_HeightClamp(ref Height);
 
 						// subtract from remaining free height space
 						parent_lo.FreeHeight-=(Height+this.Margin.bottom+this.Margin.top);
@@ -1497,6 +1499,7 @@ public class kissText : kissObject
 					if(this.ResizeHeightTo == kissObject.ResizeTo.Percentage)
 					{
 						Height=(int)((parent_height)*(HeightPercent/100));
+						Text_HeightClamp(ref Height);
 
 
 						// subtract from remaining free height space

@@ -243,7 +243,9 @@ public class TextTests : SceneTest
         kissLayout lay = NewLayout(grp);
         kissImage img = NewImage(grp);
         kissText inCam = NewText(cam, "Hi", "C"), inGrp = NewText(grp, "Hi", "G"), inImg = NewText(img, "Hi", "I");
-        kissText row1 = NewText(lay, "Hi", "R1"), row2 = NewText(lay, "Hello", "R2");
+        kissText row1 = NewText(lay, "Hi", "R1"), row2 = NewText(lay, "Hello", "R2"), capped = NewText(lay, "Hi", "R3");
+        capped.HeightMax = 10;
+        kissGroup fill = NewGroup(lay, "Fill");
         foreach (kissText t in new[] { inCam, inGrp, inImg }) {
             t.PosAlignHori = AlignHori.Center;
             t.PosAlignVerti = AlignVerti.Middle;
@@ -259,6 +261,8 @@ public class TextTests : SceneTest
         Assert.Equal(new Vector2(0, 584), (Vector2)row1.transform.localPosition);
         Assert.Equal(new Vector2(0, 568), (Vector2)row2.transform.localPosition);
         Assert.Equal(40, row2.Width);
+        // The capped row uses up 10 of the height, and the filling group takes the rest.
+        Assert.Equal(600 - 16 - 16 - 10, fill.Height);
     }
 
     [Fact]
