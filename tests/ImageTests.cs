@@ -37,7 +37,7 @@ public class ImageTests : SceneTest
 
     static void NearV(float x, float y, Vector2 v) { Near(x, v.x); Near(y, v.y); }
 
-    // Job 1: Reset gives ten states with state 0's default rects at padding 40, the corner
+    // Reset gives ten states with state 0's default rects at padding 40, the corner
     // minimum size, the default atlas and the zone child with its 36-vertex mesh and collider
     // (laid out at once in the group, still 0 x 0 before play: the 22 minimum).
     [Fact]
@@ -66,7 +66,7 @@ public class ImageTests : SceneTest
         Assert.NotNull(z.GetComponent<BoxCollider>());
     }
 
-    // Job 2: each resize rule in a 640 x 480 group, with the 22 x 22 minimum and a maximum; the
+    // Each resize rule in a 640 x 480 group, with the 22 x 22 minimum and a maximum; the
     // zone and its mesh follow the image's size.
     [Fact]
     public void SizingRulesReachTheZone()
@@ -95,7 +95,7 @@ public class ImageTests : SceneTest
         Assert.Equal(new Vector3(500, 480, 0), ZoneMesh(fill).vertices[35]);
     }
 
-    // Job 3: the nine zones BL, B, BR, L, M, R, TL, T, TR of a 40 x 30 image: corners 11 x 11,
+    // The nine zones BL, B, BR, L, M, R, TL, T, TR of a 40 x 30 image: corners 11 x 11,
     // the rest stretched between them; triangles bl, tl, tr, tr, br, bl.
     [Fact]
     public void NineSliceMeshStretched()
@@ -117,7 +117,7 @@ public class ImageTests : SceneTest
         Assert.Equal(new Vector3(40, 30, 0), img.sliceZones[0].box_cldr.size);
     }
 
-    // Job 3: a tiled bottom edge repeats the 2-pixel source (middle width 4 less its border) over
+    // A tiled bottom edge repeats the 2-pixel source (middle width 4 less its border) over
     // the 18 pixels between the corners: 9 quads, 11..13, 13..15, ... 27..29; with Shared verts
     // the count stays and the quads meet exactly.
     [Fact]
@@ -169,7 +169,7 @@ public class ImageTests : SceneTest
         }
     }
 
-    // Job 4: uv = (rect - padding) / 24, y flipped (24 - y). Unique: corners whole, middle inset
+    // The uv is (rect - padding) / 24, y flipped (24 - y). Unique: corners whole, middle inset
     // by 1; Shared: middle inset by 1 + AntiAlias_UVOffset (0.5 here).
     [Fact]
     public void AtlasUVsPerZone()
@@ -194,7 +194,7 @@ public class ImageTests : SceneTest
         NearV(1, 1, uv[35]);
     }
 
-    // Job 5: vertex colours run from From at the top to To at the bottom (TopToBottom) or from
+    // Vertex colours run from From at the top to To at the bottom (TopToBottom) or from
     // left to right (angle 0); the property block carries the state's desaturate and brightness.
     [Fact]
     public void VertexColoursAndPropertyBlock()
@@ -224,7 +224,7 @@ public class ImageTests : SceneTest
         Assert.Equal(0.75f, block.GetFloat("_brightness"));
     }
 
-    // Job 6: a new image's first refresh gives its zone the shared material for its atlas name
+    // A new image's first refresh gives its zone the shared material for its atlas name
     // and blend type: one for both Blend images, another for the one a style sets to Clip.
     [Fact]
     public void SharedAtlasMaterialByBlendType()
@@ -254,7 +254,7 @@ public class ImageTests : SceneTest
         Assert.Same(mc, kissUtility.ImageClip_GetMaterial("circle1", null));
     }
 
-    // Job 7: a state set to UseCustomInfo shows its own regions (here state 0's rects with the
+    // A state set to UseCustomInfo shows its own regions (here state 0's rects with the
     // bottom-left corner taken from x 53) and colours; a state left at ReuseNormalInfo borrows
     // the regions of ReUseRegionsFromState (Normal).
     [Fact]
@@ -283,7 +283,7 @@ public class ImageTests : SceneTest
         NearV(0, 0, ZoneMesh(img).uv[0]);
     }
 
-    // Job 8: a 30 x 20 group that clips its children and a 40 x 30 image in it: ClipTest keeps
+    // A 30 x 20 group that clips its children and a 40 x 30 image in it: ClipTest keeps
     // the 10 pixels the image sticks out right and top; uv2/uv3 are in units of each zone
     // (11 wide), uv3 passing 1 where the group ends (x 30, y 20).
     [Fact]
@@ -307,7 +307,7 @@ public class ImageTests : SceneTest
         NearV(21 / 11f, 21 / 11f, m.uv3[35]);
     }
 
-    // Job 9: Hide() turns the zone's renderer and collider off, Show() on again; an enabled
+    // Hide() turns the zone's renderer and collider off, Show() on again; an enabled
     // HiddenBy entry hides the image too.
     [Fact]
     public void HideAndShow()
@@ -329,7 +329,7 @@ public class ImageTests : SceneTest
         Assert.True(z.mesh_rend.enabled);
     }
 
-    // Job 10: the zone sits at -(Pivot + offset) + PivotOffset, so the pivot point of the image
+    // The zone sits at -(Pivot + offset) + PivotOffset, so the pivot point of the image
     // is at the image object's position (pivot centre/top of 40 x 30: 20, 30).
     [Fact]
     public void ZonePlacedAgainstThePivot()
@@ -344,7 +344,7 @@ public class ImageTests : SceneTest
         Assert.Equal(new Vector3(-15, -30, 0), img.sliceZones[0].transform.localPosition);
     }
 
-    // Job 11: a single-quad image: CreateMesh gives one quad of the full-area size, and the
+    // A single-quad image: CreateMesh gives one quad of the full-area size, and the
     // nine slices are drawn into a texture of the image's size: corners copied, edges stretched.
     [Fact]
     public void SingleQuadDrawsTheNineSliceIntoATexture()

@@ -100,7 +100,7 @@ public class InputTests : SceneTest
 
     string Log() { string s = string.Join(", ", log); log.Clear(); return s; }
 
-    // Job 1: enter, moved, down, up, leave; states Hover, Pressed, Hover, Focused; the position
+    // Enter, moved, down, up, leave; states Hover, Pressed, Hover, Focused; the position
     // is relative to the image's bottom-left (image at 100,50; pointer at 120,60 gives 20,10).
     // A move is stored as the mouse event type, so OnMouseMoved fires (with no button pressed yet).
     [Fact]
@@ -124,7 +124,7 @@ public class InputTests : SceneTest
         Assert.Equal(new[] { kissState.Hover, kissState.Pressed, kissState.Hover, kissState.Focused }, states);
         Assert.Equal(a.Tran, ray.hitInfo.tran_Focused);
     }
-    // Job 1: held after 0.6 s, toggle on each valid release, double click on the second quick
+    // Held after 0.6 s, toggle on each valid release, double click on the second quick
     // click, drag with the position relative to the image, and a Shift right press when the
     // Pressed state's masks ask for them.
     [Fact]
@@ -161,7 +161,7 @@ public class InputTests : SceneTest
         Assert.Equal("A down Right (20.00, 10.00) shift", Log());
     }
 
-    // Job 2: over empty space the raycaster's OverNothing delegates fire, and a press there
+    // Over empty space the raycaster's OverNothing delegates fire, and a press there
     // takes the focus away from the focused image.
     [Fact]
     public void OverNothingEventsAndFocusSteal()
@@ -206,7 +206,7 @@ public class InputTests : SceneTest
         Assert.Equal(2, moved);
     }
 
-    // Job 3: a wheel over an image before any click: OnMouseWheel gets the delta once, and the
+    // A wheel over an image before any click: OnMouseWheel gets the delta once, and the
     // raycaster reports it rounded.
     [Fact]
     public void ScrollWheelOverAnImage()
@@ -222,7 +222,7 @@ public class InputTests : SceneTest
         Assert.Equal(-3, ray.GetScrollWheelDeltaY());
     }
 
-    // Job 4: the first press of a key is Down (the counters start at their reset value -1); a
+    // The first press of a key is Down (the counters start at their reset value -1); a
     // repeat after 0.6 s is Held, and a char that does not repeat again counts as released.
     [Fact]
     public void KeysAndCharsGoToTheFocusedImage()
@@ -247,7 +247,7 @@ public class InputTests : SceneTest
         Assert.Equal("A keydown F1, A keyup F1", Log());
     }
 
-    // Job 5: SetFocusTo on the raycaster and on a focus group, Tab and Shift+Tab round the
+    // SetFocusTo on the raycaster and on a focus group, Tab and Shift+Tab round the
     // group's ring, with the focus events.
     [Fact]
     public void FocusByCallsAndTabKeys()
@@ -287,7 +287,7 @@ public class InputTests : SceneTest
         Assert.Equal(c, ray.hitInfo.img_Focused);
     }
 
-    // Job 5: Ctrl+Tab moves between focus groups and wraps; AddFocusGroup adds once,
+    // Ctrl+Tab moves between focus groups and wraps; AddFocusGroup adds once,
     // SetActiveFocusGroupTo and RemoveFocusGroup move the active group, with the group events.
     [Fact]
     public void FocusGroupsCtrlTabAndActiveGroup()
@@ -359,7 +359,7 @@ public class InputTests : SceneTest
         return e;
     }
 
-    // Job 6: a MouseDown handler calls Take(int, float, string, bool, enum) with custom values;
+    // A MouseDown handler calls Take(int, float, string, bool, enum) with custom values;
     // then gets `count`, modifies it with 4 and sets it back, for each math operation in turn.
     [Fact]
     public void InputHandlersCallMethodsAndGetModifySetFields()
@@ -420,7 +420,7 @@ public class InputTests : SceneTest
         Assert.Equal("ping", p2.last);
     }
 
-    // Job 7: OnUserInput gets one entry per live input (and none for played-back input); the
+    // OnUserInput gets one entry per live input (and none for played-back input); the
     // entries queued again with inputs.Add play back the same mouse and key events.
     [Fact]
     public void RecordAndReplayMouseAndKeys()
@@ -502,7 +502,7 @@ public class InputTests : SceneTest
         Assert.Equal("L up, U up, L up, L double, U up, U double", Log());
     }
 
-    // Job 8: a drag source (passing the ray on) over a drop target: the release drops it there.
+    // A drag source (passing the ray on) over a drop target: the release drops it there.
     [Fact]
     public void DragSourceDroppedOnDropTarget()
     {
@@ -521,7 +521,7 @@ public class InputTests : SceneTest
         Assert.Contains("T drop from S", Log());
     }
 
-    // Job 9: the ray passes a non-interactable, a hidden, a clipped (at the hit point) and a
+    // The ray passes a non-interactable, a hidden, a clipped (at the hit point) and a
     // transparent (at the hit pixel) image to the one below; a pass-through image hands the
     // events on to the level below after taking them itself.
     [Fact]
@@ -589,7 +589,7 @@ public class InputTests : SceneTest
         Assert.Equal(new[] { "U", "X" }, log.FindAll(l => l.Contains(" down")).ConvertAll(l => l.Substring(0, 1)));
     }
 
-    // Job 10: the hovered and pressed states' cursors are set, the default comes back on leave;
+    // The hovered and pressed states' cursors are set, the default comes back on leave;
     // the "Mouse Over" window shows the position and the image under the pointer.
     [Fact]
     public void CursorPerStateAndMouseOverWindow()

@@ -1,4 +1,4 @@
-// Styles, prefs, shipped assets and the small library calls (issue 5).
+// Styles, prefs, shipped assets and the small library calls.
 using System;
 using System.Collections;
 using System.IO;
@@ -8,7 +8,7 @@ using Xunit;
 
 public class StyleTests : SceneTest
 {
-    // Job 1: load by name, assign, capture an object into a style, re-apply to its users.
+    // Load by name, assign, capture an object into a style, re-apply to its users.
     [Fact]
     public void StylesAreLoadedAssignedCapturedAndRefreshed()
     {
@@ -46,7 +46,7 @@ public class StyleTests : SceneTest
         Assert.Equal(5, src.Margin.left);                             // does not use the style
     }
 
-    // Job 2: the style's place in the folder tree read from the listing "UIStyles/UIStyles".
+    // The style's place in the folder tree read from the listing "UIStyles/UIStyles".
     [Fact]
     public void StylePathsComeFromTheFolderTree()
     {
@@ -60,7 +60,7 @@ public class StyleTests : SceneTest
         Assert.Equal("", sameName.GetResourcePath());
     }
 
-    // Job 3: kissPref values go through PlayerPrefs under "section | name".
+    // The kissPref values go through PlayerPrefs under "section | name".
     [Fact]
     public void PrefsReadAndWriteThroughPlayerPrefs()
     {
@@ -90,7 +90,7 @@ public class StyleTests : SceneTest
         Assert.Equal(0.1f, kissPrefs.DepthStepAmount.Value);
     }
 
-    // Job 3, mended: the depth amount and auto depth sorting are loaded from their prefs, and
+    // The depth amount and auto depth sorting are loaded from their prefs, and
     // depth stacking steps by DepthStepAmount.
     [Fact]
     public void DepthSortingAndStepComeFromPrefs()
@@ -111,7 +111,7 @@ public class StyleTests : SceneTest
         Assert.Equal(0.2f, PlayerPrefs.GetFloat("Other | Depth Step Amount", -1f));
     }
 
-    // Job 4: deep copy through serialization.
+    // Deep copy through serialization.
     [Fact]
     public void ObjectCopierClonesDeep()
     {
@@ -133,7 +133,7 @@ public class StyleTests : SceneTest
         Assert.Throws<ArgumentException>(() => ObjectCopier.Clone(new kissPref("S", "k", 1)));
     }
 
-    // Job 5: the map is stored as two lists and rebuilt from them.
+    // The map is stored as two lists and rebuilt from them.
     [Fact]
     public void SettingsSurviveSerializationAsTwoLists()
     {
@@ -161,7 +161,7 @@ public class StyleTests : SceneTest
         }
     }
 
-    // Job 6: locale defaults and lookups, and the two loaders of user assets.
+    // Locale defaults and lookups, and the two loaders of user assets.
     [Fact]
     public void LocaleDataAndLoaders()
     {
@@ -203,7 +203,7 @@ public class StyleTests : SceneTest
         }
     }
 
-    // Job 7: flag and mask helpers.
+    // Flag and mask helpers.
     [Fact]
     public void FlagAndMaskHelpers()
     {
@@ -223,7 +223,7 @@ public class StyleTests : SceneTest
         Assert.True(kissUtility.MaskedOption_IsChecked(mask, (int)kissMouseButton.Middle));
     }
 
-    // Job 7: GameObject/Transform extensions and the Description attributes on the enums.
+    // GameObject/Transform extensions and the Description attributes on the enums.
     [Fact]
     public void ObjectExtensionsAndDescriptions()
     {
@@ -250,7 +250,7 @@ public class StyleTests : SceneTest
         Assert.Equal(DescriptiveEnumEnforcementAttribute.EnforcementTypeEnum.DefaultToValue, new DescriptiveEnumEnforcementAttribute().EnforcementType);
     }
 
-    // Job 7: the waits in a user's coroutine, and a SectionPanel animated from OnGUI.
+    // The waits in a user's coroutine, and a SectionPanel animated from OnGUI.
     [Fact]
     public void WaitsAndSectionPanel()
     {
