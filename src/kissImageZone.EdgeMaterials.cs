@@ -112,21 +112,21 @@ public partial class kissImageZone : MonoBehaviour
 					// The scale is the zone's pixel size over the atlas size, so texture pixels
 					// keep their atlas size across the zone. Example: Width 64 on a 256-wide atlas
 					// gives 0.25.
-					float num = (float)imgBlock.Width / (float)img.Atlas.width;
-					float tYmax = (float)imgBlock.Height / (float)img.Atlas.height;
+					float scaleX = (float)imgBlock.Width / (float)img.Atlas.width;
+					float scaleY = (float)imgBlock.Height / (float)img.Atlas.height;
 					// This works out to 1 / imgBlock.Width, so the tile bounds below are slice
 					// pixels in units of the zone's width. Example: Width 64, col_x 16 and col_wid
 					// 32 give _tileX1 0.25 and _tileX2 0.75.
-					float txMax = 1f / ((float)img.Atlas.width * num);
-					float tyMax = 1f / ((float)img.Atlas.height * tYmax);
-					mat.SetTextureScale("_MainTex", new Vector2(num, tYmax));
+					float tileStepX = 1f / ((float)img.Atlas.width * scaleX);
+					float tileStepY = 1f / ((float)img.Atlas.height * scaleY);
+					mat.SetTextureScale("_MainTex", new Vector2(scaleX, scaleY));
 					// In tile mode the offset stays at zero. The slice position travels only
 					// through the _tile bounds.
 					mat.SetTextureOffset("_MainTex", new Vector2(0f, 0f));
-					mat.SetFloat("_tileX1", txMax * (float)col_x);
-					mat.SetFloat("_tileX2", txMax * (float)(col_x + col_wid));
-					mat.SetFloat("_tileY1", tyMax * (float)(img.Atlas.height - col_y - col_hei));
-					mat.SetFloat("_tileY2", tyMax * (float)(img.Atlas.height - col_y));
+					mat.SetFloat("_tileX1", tileStepX * (float)col_x);
+					mat.SetFloat("_tileX2", tileStepX * (float)(col_x + col_wid));
+					mat.SetFloat("_tileY1", tileStepY * (float)(img.Atlas.height - col_y - col_hei));
+					mat.SetFloat("_tileY2", tileStepY * (float)(img.Atlas.height - col_y));
 				}
 			}
 		}
@@ -221,16 +221,16 @@ public partial class kissImageZone : MonoBehaviour
 					int col_x = 0;
 					int col_y = 0;
 					kissImageZone.GetMaterialZoneVals(img, imgBlock, st, ref col_x, ref col_y, ref col_wid, ref col_hei);
-					float num = (float)imgBlock.Width / (float)img.Atlas.width;
-					float tYmax = (float)imgBlock.Height / (float)img.Atlas.height;
-					float txMax = 1f / ((float)img.Atlas.width * num);
-					float tyMax = 1f / ((float)img.Atlas.height * tYmax);
-					mat.SetTextureScale("_MainTex", new Vector2(num, tYmax));
+					float scaleX = (float)imgBlock.Width / (float)img.Atlas.width;
+					float scaleY = (float)imgBlock.Height / (float)img.Atlas.height;
+					float tileStepX = 1f / ((float)img.Atlas.width * scaleX);
+					float tileStepY = 1f / ((float)img.Atlas.height * scaleY);
+					mat.SetTextureScale("_MainTex", new Vector2(scaleX, scaleY));
 					mat.SetTextureOffset("_MainTex", new Vector2(0f, 0f));
-					mat.SetFloat("_tileX1", txMax * (float)col_x);
-					mat.SetFloat("_tileX2", txMax * (float)(col_x + col_wid));
-					mat.SetFloat("_tileY1", tyMax * (float)(img.Atlas.height - col_y - col_hei));
-					mat.SetFloat("_tileY2", tyMax * (float)(img.Atlas.height - col_y));
+					mat.SetFloat("_tileX1", tileStepX * (float)col_x);
+					mat.SetFloat("_tileX2", tileStepX * (float)(col_x + col_wid));
+					mat.SetFloat("_tileY1", tileStepY * (float)(img.Atlas.height - col_y - col_hei));
+					mat.SetFloat("_tileY2", tileStepY * (float)(img.Atlas.height - col_y));
 				}
 			}
 		}
@@ -325,16 +325,16 @@ public partial class kissImageZone : MonoBehaviour
 					int col_x = 0;
 					int col_y = 0;
 					kissImageZone.GetMaterialZoneVals(img, imgBlock, st, ref col_x, ref col_y, ref col_wid, ref col_hei);
-					float num = (float)imgBlock.Width / (float)img.Atlas.width;
-					float tYmax = (float)imgBlock.Height / (float)img.Atlas.height;
-					float txMax = 1f / ((float)img.Atlas.width * num);
-					float tyMax = 1f / ((float)img.Atlas.height * tYmax);
-					mat.SetTextureScale("_MainTex", new Vector2(num, tYmax));
+					float scaleX = (float)imgBlock.Width / (float)img.Atlas.width;
+					float scaleY = (float)imgBlock.Height / (float)img.Atlas.height;
+					float tileStepX = 1f / ((float)img.Atlas.width * scaleX);
+					float tileStepY = 1f / ((float)img.Atlas.height * scaleY);
+					mat.SetTextureScale("_MainTex", new Vector2(scaleX, scaleY));
 					mat.SetTextureOffset("_MainTex", new Vector2(0f, 0f));
-					mat.SetFloat("_tileX1", txMax * (float)col_x);
-					mat.SetFloat("_tileX2", txMax * (float)(col_x + col_wid));
-					mat.SetFloat("_tileY1", tyMax * (float)(img.Atlas.height - col_y - col_hei));
-					mat.SetFloat("_tileY2", tyMax * (float)(img.Atlas.height - col_y));
+					mat.SetFloat("_tileX1", tileStepX * (float)col_x);
+					mat.SetFloat("_tileX2", tileStepX * (float)(col_x + col_wid));
+					mat.SetFloat("_tileY1", tileStepY * (float)(img.Atlas.height - col_y - col_hei));
+					mat.SetFloat("_tileY2", tileStepY * (float)(img.Atlas.height - col_y));
 				}
 			}
 		}
@@ -509,16 +509,16 @@ public partial class kissImageZone : MonoBehaviour
 					int col_x = 0;
 					int col_y = 0;
 					kissImageZone.GetMaterialZoneVals(img, imgBlock, st, ref col_x, ref col_y, ref col_wid, ref col_hei);
-					float num = (float)imgBlock.Width / (float)img.Atlas.width;
-					float tYmax = (float)imgBlock.Height / (float)img.Atlas.height;
-					float txMax = 1f / ((float)img.Atlas.width * num);
-					float tyMax = 1f / ((float)img.Atlas.height * tYmax);
-					mat.SetTextureScale("_MainTex", new Vector2(num, tYmax));
+					float scaleX = (float)imgBlock.Width / (float)img.Atlas.width;
+					float scaleY = (float)imgBlock.Height / (float)img.Atlas.height;
+					float tileStepX = 1f / ((float)img.Atlas.width * scaleX);
+					float tileStepY = 1f / ((float)img.Atlas.height * scaleY);
+					mat.SetTextureScale("_MainTex", new Vector2(scaleX, scaleY));
 					mat.SetTextureOffset("_MainTex", new Vector2(0f, 0f));
-					mat.SetFloat("_tileX1", txMax * (float)col_x);
-					mat.SetFloat("_tileX2", txMax * (float)(col_x + col_wid));
-					mat.SetFloat("_tileY1", tyMax * (float)(img.Atlas.height - col_y - col_hei));
-					mat.SetFloat("_tileY2", tyMax * (float)(img.Atlas.height - col_y));
+					mat.SetFloat("_tileX1", tileStepX * (float)col_x);
+					mat.SetFloat("_tileX2", tileStepX * (float)(col_x + col_wid));
+					mat.SetFloat("_tileY1", tileStepY * (float)(img.Atlas.height - col_y - col_hei));
+					mat.SetFloat("_tileY2", tileStepY * (float)(img.Atlas.height - col_y));
 				}
 			}
 		}
@@ -754,18 +754,18 @@ public partial class kissImageZone : MonoBehaviour
 	{
 		Transform transform = boxC.transform;
 		Vector3 position = transform.TransformPoint(0f, 0f, 0f);
-		Vector2 vector = new Vector2(boxC.size.x * transform.localScale.x * 0.5f, boxC.size.y * transform.localScale.y * 0.5f);
-		Vector3 vector2 = new Vector2(-vector.x, -vector.y);
-		Vector3 vector3 = new Vector2(-vector.x, vector.y);
-		Vector3 vector4 = new Vector2(vector.x, -vector.y);
-		Vector3 vector5 = new Vector2(vector.x, vector.y);
-		vector2 = this.RotatePointAroundPivot(vector2, Vector3.zero, transform.eulerAngles);
-		vector3 = this.RotatePointAroundPivot(vector3, Vector3.zero, transform.eulerAngles);
-		vector4 = this.RotatePointAroundPivot(vector4, Vector3.zero, transform.eulerAngles);
-		vector5 = this.RotatePointAroundPivot(vector5, Vector3.zero, transform.eulerAngles);
-		vector2 = position + vector2;
-		vector3 = position + vector3;
-		vector4 = position + vector4;
-		vector5 = position + vector5;
+		Vector2 halfExtents = new Vector2(boxC.size.x * transform.localScale.x * 0.5f, boxC.size.y * transform.localScale.y * 0.5f);
+		Vector3 bottomLeft = new Vector2(-halfExtents.x, -halfExtents.y);
+		Vector3 topLeft = new Vector2(-halfExtents.x, halfExtents.y);
+		Vector3 bottomRight = new Vector2(halfExtents.x, -halfExtents.y);
+		Vector3 topRight = new Vector2(halfExtents.x, halfExtents.y);
+		bottomLeft = this.RotatePointAroundPivot(bottomLeft, Vector3.zero, transform.eulerAngles);
+		topLeft = this.RotatePointAroundPivot(topLeft, Vector3.zero, transform.eulerAngles);
+		bottomRight = this.RotatePointAroundPivot(bottomRight, Vector3.zero, transform.eulerAngles);
+		topRight = this.RotatePointAroundPivot(topRight, Vector3.zero, transform.eulerAngles);
+		bottomLeft = position + bottomLeft;
+		topLeft = position + topLeft;
+		bottomRight = position + bottomRight;
+		topRight = position + topRight;
 	}
 }

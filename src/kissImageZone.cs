@@ -164,13 +164,13 @@ public partial class kissImageZone : MonoBehaviour
     }
     public static void Mesh_Update(kissImage img, kissImageZone imgBlock, int W, int H)
     {
-        var filterBR = imgBlock.GetComponent<MeshFilter>();
+        var filter = imgBlock.GetComponent<MeshFilter>();
         Mesh mesh = null;
         if (Application.isEditor) {
-            mesh = filterBR.sharedMesh;
+            mesh = filter.sharedMesh;
         } else
         {
-            mesh = filterBR.mesh;
+            mesh = filter.mesh;
         }
         if (mesh == null)
         {
@@ -789,24 +789,24 @@ public partial class kissImageZone : MonoBehaviour
             // In tile mode the scale is set to piece size over atlas size so that one UV unit
             // covers one atlas pixel on the mesh. The _tile bounds then tell the shader which part
             // of the atlas to repeat.
-            float TX = (float)imgBlock.Width / img.Atlas.width;
-            float TY = (float)imgBlock.Height / img.Atlas.height;
+            float scaleX = (float)imgBlock.Width / img.Atlas.width;
+            float scaleY = (float)imgBlock.Height / img.Atlas.height;
 
-            // Because TX is Width/atlas width, this works out to 1/imgBlock.Width. Each tile bound
+            // Because scaleX is Width/atlas width, this works out to 1/imgBlock.Width. Each tile bound
             // is therefore a pixel count divided by the piece size and not by the atlas size. It
             // divides by zero when the piece has no width or height.
-            float tmp1 = 1.0f / (img.Atlas.width * TX);
-            float tmp2 = 1.0f / (img.Atlas.height * TY);
-            mat.SetTextureScale("_MainTex", new Vector2(TX, TY));
+            float tileStepX = 1.0f / (img.Atlas.width * scaleX);
+            float tileStepY = 1.0f / (img.Atlas.height * scaleY);
+            mat.SetTextureScale("_MainTex", new Vector2(scaleX, scaleY));
             mat.SetTextureOffset("_MainTex", new Vector2(0, 0));
 
-            mat.SetFloat("_tileX1", tmp1 * x);
-            mat.SetFloat("_tileX2", tmp1 * (x + width));
-            mat.SetFloat("_tileY1", tmp2 * (img.Atlas.height-y-height));
-            // This value is tmp2 times (atlas height - y), the top edge that pairs
+            mat.SetFloat("_tileX1", tileStepX * x);
+            mat.SetFloat("_tileX2", tileStepX * (x + width));
+            mat.SetFloat("_tileY1", tileStepY * (img.Atlas.height-y-height));
+            // This value is tileStepY times (atlas height - y), the top edge that pairs
             // with _tileY1. With atlas height 256, y 16 and height 32 the two values are 208 and
             // 240 before scaling.
-            mat.SetFloat("_tileY2", tmp2 * (img.Atlas.height - y));
+            mat.SetFloat("_tileY2", tileStepY * (img.Atlas.height - y));
         } catch {  }
 
     }

@@ -1372,8 +1372,8 @@ public class kissLayout : kissObject {
 			}
 		}
 		else if (child_lo.ResizeWidthTo == ResizeTo.Percentage) {
-			int grpHeight = parent_grp.Width - parent_grp.Padding.left - parent_grp.Padding.right - child_lo.Margin.left - child_lo.Margin.right;
-			newWidth = (int) (grpHeight * (child_lo.WidthPercent / 100f));
+			int grpWidth = parent_grp.Width - parent_grp.Padding.left - parent_grp.Padding.right - child_lo.Margin.left - child_lo.Margin.right;
+			newWidth = (int) (grpWidth * (child_lo.WidthPercent / 100f));
 		}
 		Layout_WidthClamp(child_lo, ref newWidth);
 

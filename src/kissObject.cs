@@ -1725,15 +1725,15 @@ using galneZo;
         public void Refresh()
         {
             kissObject parent = null;
-            kissObjectType orphan = kissObjectType.Unknown;
+            kissObjectType parentType = kissObjectType.Unknown;
             if (Node == null || Node.Parent == null) {
                 // When there is no parent node, the type is looked up directly from the transform
                 // parent. A null transform parent is expected to come back as Unknown.
-                kissUtility.GetObjectType(this.Tran.parent, ref orphan, ref parent);
+                kissUtility.GetObjectType(this.Tran.parent, ref parentType, ref parent);
             } else {
-                orphan = Node.Parent.type;
+                parentType = Node.Parent.type;
             }
-            if (orphan == kissObjectType.Unknown) {
+            if (parentType == kissObjectType.Unknown) {
                 // we are orphaned! hence there are no children, since there is no Node
                 kissUtility.ReCalculate_SizePosition(Node);
                 return;
@@ -1933,13 +1933,13 @@ using galneZo;
                 if (!char.IsDigit(charArray[lastCharIndex]))
                     break;
             }
-            string OBJ_findNumberOnly = new string(charArray).Substring(0, lastCharIndex + 1);
+            string OBJ_nameWithoutNumber = new string(charArray).Substring(0, lastCharIndex + 1);
 
 
             bool found = false;
             // The first candidate is " 1", and the loop's first pass re-checks that same name
             // before moving on to higher numbers.
-            OBJ_name = OBJ_findNumberOnly + " " + 1.ToString();
+            OBJ_name = OBJ_nameWithoutNumber + " " + 1.ToString();
             // After 1000 attempts the last candidate is returned without being checked. An element
             // without a parent always gets " 1".
             for (int i = 1; i <= 1000; ++i)
@@ -1962,7 +1962,7 @@ using galneZo;
                     break; // the name hasn't been found = means we've got a "#" we can use
 
                 // found = means we keep going, in order to find an not-existing-yet "#"
-                OBJ_name = OBJ_findNumberOnly + " " + i.ToString();
+                OBJ_name = OBJ_nameWithoutNumber + " " + i.ToString();
             }
 
             return OBJ_name;

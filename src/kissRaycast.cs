@@ -622,13 +622,13 @@ public class kissRaycast : MonoBehaviour {
         }
 
         bool isImageInteractable;
-        bool isImageVisible;
+        bool isImageHidden;
         bool isHitPointClipped;
         bool isHitPointTransp;
         if (didHit) {
             //  Check Image Clipping Rect:
             isImageInteractable = IsHitImageInteractable(hi);
-            isImageVisible = IsHitImageHidden(hi);
+            isImageHidden = IsHitImageHidden(hi);
             hi.isHitPointBeingClipped = IsHitPointBeingClipped(hi);
             isHitPointTransp = false;
             if (hi.isHitPointBeingClipped == false) {
@@ -637,7 +637,7 @@ public class kissRaycast : MonoBehaviour {
             // Any hit that is not interactable, is hidden, clipped at the hit point or transparent
             // there is skipped: the ray origin is moved just past the image's z and this same
             // level is cast again, so the next image below is tested in its place.
-            if (isImageInteractable == false || isImageVisible || hi.isHitPointBeingClipped || isHitPointTransp) {
+            if (isImageInteractable == false || isImageHidden || hi.isHitPointBeingClipped || isHitPointTransp) {
                 // The 0.001 offset puts the new origin just beyond the hit image, so the cast that
                 // follows cannot hit it again.
                 hi.ray.origin = new Vector3(hi.ray.origin.x, hi.ray.origin.y, hi.tran_Hit.position.z + 0.001f);
@@ -764,7 +764,7 @@ public class kissRaycast : MonoBehaviour {
             // compare the current hit against it.
             hi.tran_PrevHit = hi.tran_Hit == null ? null : hi.tran_Hit;
             hi.img_PrevHit = hi.img_Hit;
-            hi.wasHitPassThorughLast = hi.isHitPassThrough;
+            hi.wasHitPassThroughLast = hi.isHitPassThrough;
             if (hi.isHitPassThrough) {
                 //  Do Nothing - Let Children Process
             }
@@ -782,7 +782,7 @@ public class kissRaycast : MonoBehaviour {
             ProcessLowerLevel(hi);
 
             MouseChanged_Check_MouseMoved(hi, hi.isHitPassThrough);
-            hi.wasHitPassThorughLast = hi.isHitPassThrough;
+            hi.wasHitPassThroughLast = hi.isHitPassThrough;
             if (hi.isHitPassThrough) {
             }
         } else {
@@ -1061,7 +1061,7 @@ public class kissRaycast : MonoBehaviour {
                 }
             }
         }
-        if (hi.isHitPassThrough || hi.wasHitPassThorughLast) {
+        if (hi.isHitPassThrough || hi.wasHitPassThroughLast) {
             if (hi.processType == RaycastProcess.isOverDifferent) {
                 //  This Hit is Over Different than Before
                 if (hi.hiUnder != null) {
@@ -1208,10 +1208,10 @@ public class kissRaycast : MonoBehaviour {
                 // When the pressed image ignores other images during a drag, images it passes over
                 // are not reset, unless the press came from a drag source.
                 if (hitInfo.RC_MouseDown_Level >= 0) {
-                    bool isMouseDownPressSource = hitInfo.img_MouseDown != null && hitInfo.img_MouseDown.DragDropKind == kissImage.DragDropType.DragSource;
+                    bool isMouseDownDragSource = hitInfo.img_MouseDown != null && hitInfo.img_MouseDown.DragDropKind == kissImage.DragDropType.DragSource;
                     var hiFoundReceiver = GetHitInfoByLevel(hitInfo.RC_MouseDown_Level);
                     if (hiFoundReceiver.img_MouseDown.WhenMouseDrag_IgnoreOtherImages) {
-                        procMouse_img_PrevHit = isMouseDownPressSource;
+                        procMouse_img_PrevHit = isMouseDownDragSource;
                     }
                 }
                 if (procMouse_img_PrevHit) {
@@ -2057,7 +2057,7 @@ public class kissRaycast : MonoBehaviour {
         // Returns true when the hit point lies outside the image's clip insets. Plain meshes are
         // tested with the mouse position against the image bounds; sliced meshes build a pixel
         // position from the zone widths plus the UV inside the hit zone.
-        bool isHit = false;
+        bool isClipped = false;
         if (hi.tran_Hit != null) {
             if (hi.img_Hit == null || hi.tran_Hit != hi.img_Hit.Tran) {
                 hi.img_Hit = hi.tran_Hit.GetComponent<kissImage>();
@@ -2065,11 +2065,11 @@ public class kissRaycast : MonoBehaviour {
             kissImage img = hi.img_Hit;
             kissImageZone kiz = hi.tran_HitZone.GetComponent<kissImageZone>();
             Vector2 vPixelPos = new Vector2();
-            if (kiz == null) return isHit;
+            if (kiz == null) return isClipped;
             if (img.VertType == kissImage.MeshVertType.Unique || img.VertType == kissImage.MeshVertType.Shared) {
                 // An image with no ClippedBy entries, or with none of them enabled, is never
                 // clipped.
-                if(img.ClippedBy.Count == 0) return isHit;
+                if(img.ClippedBy.Count == 0) return isClipped;
                 int clippedByEnabledCount = 0;
                 //  Count enabled ClippedBy entries
                 for (int i = 0; i < img.ClippedBy.Count; i++) {
@@ -2077,7 +2077,7 @@ public class kissRaycast : MonoBehaviour {
                         clippedByEnabledCount++;
                     }
                 }
-                if (clippedByEnabledCount == 0) return isHit;
+                if (clippedByEnabledCount == 0) return isClipped;
 
                 bool left = false;
                 bool bottom = false;
@@ -2103,7 +2103,7 @@ public class kissRaycast : MonoBehaviour {
                     right = true;
                 }
 
-                isHit = top || right || left || bottom;
+                isClipped = top || right || left || bottom;
             } else {
                 
                 //  Left Bottom Section
@@ -2160,10 +2160,10 @@ public class kissRaycast : MonoBehaviour {
                 // the far edge still counts as inside.
                 Rect r = new Rect(-img.ClipSide.left, -img.ClipSide.bottom, img.Width + 1 - -img.ClipSide.left - -img.ClipSide.right, img.Height + 1 - -img.ClipSide.bottom - -img.ClipSide.top);
                 bool contains = r.Contains(vPixelPos);
-                isHit = !contains;
+                isClipped = !contains;
             }
         }
-        return isHit;
+        return isClipped;
     }
     bool IsHitImageInteractable(HitInfo hi) {
         bool isInteractable = false;
@@ -2532,20 +2532,20 @@ public class kissRaycast : MonoBehaviour {
         object oC = null;
         // Components are cached by target instance id and component name. A destroyed component
         // stringifies to "null", and its entry is then dropped and looked up again.
-        string css = (oTarget as UnityEngine.Object).GetInstanceID() + ":" + sComponent;
+        string cacheKey = (oTarget as UnityEngine.Object).GetInstanceID() + ":" + sComponent;
         bool getResult;
-        if (dictComps.ContainsKey(css)) {
-            getResult = dictComps.TryGetValue(css, out oC);
+        if (dictComps.ContainsKey(cacheKey)) {
+            getResult = dictComps.TryGetValue(cacheKey, out oC);
             string strVal = oC.ToString();
             if (strVal == "null") {
-                dictComps.Remove(css);
+                dictComps.Remove(cacheKey);
                 oC = null;
             }
         }
         if (oC == null) {
             oC = (oTarget as GameObject).GetComponent(sComponent);
             if (oC != null) {
-                dictComps.Add(css, oC);
+                dictComps.Add(cacheKey, oC);
             }
         }
         return oC;
@@ -3363,8 +3363,8 @@ public class kissRaycast : MonoBehaviour {
                                                     isFound = true;
                                                 } else if (kih.ModifyType_ShortName == "float") {
                                                     if (ehMP.sTypeShort == "int") {
-                                                        float flaot = (float)kih.boxedValue;
-                                                        int round = Mathf.RoundToInt(flaot);
+                                                        float floatValue = (float)kih.boxedValue;
+                                                        int round = Mathf.RoundToInt(floatValue);
                                                         val2Conv = round.ToString();
                                                     } else {
                                                         val2Conv = kih.boxedValue.ToString();
@@ -3684,9 +3684,9 @@ public class kissRaycast : MonoBehaviour {
                                     }
                                     galneZo.EHVariable ehV = ime.ehVariables[ime.Variable_Index];
                                 //  Verify current ehVariable sName is matching the current Variable_Index:
-                                string sMethodName = ehV.sName;
+                                string sFieldName = ehV.sName;
 
-                                    FieldInfo fieldInfo = typeComp.GetField(sMethodName);
+                                    FieldInfo fieldInfo = typeComp.GetField(sFieldName);
                                     object oC = GetComponentCached(img, sComponent, ime.Target);
 
                                     //  Wish there was a simpler way, but we have to do it this way to prevent crash AND let 
@@ -3787,8 +3787,8 @@ public class kissRaycast : MonoBehaviour {
                                                         } else if (kih.ModifyType_ShortName == "float") {
 
                                                             if (ehV.sTypeShort == "int") {
-                                                                float flaot = (float)kih.boxedValue;
-                                                                int round = Mathf.RoundToInt(flaot);
+                                                                float floatValue = (float)kih.boxedValue;
+                                                                int round = Mathf.RoundToInt(floatValue);
                                                                 val2Conv = round.ToString();
                                                             } else {
                                                                 val2Conv = kih.boxedValue.ToString();

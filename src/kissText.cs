@@ -2935,16 +2935,16 @@ public class kissText : kissObject
 
 		public static void HiddenBy_ApplyVisibility(kissText txt)
 		{
-			int IsVisibleInt=0;
+			int hiddenByCount=0;
 			for(int i=0; i<txt.HiddenBy.Count; i++)
 			{
-				if(txt.HiddenBy[i].enabled) IsVisibleInt++;
+				if(txt.HiddenBy[i].enabled) hiddenByCount++;
 			}
 			
 
 			
 			// Any enabled hiding entry hides the text even when IsVisible is true.
-			if(!txt.IsVisible || IsVisibleInt>0) {SetVisibility(txt,false); return;}
+			if(!txt.IsVisible || hiddenByCount>0) {SetVisibility(txt,false); return;}
 			if(txt.IsVisible) {SetVisibility(txt,true); }
 
 		}
@@ -3197,12 +3197,12 @@ public class kissText : kissObject
 
 
 
-			kissCamera c1=tran.GetComponent<kissCamera>();
-			kissGroup c2=tran.GetComponent<kissGroup>();
-			kissLayout c3=tran.GetComponent<kissLayout>();
-			kissImage c4=tran.GetComponent<kissImage>();
+			kissCamera src_cam=tran.GetComponent<kissCamera>();
+			kissGroup src_grp=tran.GetComponent<kissGroup>();
+			kissLayout src_lo=tran.GetComponent<kissLayout>();
+			kissImage src_img=tran.GetComponent<kissImage>();
 			
-			kissText c5=tran.GetComponent<kissText>();
+			kissText src_txt=tran.GetComponent<kissText>();
 
 
 
@@ -3215,42 +3215,42 @@ public class kissText : kissObject
 			int XO=0;
 			int YO=0;
 
-			if(c1!=null)
+			if(src_cam!=null)
 			{
-					if(c1.PosAlignHori==galneZo.AlignHori.Left)
+					if(src_cam.PosAlignHori==galneZo.AlignHori.Left)
 					{
-						Same_src_X=c1.Tran.position.x;
+						Same_src_X=src_cam.Tran.position.x;
 					}
 					else
 					{
-						if(c1.PosAlignHori==galneZo.AlignHori.Center) 
+						if(src_cam.PosAlignHori==galneZo.AlignHori.Center) 
 						{
-							Same_src_X=c1.Tran.position.x;
+							Same_src_X=src_cam.Tran.position.x;
 						}
 						else
 						{
-							if(c1.PosAlignHori==galneZo.AlignHori.Right) 
+							if(src_cam.PosAlignHori==galneZo.AlignHori.Right) 
 							{
-								Same_src_X=c1.Tran.position.x;
+								Same_src_X=src_cam.Tran.position.x;
 							}
 						}
 					}			
 
-					if(c1.PosAlignVerti==galneZo.AlignVerti.Bottom)
+					if(src_cam.PosAlignVerti==galneZo.AlignVerti.Bottom)
 					{
-						Same_src_Y=c1.Tran.position.y;
+						Same_src_Y=src_cam.Tran.position.y;
 					}
 					else
 					{
-							if(c1.PosAlignVerti==galneZo.AlignVerti.Top) 
+							if(src_cam.PosAlignVerti==galneZo.AlignVerti.Top) 
 							{
-								Same_src_Y=c1.Tran.position.y;
+								Same_src_Y=src_cam.Tran.position.y;
 							}
 							else
 							{
-									if(c1.PosAlignVerti==galneZo.AlignVerti.Middle) 
+									if(src_cam.PosAlignVerti==galneZo.AlignVerti.Middle) 
 									{
-										Same_src_Y=c1.Tran.position.y;
+										Same_src_Y=src_cam.Tran.position.y;
 									}
 							}
 					}
@@ -3258,171 +3258,171 @@ public class kissText : kissObject
 			else
 			{
 
-				if(c2!=null)
+				if(src_grp!=null)
 				{
-						if(c2.PosAlignHori==galneZo.AlignHori.Left)
+						if(src_grp.PosAlignHori==galneZo.AlignHori.Left)
 						{
-							Same_src_X=c2.Tran.position.x;
+							Same_src_X=src_grp.Tran.position.x;
 						}
 						else
 						{
-							if(c2.PosAlignHori==galneZo.AlignHori.Center) 
+							if(src_grp.PosAlignHori==galneZo.AlignHori.Center) 
 							{
-								Same_src_X=c2.Tran.position.x;
+								Same_src_X=src_grp.Tran.position.x;
 							}
 							else
 							{
-								if(c2.PosAlignHori==galneZo.AlignHori.Right) 
+								if(src_grp.PosAlignHori==galneZo.AlignHori.Right) 
 								{
-									Same_src_X=c2.Tran.position.x;
+									Same_src_X=src_grp.Tran.position.x;
 								}
 							}
 						}			
 	
-						if(c2.PosAlignVerti==galneZo.AlignVerti.Bottom)
+						if(src_grp.PosAlignVerti==galneZo.AlignVerti.Bottom)
 						{
-							Same_src_Y=c2.Tran.position.y;
+							Same_src_Y=src_grp.Tran.position.y;
 						}
 						else
 						{
-								if(c2.PosAlignVerti==galneZo.AlignVerti.Top) 
+								if(src_grp.PosAlignVerti==galneZo.AlignVerti.Top) 
 								{
-									Same_src_Y=c2.Tran.position.y;
+									Same_src_Y=src_grp.Tran.position.y;
 								}
 								else
 								{
-										if(c2.PosAlignVerti==galneZo.AlignVerti.Middle) 
+										if(src_grp.PosAlignVerti==galneZo.AlignVerti.Middle) 
 										{
-											Same_src_Y=c2.Tran.position.y;
+											Same_src_Y=src_grp.Tran.position.y;
 										}
 								}
 						}
 				}
 				else
 				{
-						if(c3!=null)
+						if(src_lo!=null)
 						{
-								if(c3.PosAlignHori==galneZo.AlignHori.Left)
+								if(src_lo.PosAlignHori==galneZo.AlignHori.Left)
 								{
-									Same_src_X=c3.Tran.position.x;
+									Same_src_X=src_lo.Tran.position.x;
 								}
 								else
 								{
-									if(c3.PosAlignHori==galneZo.AlignHori.Center) 
+									if(src_lo.PosAlignHori==galneZo.AlignHori.Center) 
 									{
-										Same_src_X=c3.Tran.position.x;
+										Same_src_X=src_lo.Tran.position.x;
 									}
 									else
 									{
-										if(c3.PosAlignHori==galneZo.AlignHori.Right) 
+										if(src_lo.PosAlignHori==galneZo.AlignHori.Right) 
 										{
-											Same_src_X=c3.Tran.position.x;
+											Same_src_X=src_lo.Tran.position.x;
 										}
 									}
 								}			
 			
-								if(c3.PosAlignVerti==galneZo.AlignVerti.Bottom)
+								if(src_lo.PosAlignVerti==galneZo.AlignVerti.Bottom)
 								{
-									Same_src_Y=c3.Tran.position.y;
+									Same_src_Y=src_lo.Tran.position.y;
 								}
 								else
 								{
-										if(c3.PosAlignVerti==galneZo.AlignVerti.Top) 
+										if(src_lo.PosAlignVerti==galneZo.AlignVerti.Top) 
 										{
-											Same_src_Y=c3.Tran.position.y;
+											Same_src_Y=src_lo.Tran.position.y;
 										}
 										else
 										{
-												if(c3.PosAlignVerti==galneZo.AlignVerti.Middle) 
+												if(src_lo.PosAlignVerti==galneZo.AlignVerti.Middle) 
 												{
-													Same_src_Y=c3.Tran.position.y;
+													Same_src_Y=src_lo.Tran.position.y;
 												}
 										}
 								}
 						}
 						else
 						{
-							if(c4!=null)
+							if(src_img!=null)
 							{
-									if(c4.PosAlignHori==galneZo.AlignHori.Left)
+									if(src_img.PosAlignHori==galneZo.AlignHori.Left)
 									{
-										Same_src_X=c4.Tran.position.x-c4.Tran.localPosition.x;
+										Same_src_X=src_img.Tran.position.x-src_img.Tran.localPosition.x;
 									}
 									else
 									{
-										if(c4.PosAlignHori==galneZo.AlignHori.Center) 
+										if(src_img.PosAlignHori==galneZo.AlignHori.Center) 
 										{
-											Same_src_X=c4.Tran.position.x-c4.Tran.localPosition.x;
+											Same_src_X=src_img.Tran.position.x-src_img.Tran.localPosition.x;
 										}
 										else
 										{
-											if(c4.PosAlignHori==galneZo.AlignHori.Right) 
+											if(src_img.PosAlignHori==galneZo.AlignHori.Right) 
 											{
-												Same_src_X=c4.Tran.position.x-c4.Tran.localPosition.x;
+												Same_src_X=src_img.Tran.position.x-src_img.Tran.localPosition.x;
 											}
 										}
 									}			
 				
-									if(c4.PosAlignVerti==galneZo.AlignVerti.Bottom)
+									if(src_img.PosAlignVerti==galneZo.AlignVerti.Bottom)
 									{
-										Same_src_Y=c4.Tran.position.y-c4.Tran.localPosition.y;
+										Same_src_Y=src_img.Tran.position.y-src_img.Tran.localPosition.y;
 									}
 									else
 									{
-											if(c4.PosAlignVerti==galneZo.AlignVerti.Top) 
+											if(src_img.PosAlignVerti==galneZo.AlignVerti.Top) 
 											{
-												Same_src_Y=c4.Tran.position.y-c4.Tran.localPosition.y;
+												Same_src_Y=src_img.Tran.position.y-src_img.Tran.localPosition.y;
 											}
 											else
 											{
-													if(c4.PosAlignVerti==galneZo.AlignVerti.Middle) 
+													if(src_img.PosAlignVerti==galneZo.AlignVerti.Middle) 
 													{
-														Same_src_Y=c4.Tran.position.y-c4.Tran.localPosition.y;
+														Same_src_Y=src_img.Tran.position.y-src_img.Tran.localPosition.y;
 													}
 											}
 									}
 
-									XO=(int)c4.PosOffset.x;
-									YO=(int)c4.PosOffset.y;
+									XO=(int)src_img.PosOffset.x;
+									YO=(int)src_img.PosOffset.y;
 							}
 							else
 							{
-								if(c5!=null)
+								if(src_txt!=null)
 								{
-										if(c5.PosAlignHori==galneZo.AlignHori.Left)
+										if(src_txt.PosAlignHori==galneZo.AlignHori.Left)
 										{
-											Same_src_X=c5.transform.position.x-c5.transform.localPosition.x;
+											Same_src_X=src_txt.transform.position.x-src_txt.transform.localPosition.x;
 										}
 										else
 										{
-											if(c5.PosAlignHori==galneZo.AlignHori.Center) 
+											if(src_txt.PosAlignHori==galneZo.AlignHori.Center) 
 											{
-												Same_src_X=c5.transform.position.x-c5.transform.localPosition.x;
+												Same_src_X=src_txt.transform.position.x-src_txt.transform.localPosition.x;
 											}
 											else
 											{
-												if(c5.PosAlignHori==galneZo.AlignHori.Right) 
+												if(src_txt.PosAlignHori==galneZo.AlignHori.Right) 
 												{
-													Same_src_X=c5.transform.position.x-c5.transform.localPosition.x;
+													Same_src_X=src_txt.transform.position.x-src_txt.transform.localPosition.x;
 												}
 											}
 										}			
 					
-										if(c5.PosAlignVerti==galneZo.AlignVerti.Bottom)
+										if(src_txt.PosAlignVerti==galneZo.AlignVerti.Bottom)
 										{
-											Same_src_Y=c5.transform.position.y-c5.transform.localPosition.y;
+											Same_src_Y=src_txt.transform.position.y-src_txt.transform.localPosition.y;
 										}
 										else
 										{
-												if(c5.PosAlignVerti==galneZo.AlignVerti.Top) 
+												if(src_txt.PosAlignVerti==galneZo.AlignVerti.Top) 
 												{
-													Same_src_Y=c5.transform.position.y-c5.transform.localPosition.y;
+													Same_src_Y=src_txt.transform.position.y-src_txt.transform.localPosition.y;
 												}
 												else
 												{
-														if(c5.PosAlignVerti==galneZo.AlignVerti.Middle) 
+														if(src_txt.PosAlignVerti==galneZo.AlignVerti.Middle) 
 														{
-															Same_src_Y=c5.transform.position.y-c5.transform.localPosition.y;
+															Same_src_Y=src_txt.transform.position.y-src_txt.transform.localPosition.y;
 														}
 												}
 										}

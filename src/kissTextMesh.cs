@@ -140,14 +140,14 @@ public class kissTextMesh : MonoBehaviour
 
         }
 
-        var mesh = GetComponent<MeshFilter>();
+        var meshFilter = GetComponent<MeshFilter>();
 
         Mesh sharedMesh = null;
 
         if (Application.isEditor)
-            sharedMesh = mesh.sharedMesh;
+            sharedMesh = meshFilter.sharedMesh;
         else
-            sharedMesh = mesh.mesh;
+            sharedMesh = meshFilter.mesh;
 
 
         // DestroyImmediate is needed in edit mode, where Destroy is not allowed.

@@ -75,7 +75,7 @@ public class HitInfo
 
     // New because of the Zone Scroller
     internal bool isHitPassThrough = false;
-    internal bool wasHitPassThorughLast = false;
+    internal bool wasHitPassThroughLast = false;
     internal bool ignoreMouseButtons = false;
 
 
@@ -105,14 +105,14 @@ public static class kissPrefs
 
 
     // section name for miscellaneous preferences
-    private static string sSect7 = "Other";
+    private static string sSectOther = "Other";
 
     /// <summary>
     /// The default is the float literal 0.1f, so this pref reads and writes through GetFloat and
     /// SetFloat.
     /// </summary>
-    public static kissPref DepthStepAmount = new kissPref(keySect: sSect7, keyName: "Depth Step Amount", defaultVal: 0.1f);
-    public static kissPref AutoDepthSortingPref = new kissPref(keySect: sSect7, keyName: key_AutoDepthSorting, defaultVal: true);
+    public static kissPref DepthStepAmount = new kissPref(keySect: sSectOther, keyName: "Depth Step Amount", defaultVal: 0.1f);
+    public static kissPref AutoDepthSortingPref = new kissPref(keySect: sSectOther, keyName: key_AutoDepthSorting, defaultVal: true);
 }
 #endregion
 
@@ -370,9 +370,9 @@ public class kissFocusGroup : MonoBehaviour
 
         // setup the hit info
         if( _ray == null ) {
-            // The raycaster is looked up once, in the parent chain and others but not in children.
+            // The raycaster is looked up once, anywhere up the parent chain but not in children.
             // If none is found, _ray stays null and the focus changes never reach a HitInfo.
-            kissObject ko = this_ko.Node.Find( galneZo.kissObjectType.Camera, true /*inParent*/, false/*inChildren*/ , true /*inOther*/ );
+            kissObject ko = this_ko.Node.Find( galneZo.kissObjectType.Camera, true /*inParent*/, false/*inChildren*/ , true /*recursive*/ );
             if( ko != null ) {
                 _ray = ko.GetComponent<kissRaycast>();
             }

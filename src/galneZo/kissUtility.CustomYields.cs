@@ -37,11 +37,11 @@ namespace galneZo
         /// Never assigned here, so it stays 0 and keepWaiting is always false, meaning the wait
         /// ends on the first step.
         /// </summary>
-        int aaa;
+        int layoutPending;
         
         public override bool keepWaiting
         {
-            get { return aaa == 1; }
+            get { return layoutPending == 1; }
         }
     }
     

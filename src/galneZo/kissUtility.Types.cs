@@ -120,15 +120,15 @@ namespace galneZo {
             {
                 // Linear over 1/Speed seconds. With Speed 5, 0.1 s in gives 0.5 whether expanding
                 // or collapsing. Collapsing always counts down from 1.0.
-                float Time2 = Time.realtimeSinceStartup - this.StartTime;
+                float elapsed = Time.realtimeSinceStartup - this.StartTime;
 
                 if (this.isExpanded == true)
                 {
-                    this.AnimVal = Time2 * this.Speed;
+                    this.AnimVal = elapsed * this.Speed;
                 }
                 else
                 {
-                    this.AnimVal = 1.0f - (Time2 * this.Speed);
+                    this.AnimVal = 1.0f - (elapsed * this.Speed);
                 }
 
                 // Reaching either limit clamps AnimVal and ends the animation. Only the Min end
