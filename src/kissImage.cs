@@ -11,9 +11,8 @@ using galneZo;
 public class kissImage : kissObject
 {
 	/// <summary>
-	/// Atlas slice rectangles are stored offset by this padding. NineSlice_Draw subtracts a literal
-	/// 40 to get back to atlas pixels, so changing padLeft or padTop alone puts the two out of
-	/// step.
+	/// Atlas slice rectangles are stored offset by this padding. NineSlice_Draw subtracts it to get
+	/// back to atlas pixels.
 	/// </summary>
 	internal static int padLeft = 40;
     internal static int padTop = 40;
@@ -4317,12 +4316,11 @@ public class kissImage : kissObject
             Color32[] pixels32_Draw = null;
 
 
-            int pad = 40;
-            int x = (int)(data.rc_BottomLeft.x - pad);
+            int x = (int)(data.rc_BottomLeft.x - padLeft);
             // Atlas rectangles count y from the top, textures from the bottom. The padding is
             // removed and y is flipped. Example: atlas height 64, rect y 40, height 11 gives 64 −
             // (0 + 11) = 53.
-            int y = (int)(img.Atlas.height - (data.rc_BottomLeft.y - pad + data.rc_BottomLeft.height));
+            int y = (int)(img.Atlas.height - (data.rc_BottomLeft.y - padTop + data.rc_BottomLeft.height));
             int width = (int)data.rc_BottomLeft.width;
             int height = (int)data.rc_BottomLeft.height;
             if (width > 0)//plain probably doesn't have this
@@ -4338,8 +4336,8 @@ public class kissImage : kissObject
             }
 
             //TL
-            x = (int)(data.rc_TopLeft.x - pad);
-            y = (int)(img.Atlas.height - (data.rc_TopLeft.y - pad + data.rc_TopLeft.height));
+            x = (int)(data.rc_TopLeft.x - padLeft);
+            y = (int)(img.Atlas.height - (data.rc_TopLeft.y - padTop + data.rc_TopLeft.height));
             width = (int)data.rc_TopLeft.width;
             height = (int)data.rc_TopLeft.height;
             if (width > 0)
@@ -4355,10 +4353,10 @@ public class kissImage : kissObject
             }
 
             //L
-            x = (int)(data.rc_Left.x - pad);
+            x = (int)(data.rc_Left.x - padLeft);
             // Edge strips are read one pixel inside their rectangle (−1, +1 and −2 adjustments),
             // so the one-pixel overlap with the corners is not drawn twice.
-            y = (int)(img.Atlas.height - (data.rc_Left.y - pad  -1 + data.rc_Left.height));
+            y = (int)(img.Atlas.height - (data.rc_Left.y - padTop  -1 + data.rc_Left.height));
             width = (int)data.rc_Left.width;
             // The source edge height is the full slice area minus both corners. The destination
             // height is the image height minus both corners, which is why the strip is tiled or
@@ -4405,8 +4403,8 @@ public class kissImage : kissObject
 
 
             //BR
-            x = (int)(data.rc_BottomRight.x - pad);
-            y = (int)(img.Atlas.height - (data.rc_BottomRight.y - pad + data.rc_BottomRight.height));
+            x = (int)(data.rc_BottomRight.x - padLeft);
+            y = (int)(img.Atlas.height - (data.rc_BottomRight.y - padTop + data.rc_BottomRight.height));
             width = (int)data.rc_BottomRight.width;
             height = (int)data.rc_BottomRight.height;
 
@@ -4424,8 +4422,8 @@ public class kissImage : kissObject
             }
 
             //TR
-            x = (int)(data.rc_TopRight.x - pad);
-            y = (int)(img.Atlas.height - (data.rc_TopRight.y - pad + data.rc_TopRight.height));
+            x = (int)(data.rc_TopRight.x - padLeft);
+            y = (int)(img.Atlas.height - (data.rc_TopRight.y - padTop + data.rc_TopRight.height));
             width = (int)data.rc_TopRight.width;
             height = (int)data.rc_TopRight.height;
             if (width > 0)
@@ -4442,8 +4440,8 @@ public class kissImage : kissObject
 
 
             //R
-            x = (int)(data.rc_Right.x - pad);
-            y = (int)(img.Atlas.height - (data.rc_Right.y - pad - 1 + data.rc_Right.height));
+            x = (int)(data.rc_Right.x - padLeft);
+            y = (int)(img.Atlas.height - (data.rc_Right.y - padTop - 1 + data.rc_Right.height));
             width = (int)data.rc_Right.width;
             height = (int)data.rc_FullArea.height - (int)data.rc_BottomRight.height - (int)data.rc_TopRight.height;
             if (width > 0)
@@ -4481,8 +4479,8 @@ public class kissImage : kissObject
 
 
             //B
-            x = (int)(data.rc_Bottom.x - pad + 1);
-            y = (int)(img.Atlas.height - (data.rc_Bottom.y - pad + data.rc_Bottom.height));
+            x = (int)(data.rc_Bottom.x - padLeft + 1);
+            y = (int)(img.Atlas.height - (data.rc_Bottom.y - padTop + data.rc_Bottom.height));
             width = (int)data.rc_Bottom.width - 2;
             height = (int)data.rc_Bottom.height;
             if (width > 0)
@@ -4519,8 +4517,8 @@ public class kissImage : kissObject
 
 
             //T
-            x = (int)(data.rc_Top.x - pad + 1);
-            y = (int)(img.Atlas.height - (data.rc_Top.y - pad + data.rc_Top.height));
+            x = (int)(data.rc_Top.x - padLeft + 1);
+            y = (int)(img.Atlas.height - (data.rc_Top.y - padTop + data.rc_Top.height));
             width = (int)data.rc_Top.width - 2;
             height = (int)data.rc_Top.height;
             if (width > 0)
@@ -4557,8 +4555,8 @@ public class kissImage : kissObject
 
 
             //M
-            x = (int)(data.rc_Middle.x - pad + 1);
-            y = (int)(img.Atlas.height - (data.rc_Middle.y - pad - 1  + data.rc_Middle.height));
+            x = (int)(data.rc_Middle.x - padLeft + 1);
+            y = (int)(img.Atlas.height - (data.rc_Middle.y - padTop - 1  + data.rc_Middle.height));
             width = (int)data.rc_Middle.width - 2;
             height = (int)data.rc_Middle.height - 2;
             if (width > 0)

@@ -1946,14 +1946,14 @@ public class kissRaycast : MonoBehaviour {
             hi.MouseDown_HeldTime = Time.realtimeSinceStartup;
             if (OverNothing_OnMouseDown != null) {
                 // Modifier bits: Alt is 1, Shift 2, Ctrl 4. For example, Shift+Ctrl gives 6.
-                kissModifier kmod = (kissModifier)((RC_KeyAlt ? 1 : 0) | (RC_KeyShift ? 2 : 0) | (RC_KeyCtrl ? 4 : 0));
+                kissModifier kmod = (kissModifier)((RC_KeyAlt ? (int)kissModifier.Alt : 0) | (RC_KeyShift ? (int)kissModifier.Shift : 0) | (RC_KeyCtrl ? (int)kissModifier.Control : 0));
                 OverNothing_OnMouseDown((kissMouseButton)hi.MouseButton, kmod, hi.MousePos);
             }
         } else {
             float heldTime = Time.realtimeSinceStartup - hi.MouseDown_HeldTime;
             bool isHeldLongEnough = heldTime > MouseDown_HeldAmount;
             if (isHeldLongEnough && OverNothing_OnMouseHeld != null) {
-                kissModifier kmod = (kissModifier)((RC_KeyAlt ? 1 : 0) | (RC_KeyShift ? 2 : 0) | (RC_KeyCtrl ? 4 : 0));
+                kissModifier kmod = (kissModifier)((RC_KeyAlt ? (int)kissModifier.Alt : 0) | (RC_KeyShift ? (int)kissModifier.Shift : 0) | (RC_KeyCtrl ? (int)kissModifier.Control : 0));
                 OverNothing_OnMouseHeld((kissMouseButton)hi.MouseButton, kmod, hi.MousePos);
             }
         }
@@ -1986,7 +1986,7 @@ public class kissRaycast : MonoBehaviour {
         hi.MouseDown_wasOverNothing = false;
         hitInfo.RC_MouseDown_Level = -1;
         if (OverNothing_OnMouseUp != null) {
-            kissModifier kmod = (kissModifier)((RC_KeyAlt ? 1 : 0) | (RC_KeyShift ? 2 : 0) | (RC_KeyCtrl ? 4 : 0));
+            kissModifier kmod = (kissModifier)((RC_KeyAlt ? (int)kissModifier.Alt : 0) | (RC_KeyShift ? (int)kissModifier.Shift : 0) | (RC_KeyCtrl ? (int)kissModifier.Control : 0));
             OverNothing_OnMouseUp((kissMouseButton)hi.MouseButton, kmod, hi.MousePos);
         }
     }
@@ -2002,7 +2002,7 @@ public class kissRaycast : MonoBehaviour {
     }
     void MouseOverNothing_doScrollWheel(HitInfo hi) {
         if (OverNothing_OnMouseWheel != null) {
-            kissModifier kmod = (kissModifier)((RC_KeyAlt ? 1 : 0) | (RC_KeyShift ? 2 : 0) | (RC_KeyCtrl ? 4 : 0));
+            kissModifier kmod = (kissModifier)((RC_KeyAlt ? (int)kissModifier.Alt : 0) | (RC_KeyShift ? (int)kissModifier.Shift : 0) | (RC_KeyCtrl ? (int)kissModifier.Control : 0));
             OverNothing_OnMouseWheel((int)hi.ScrollWheel_Delta.x,(int)hi.ScrollWheel_Delta.y, kmod);
         }
         hi.EventType = EventType.Ignore;
@@ -2019,9 +2019,9 @@ public class kissRaycast : MonoBehaviour {
         bool Left = kissUtility.MaskedOption_IsChecked((int)img.StateData[(int)kissState.Pressed].inputMaskForPress, (int)kissMouseButton.Left);
         bool Right = kissUtility.MaskedOption_IsChecked((int)img.StateData[(int)kissState.Pressed].inputMaskForPress, (int)kissMouseButton.Right);
         bool Middle = kissUtility.MaskedOption_IsChecked((int)img.StateData[(int)kissState.Pressed].inputMaskForPress, (int)kissMouseButton.Middle);
-        bool Alt = kissUtility.MaskedOption_IsChecked((int)img.StateData[(int)kissState.Pressed].inputMaskForModifierKey, 0);
-        bool Shift = kissUtility.MaskedOption_IsChecked((int)img.StateData[(int)kissState.Pressed].inputMaskForModifierKey, 1);
-        bool Ctrl = kissUtility.MaskedOption_IsChecked((int)img.StateData[(int)kissState.Pressed].inputMaskForModifierKey, 2);
+        bool Alt = kissUtility.MaskedOption_IsChecked((int)img.StateData[(int)kissState.Pressed].inputMaskForModifierKey, (int)InputOptionsForModifierKey.AndAlt);
+        bool Shift = kissUtility.MaskedOption_IsChecked((int)img.StateData[(int)kissState.Pressed].inputMaskForModifierKey, (int)InputOptionsForModifierKey.AndShift);
+        bool Ctrl = kissUtility.MaskedOption_IsChecked((int)img.StateData[(int)kissState.Pressed].inputMaskForModifierKey, (int)InputOptionsForModifierKey.AndControl);
         bool isModded = false;
         bool isAlt = Alt == RC_KeyAlt;
         bool isShift = Shift == RC_KeyShift;
@@ -2403,8 +2403,7 @@ public class kissRaycast : MonoBehaviour {
                 Texture2D tex = m.mainTexture as Texture2D;
                 if (tex == null) return isTransp;
 
-                int stateID = 0;
-                kissImageData kid = img.StateData[stateID];
+                kissImageData kid = img.StateData[(int)kissState.Normal];
 
                 int aW = img.Atlas.width;
                 int aH = img.Atlas.height;
@@ -3101,10 +3100,10 @@ public class kissRaycast : MonoBehaviour {
 
                 bool isMouseUpPreventedByHover = false;
                 if (mh.Type == InputHandlerType.MouseUp) {
-                    // In MouseUp_isOverMask the Left bit means "released over the image" and the
-                    // Right bit means "released away from it".
-                    bool isOverChecked = kissUtility.MaskedOption_IsChecked((int)mh.MouseUp_isOverMask, (int)kissMouseButton.Left);
-                    bool isNotOverChecked = kissUtility.MaskedOption_IsChecked((int)mh.MouseUp_isOverMask, (int)kissMouseButton.Right);
+                    // In MouseUp_isOverMask the Over bit means "released over the image" and the
+                    // NotOver bit means "released away from it".
+                    bool isOverChecked = kissUtility.MaskedOption_IsChecked((int)mh.MouseUp_isOverMask, (int)kissMouseIsOver.Over);
+                    bool isNotOverChecked = kissUtility.MaskedOption_IsChecked((int)mh.MouseUp_isOverMask, (int)kissMouseIsOver.NotOver);
                     bool isMouseOver = img.Tran == (hi.tran_Hit == null ? null : hi.tran_Hit);
                     if (isMouseOver && isOverChecked == true) {
                         isMouseUpPreventedByHover = false;
@@ -3116,9 +3115,9 @@ public class kissRaycast : MonoBehaviour {
                 }
 
                 bool isModdedProper = false;
-                bool isAltChecked = kissUtility.MaskedOption_IsChecked((int)mh.ModifierMask, 0);
-                bool isCtrlChecked = kissUtility.MaskedOption_IsChecked((int)mh.ModifierMask, 2);
-                bool isShiftChecked = kissUtility.MaskedOption_IsChecked((int)mh.ModifierMask, 1);
+                bool isAltChecked = kissUtility.MaskedOption_IsChecked((int)mh.ModifierMask, (int)kissKeyboardModifier.AndAlt);
+                bool isCtrlChecked = kissUtility.MaskedOption_IsChecked((int)mh.ModifierMask, (int)kissKeyboardModifier.AndControl);
+                bool isShiftChecked = kissUtility.MaskedOption_IsChecked((int)mh.ModifierMask, (int)kissKeyboardModifier.AndShift);
                 bool wasModified = false;
                 bool isAlt = isAltChecked == RC_KeyAlt;
                 bool isShift = isShiftChecked == RC_KeyShift;

@@ -135,7 +135,7 @@ public class kissTextMesh : MonoBehaviour
             // This key format must match the one kissUtility uses when it creates text materials,
             // or the entry is never removed.
             string FontTypeName = "kissText." +(Parent.FontType == kissText.kissFontType.BitmapFont ? "bf." : "ef.") + (Parent.BlendType == kissText.AlphaBlendType.AlphaClip ? "Clip" : "Blend"); 
-            string resourcePath = FontTypeName + ": "  + textureName;
+            string resourcePath = FontTypeName + kissUtility.matDelim + textureName;
             kissUtility.RemoveExistingTextMaterial(resourcePath);
 
         }

@@ -153,7 +153,7 @@ public class InputTests : SceneTest
         Mouse(EventType.MouseUp, 130, 65);
         Assert.Equal("A down Left (20.00, 10.00), A drag (30.00, 15.00), A up (30.00, 15.00) over True", Log());
         a.StateData[(int)kissState.Pressed].inputMaskForPress = (InputOptionsForPress)(1 << (int)kissMouseButton.Right);
-        a.StateData[(int)kissState.Pressed].inputMaskForModifierKey = (InputOptionsForModifierKey)(1 << 1);
+        a.StateData[(int)kissState.Pressed].inputMaskForModifierKey = (InputOptionsForModifierKey)(1 << (int)InputOptionsForModifierKey.AndShift);
         Wait(0.7f);
         Mouse(EventType.MouseDown, 120, 60, 0, true);
         Mouse(EventType.MouseUp, 120, 60, 0, true);

@@ -194,7 +194,7 @@ public class StyleTests : SceneTest
 
             kissTextAsset ta = kissTextAsset.GetKissTextAsset("Title");
             Assert.Equal("Title", ta.Text);
-            Assert.Equal(kissState.DisabledOn, ta.states[9].state); // its private constructor ran
+            Assert.Equal(kissState.DisabledOn, ta.states[(int)kissState.DisabledOn].state); // its private constructor ran
             Assert.Null(ta.BitmapFont);                                // "Fonts/bf.Tahoma.14" is not shipped
             Assert.Null(kissTextAsset.GetKissTextAsset("Text"));       // that one is a kissStyleText
         } finally {
