@@ -1608,7 +1608,7 @@ public class kissLayout : kissObject {
 		for (int i = 0; i < parent_lo.Node.Children.Count; i++) {
 			parent_lo.Child_Index = i;
 
-			// For any sorting other than Normal, the children are walked from last to first.
+			// For any sorting other than First2Last, the children are walked from last to first.
 			// Child_Index still counts 0..n-1 in walk order, and the "not the last child" spacing
 			// checks use Child_Index.
 			if (parent_lo.Sorting != galneZo.Order.First2Last) {

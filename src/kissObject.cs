@@ -796,7 +796,7 @@ using galneZo;
         internal kissObjectType _objectType;
         public kissObjectType ObjectType {
             get {
-                // The type is resolved lazily from the transform while it is still None or
+                // The type is resolved lazily from the transform while it is still NotChecked or
                 // Unknown. The flag prevents recursion if that lookup reads ObjectType again.
                 if (_objectType == kissObjectType.NotChecked || _objectType == kissObjectType.Unknown) {
                     if (!_objectType_inDiscovery) {
@@ -931,7 +931,7 @@ using galneZo;
         }
 
         /// <summary>
-        /// Sizing depends on the parent. With no usable parent (null, None or Unknown), the element
+        /// Sizing depends on the parent. With no usable parent (null, NotChecked or Unknown), the element
         /// is sized against the game view, except for project assets, which are left as they are.
         /// Layout parents have their own rules, and everything else uses the regular parent rules.
         /// </summary>
@@ -1204,7 +1204,7 @@ using galneZo;
             if (ko == null) {
                 return;
             }
-            // Only a null or Unknown parent is treated as no parent here. A None-typed parent
+            // Only a null or Unknown parent is treated as no parent here. A NotChecked parent
             // falls through to the regular positioning.
             if (ko.Node.Parent == null || ko.Node.Parent.type == kissObjectType.Unknown) {
                 Update_Position_InNothing(ko);
@@ -1381,7 +1381,7 @@ using galneZo;
 
         /// <summary>
         /// Moves the child based on its parent's kind. A missing parent, an unresolved parent type
-        /// or a None/Unknown parent leaves it where it is.
+        /// or a NotChecked/Unknown parent leaves it where it is.
         /// </summary>
         public void PosRecalc(kissObject child_obj)
         {

@@ -434,8 +434,8 @@ public class kissStyle : ScriptableObject
 
 			TransferImageDataToStyleData_ForZones(style_state, img_state);
 		}
-		// Copies states 0 through Error inclusive. Both cursor arrays must have at least
-		// (int)kissState.Error + 1 entries, or indexing throws.
+		// Copies states 0 through DisabledOn inclusive. Both cursor arrays must have at least
+		// (int)kissState.DisabledOn + 1 entries, or indexing throws.
 		for (int s = 0; s <= (int)galneZo.kissState.DisabledOn; s++)
 		{
 			style.stateCursors[s] = img.stateCursors[s];
@@ -635,7 +635,7 @@ public class kissStyle : ScriptableObject
 		if (grp.Width_IsStyled)
 		{
 			// The resize mode is always taken from the style. Width and WidthPercent are copied
-			// only when the new mode is not Fixed, so a Fixed object keeps its current width.
+			// only when the new mode is not CustomSize, so a CustomSize object keeps its current width.
 			grp.ResizeWidthTo = style.ResizeWidthTo;
 			if (grp.ResizeWidthTo != kissObject.ResizeTo.CustomSize)
 			{
@@ -1034,7 +1034,7 @@ public class kissStyle : ScriptableObject
 		}
 		if (img.StateCursors_IsStyled)
 		{
-			// Indexes 0 through Error inclusive on both sides, the same bound used when saving.
+			// Indexes 0 through DisabledOn inclusive on both sides, the same bound used when saving.
 			for (int s = 0; s <= (int)galneZo.kissState.DisabledOn; s++)
 			{
 				img.stateCursors[s] = style.stateCursors[s];
