@@ -397,16 +397,16 @@ public class kissGlyphLayer
                 return;
             else if (Glyph.BitmapFontChar != null)
             {
-                charW = (int)Glyph.BitmapFontChar.width;
-                charH = (int)Glyph.BitmapFontChar.height;
+                charW = Glyph.BitmapFontChar.width;
+                charH = Glyph.BitmapFontChar.height;
             }
         }
         else
         {
             if (Glyph.type == kissGlyphType.NewLine)
                 return;
-            charW = (int)Glyph.CharInfo.glyphWidth;
-            charH = (int)Glyph.CharInfo.glyphHeight;
+            charW = Glyph.CharInfo.glyphWidth;
+            charH = Glyph.CharInfo.glyphHeight;
         }
 
 
@@ -585,7 +585,7 @@ public class kissGlyphLayer
         }
         else
         {
-            texHeight = (int)g.UnityFont.material.mainTexture.height;
+            texHeight = g.UnityFont.material.mainTexture.height;
             y2 = (texHeight - y);
         }
 

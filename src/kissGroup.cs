@@ -243,7 +243,7 @@ public class kissGroup: kissObject {
 		go.transform.parent =parent_tran;
 		go.layer = go.transform.parent == null ? 20 : go.transform.parent.gameObject.layer;
 		go.name = sObjectName;
-		kissGroup grp = go.AddComponent<kissGroup>() as kissGroup;
+		kissGroup grp = go.AddComponent<kissGroup>();
 		Component parent_comp = null;
 		kissObjectType parent_type = kissObjectType.Unknown;
 		kissUtility.GetObjectType(parent_tran, ref parent_type, ref parent_comp);

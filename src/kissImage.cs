@@ -3040,10 +3040,10 @@ public class kissImage : kissObject
 
 
         //detect vals
-        int w = (int)child_img.Width;
+        int w = child_img.Width;
         // Size starts from the current values. A mode that is not handled leaves that axis
         // unchanged.
-        int h = (int)child_img.Height;
+        int h = child_img.Height;
         int MaxWidth = 0;
         int MaxHeight = 0;
 
@@ -3684,8 +3684,8 @@ public class kissImage : kissObject
     {
 
         //detect vals
-        int w = (int)child_img.Width;
-        int h = (int)child_img.Height;
+        int w = child_img.Width;
+        int h = child_img.Height;
         int MaxWidth = 0;
         int MaxHeight = 0;
 
@@ -3805,8 +3805,8 @@ public class kissImage : kissObject
     {
 
         //detect vals
-        int w = (int)child_img.Width;
-        int h = (int)child_img.Height;
+        int w = child_img.Width;
+        int h = child_img.Height;
         int MaxWidth = 0;
         int MaxHeight = 0;
 
@@ -3924,8 +3924,8 @@ public class kissImage : kissObject
     public static void Image_InLayout_SetSize_For_ClampingExpandToFill(kissLayout parent_lo, kissImage child_img)
     {
 
-        int new_width = (int)child_img.Width;
-        int new_height = (int)child_img.Height;
+        int new_width = child_img.Width;
+        int new_height = child_img.Height;
         if (parent_lo.LayoutChildren == galneZo.LayoutType.Rows || parent_lo.LayoutChildren == galneZo.LayoutType.FlowingRows)
         {
             if (child_img.ResizeHeightTo == ResizeTo.ExpandToFill)
@@ -4063,8 +4063,8 @@ public class kissImage : kissObject
 
     public static void Image_InLayout_SetSize_For_ExpandToFill(kissLayout parent_lo, kissImage child_img)
     {
-        int new_width = (int)child_img.Width;
-        int new_height = (int)child_img.Height;
+        int new_width = child_img.Width;
+        int new_height = child_img.Height;
         if (parent_lo.LayoutChildren == galneZo.LayoutType.Rows || parent_lo.LayoutChildren == galneZo.LayoutType.FlowingRows)
         {
 
@@ -4415,7 +4415,7 @@ public class kissImage : kissObject
 
 
                 
-                x = (int)(img.Width - width);
+                x = img.Width - width;
                 y = 0;
 
                 Texture2D_Extended.SetPixels32_InRegion(tx, x, y, width, height, pixels32_Draw, ref pixels32);
@@ -4431,8 +4431,8 @@ public class kissImage : kissObject
                 pixels32_Draw = Texture2D_Extended.GetPixels32_InRegion(img.Atlas, x, y, width, height, ref pixels32_Orig);
 
 
-                x = (int)(img.Width - width);
-                y = (int)(img.Height - (int)data.rc_TopRight.height);
+                x = img.Width - width;
+                y = img.Height - (int)data.rc_TopRight.height;
 
                 Texture2D_Extended.SetPixels32_InRegion(tx, x, y, width, height, pixels32_Draw, ref pixels32);
             }

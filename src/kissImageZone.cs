@@ -442,7 +442,7 @@ public partial class kissImageZone : MonoBehaviour
                 // Example for an edge piece: tiling a 24 px region across a 96 px piece gives a
                 // scale of 4, so the texture repeats four times. In stretch mode behaveNormal
                 // equals w and the scale is 1.
-                mat.SetTextureScale("_MainTex", new Vector2((float)behaveNormalX / w, (float)behaveNormalY / h));
+                mat.SetTextureScale("_MainTex", new Vector2(behaveNormalX / w, behaveNormalY / h));
                 mat.SetTextureOffset("_MainTex", new Vector2(0,0));
             }
         }

@@ -959,8 +959,7 @@ public class kissLayout : kissObject {
 				newHeight = newMaxHeight + child_lo.Padding.bottom + child_lo.Padding.top;
 
 				if (child_lo.LayoutChildren == galneZo.LayoutType.Rows) {
-					int Extra_temp = GetExtraSpacingForChildren(child_lo);
-					newHeight += Extra_temp;
+					newHeight += GetExtraSpacingForChildren(child_lo);
 				}
 				// The margins are not taken off for content-sized children in this branch.
 				parent_lo.FreeHeight -= newHeight;
@@ -998,8 +997,7 @@ public class kissLayout : kissObject {
 					newWidth = newMaxWidth + child_lo.Padding.left + child_lo.Padding.right;
 
 					if (child_lo.LayoutChildren == galneZo.LayoutType.Columns) {
-						int Extra_temp = GetExtraSpacingForChildren(child_lo);
-						newWidth += Extra_temp;
+						newWidth += GetExtraSpacingForChildren(child_lo);
 					}
 				}
 				else if (child_lo.ResizeWidthTo == ResizeTo.Percentage) {
@@ -1039,8 +1037,7 @@ public class kissLayout : kissObject {
 				Layout_WidthClamp(child_lo, ref newWidth);
 
 				if (child_lo.LayoutChildren == galneZo.LayoutType.Columns) {
-					int Extra_temp = GetExtraSpacingForChildren(child_lo);
-					newWidth += Extra_temp;
+					newWidth += GetExtraSpacingForChildren(child_lo);
 				}
 				parent_lo.FreeWidth -= newWidth;
 				if (parent_lo.Child_Index < parent_lo.Node.Children.Count - 1) {
@@ -1072,8 +1069,7 @@ public class kissLayout : kissObject {
 					Layout_HeightClamp(child_lo, ref newHeight);
 
 					if (child_lo.LayoutChildren == galneZo.LayoutType.Rows) {
-						int Extra_temp = GetExtraSpacingForChildren(child_lo);
-						newHeight += Extra_temp;
+						newHeight += GetExtraSpacingForChildren(child_lo);
 					}
 				}
 				else if (child_lo.ResizeHeightTo == ResizeTo.Percentage) {
@@ -1297,8 +1293,7 @@ public class kissLayout : kissObject {
 			newWidth = newMaxWidth + child_lo.Padding.left + child_lo.Padding.right;
 
 			if (child_lo.LayoutChildren == galneZo.LayoutType.Columns) {
-				int Extra_temp = GetExtraSpacingForChildren(child_lo);
-				newWidth += Extra_temp;
+				newWidth += GetExtraSpacingForChildren(child_lo);
 			}
 		}
 		else if (child_lo.ResizeWidthTo == ResizeTo.Percentage) {
@@ -1318,8 +1313,7 @@ public class kissLayout : kissObject {
 			newHeight = newMaxHeight + child_lo.Padding.bottom + child_lo.Padding.top;
 
 			if (child_lo.LayoutChildren == galneZo.LayoutType.Rows) {
-				int Extra_temp = GetExtraSpacingForChildren(child_lo);
-				newHeight += Extra_temp;
+				newHeight += GetExtraSpacingForChildren(child_lo);
 			}
 		}
 		else if (child_lo.ResizeHeightTo == ResizeTo.Percentage) {
@@ -1367,8 +1361,7 @@ public class kissLayout : kissObject {
 			newWidth = newMaxWidth + child_lo.Padding.left + child_lo.Padding.right;
 
 			if (child_lo.LayoutChildren == galneZo.LayoutType.Columns) {
-				int Extra_temp = GetExtraSpacingForChildren(child_lo);
-				newWidth += Extra_temp;
+				newWidth += GetExtraSpacingForChildren(child_lo);
 			}
 		}
 		else if (child_lo.ResizeWidthTo == ResizeTo.Percentage) {
@@ -1388,8 +1381,7 @@ public class kissLayout : kissObject {
 			newHeight = newMaxHeight + child_lo.Padding.bottom + child_lo.Padding.top;
 
 			if (child_lo.LayoutChildren == galneZo.LayoutType.Rows) {
-				int Extra_temp = GetExtraSpacingForChildren(child_lo);
-				newHeight += Extra_temp;
+				newHeight += GetExtraSpacingForChildren(child_lo);
 			}
 		}
 		else if (child_lo.ResizeHeightTo == ResizeTo.Percentage) {
@@ -1419,8 +1411,7 @@ public class kissLayout : kissObject {
 				newWidth = newMaxWidth + child_lo.Padding.left + child_lo.Padding.right;
 
 				if (child_lo.LayoutChildren == galneZo.LayoutType.Columns) {
-					int Extra_temp = GetExtraSpacingForChildren(child_lo);
-					newWidth += Extra_temp;
+					newWidth += GetExtraSpacingForChildren(child_lo);
 				}
 			}
 			else if (child_lo.ResizeWidthTo == ResizeTo.Percentage) {
@@ -1443,8 +1434,7 @@ public class kissLayout : kissObject {
 				newHeight = newMaxHeight + child_lo.Padding.bottom + child_lo.Padding.top;
 
 				if (child_lo.LayoutChildren == galneZo.LayoutType.Rows) {
-					int Extra_temp = GetExtraSpacingForChildren(child_lo);
-					newHeight += Extra_temp;
+					newHeight += GetExtraSpacingForChildren(child_lo);
 				}
 			}
 			else if (child_lo.ResizeHeightTo == ResizeTo.Percentage) {

@@ -1040,8 +1040,7 @@ using galneZo;
                     kissLayout lay = child_ko as kissLayout;
                     if (lay.LayoutChildren == LayoutType.Rows) {
                         // Row layouts add their inter-child spacing on top of the content height.
-                        int rowHeight = kissLayout.GetExtraSpacingForChildren(lay);
-                        height += rowHeight;
+                        height += kissLayout.GetExtraSpacingForChildren(lay);
                     }
                 }
             }
@@ -1106,8 +1105,7 @@ using galneZo;
                     kissLayout lay = child_ko as kissLayout;
                     if (lay.LayoutChildren == LayoutType.Columns) {
                         // Column layouts add their inter-child spacing to the content width.
-                        int columnWidth = kissLayout.GetExtraSpacingForChildren(lay);
-                        width += columnWidth;
+                        width += kissLayout.GetExtraSpacingForChildren(lay);
                     }
                 }
             }
@@ -1915,7 +1913,7 @@ using galneZo;
         public void SetPosOffsetZ(float Z)
         {
             // Keeps one decimal place, the same rule as PosOffsetZ.
-            _posOff.z = (float)(Mathf.Round(Z * 10.0f) / 10.0f);
+            _posOff.z = Mathf.Round(Z * 10.0f) / 10.0f;
         }
 
         /// <summary>

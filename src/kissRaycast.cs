@@ -1886,15 +1886,14 @@ public class kissRaycast : MonoBehaviour {
                     hi.img_Hit = hi.tran_Hit.GetComponent<kissImage>();
                 }
 
-                HitInfo hi2 = hi;
-                if (hi2 != null) {
-                    hi2.tran_MouseDown = null;
-                    hi2.img_MouseDown = null;
-                    hi2.tran_MouseDrag = null;
-                    hi2.MouseDown_Count = 0;
-                    hi2.MouseDown_wasOverNothing = false;
+                if (hi != null) {
+                    hi.tran_MouseDown = null;
+                    hi.img_MouseDown = null;
+                    hi.tran_MouseDrag = null;
+                    hi.MouseDown_Count = 0;
+                    hi.MouseDown_wasOverNothing = false;
                     hitInfo.RC_MouseDown_Level = -1;
-                    hi2.EventType = EventType.Ignore;
+                    hi.EventType = EventType.Ignore;
                     inputs.current.MouseType = EventType.Ignore;
                 }
                 
@@ -3387,8 +3386,7 @@ public class kissRaycast : MonoBehaviour {
                                                         pvalues[k] = o;
                                                     }
                                                 } else if (ehMP.sTypeShort == "string") {
-                                                    string strConv = val2Conv;
-                                                    pvalues[k] = strConv;
+                                                    pvalues[k] = val2Conv;
                                                 } else if (ehMP.sTypeShort == "int") {
                                                     int intConv = 0;
                                                     bool parseResult = int.TryParse(val2Conv, out intConv);
@@ -3473,7 +3471,7 @@ public class kissRaycast : MonoBehaviour {
                                             Debug.LogError("galneZo Input Handling: parsing error", img);
                                     }
 
-                                    ent1Val = (float)valOne;
+                                    ent1Val = valOne;
                                 } else if (ime.ModifyType_ShortName == "int") {
                                     int iValOne = 0;
                                     bool parseResult = int.TryParse(ime.strValue, out iValOne);
@@ -3505,7 +3503,7 @@ public class kissRaycast : MonoBehaviour {
                                     if (!parseResult) {
                                         Debug.LogError("galneZo Input Handling: parsing error", img);
                                     }
-                                    ent2Val = (float)valTwo;
+                                    ent2Val = valTwo;
                                 } else if (ime.ModifyType_ShortName == "int") {
                                     int iValTwo = 0;
                                     bool parseResult = int.TryParse(ime.strValue2, out iValTwo);
@@ -3519,7 +3517,7 @@ public class kissRaycast : MonoBehaviour {
                                     if (!parseResult) {
                                         Debug.LogError("galneZo Input Handling: parsing error", img);
                                     }
-                                    ent2Val = (float)stringTempParseModifyVal;
+                                    ent2Val = stringTempParseModifyVal;
                                 }
                             } else {
                                 kih2 = mh.list[ime.entryToUse2];
@@ -3579,7 +3577,7 @@ public class kissRaycast : MonoBehaviour {
                                         if (kih.ModifyType_ShortName == "float") {
                                             val1 = (float)kih.boxedValue;
                                         } else if (kih.ModifyType_ShortName == "int") {
-                                            val1 = (float)(float)kih.boxedValue;
+                                            val1 = (float)kih.boxedValue;
                                         } else if (kih.ModifyType_ShortName == "string") {
                                             if (!float.TryParse((string)kih.boxedValue, out val1)) {
                                                 Debug.Log("string parse failed");
@@ -3626,7 +3624,7 @@ public class kissRaycast : MonoBehaviour {
                                         if (kih2.ModifyType_ShortName == "float") {
                                             val2 = (float)kih2.boxedValue;
                                         } else if (kih2.ModifyType_ShortName == "int") {
-                                            val2 = (float)(float)kih2.boxedValue;
+                                            val2 = (float)kih2.boxedValue;
                                         } else if (kih2.ModifyType_ShortName == "string") {
                                             if (!float.TryParse((string)kih2.boxedValue, out val2)) {
                                                 Debug.Log("string parse failed");

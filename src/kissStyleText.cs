@@ -88,7 +88,7 @@ public class kissStyleText : kissStyle
 
     public static kissStyleText CreateInstance()
     {
-        kissStyleText kst = (kissStyleText)ScriptableObject.CreateInstance<kissStyleText>();
+        kissStyleText kst = ScriptableObject.CreateInstance<kissStyleText>();
 
         Initialize(kst);
         return kst;

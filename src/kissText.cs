@@ -942,7 +942,7 @@ public class kissText : kissObject
 					txt.FontType=kissText.kissFontType.BitmapFont;
 					// When no "Default/Text" style is found, the text falls back to a bundled
 					// bitmap font resource.
-					txt.BitmapFont=(BFont)Resources.Load("Fonts/bf.Tahoma.13",typeof(BFont)) as BFont;
+					txt.BitmapFont=Resources.Load("Fonts/bf.Tahoma.13",typeof(BFont)) as BFont;
 
 					txt.ResizeWidthTo=(kissObject.ResizeTo)kissText.TextResizeTo.TextSize;
 					txt.ResizeHeightTo=(kissObject.ResizeTo)kissText.TextResizeTo.TextSize;
@@ -1006,7 +1006,7 @@ public class kissText : kissObject
 
 			// new font
 
-			if(txt.BitmapFont==null) {txt.FontType=kissText.kissFontType.BitmapFont; txt.BitmapFont=(BFont)Resources.Load("Fonts/bf.Tahoma.13",typeof(BFont)) as BFont;} 
+			if(txt.BitmapFont==null) {txt.FontType=kissText.kissFontType.BitmapFont; txt.BitmapFont=Resources.Load("Fonts/bf.Tahoma.13",typeof(BFont)) as BFont;} 
 
 
 
@@ -1914,15 +1914,13 @@ public class kissText : kissObject
 			if(parent_lo.Chld_ExpToFill_Height_Count==parent_lo.Clamping_Chld_ExpToFill_Height_Index)evenDividedHeightSpace=parent_lo.Clamping_FreeHeight - txt.Margin.bottom - txt.Margin.top;
 			else
 			{
-				int divide_val_int=0;
 				// This divides the remaining space by the fill children not yet placed, counting
 				// this one. With count 3 and index 2 the divisor is 3-(2-1)=2. It is forced to 1
 				// so that it can never be zero.
 				int divide_val_int_full=parent_lo.Chld_ExpToFill_Height_Count-(parent_lo.Clamping_Chld_ExpToFill_Height_Index-1);
 				if(divide_val_int_full==0) divide_val_int_full=1;
-				divide_val_int=divide_val_int_full;
 
-				evenDividedHeightSpace=parent_lo.Clamping_FreeHeight /divide_val_int - txt.Margin.bottom - txt.Margin.top;
+				evenDividedHeightSpace=parent_lo.Clamping_FreeHeight /divide_val_int_full - txt.Margin.bottom - txt.Margin.top;
 			}
 
 
@@ -2038,13 +2036,11 @@ public class kissText : kissObject
 			if(parent_lo.Chld_ExpToFill_Width_Count==parent_lo.Clamping_Chld_ExpToFill_Width_Index)evenDividedWidthSpace=parent_lo.Clamping_FreeWidth - txt.Margin.left - txt.Margin.right;
 			else
 			{
-				int divide_val_int=0;
 				int divide_val_int_full=parent_lo.Chld_ExpToFill_Width_Count-(parent_lo.Clamping_Chld_ExpToFill_Width_Index-1);
 				if(divide_val_int_full==0) divide_val_int_full=1;
-				divide_val_int=divide_val_int_full;
 				
 
-				evenDividedWidthSpace=parent_lo.Clamping_FreeWidth /divide_val_int - txt.Margin.left - txt.Margin.right;
+				evenDividedWidthSpace=parent_lo.Clamping_FreeWidth /divide_val_int_full - txt.Margin.left - txt.Margin.right;
 			}
 
 			Width=Mathf.Clamp(evenDividedWidthSpace,((txt.WidthMin<0)?0:txt.WidthMin),((txt.WidthMax<=0)?100000:txt.WidthMax));
@@ -2578,8 +2574,8 @@ public class kissText : kissObject
 			// The stored bounds start as the clipper's size at origin 0,0. The world position is
 			// filled in later by ClippedBy_CheckForUpdates.
 			ClipByData.bounds=new Rect(0,0,(ko_ClippedBy as kissCamera).Width,(ko_ClippedBy as kissCamera).Height);
-			ClipByData.source=(Transform)ko_ClippedBy.Tran;
-			ClipByData.type=(kissObjectType)ko_ClippedBy.ObjectType;
+			ClipByData.source=ko_ClippedBy.Tran;
+			ClipByData.type=ko_ClippedBy.ObjectType;
 			ClipByData.comp=ko_ClippedBy;
 			ClipByData.tran=ko_ClippedBy.Tran;
 
@@ -2592,8 +2588,8 @@ public class kissText : kissObject
 				kissClippedBy ClipByData=new kissClippedBy();
 
 				ClipByData.bounds=new Rect(0,0,(ko_ClippedBy as kissGroup).Width,(ko_ClippedBy as kissGroup).Height);
-				ClipByData.source=(Transform)ko_ClippedBy.Tran;
-				ClipByData.type=(kissObjectType)ko_ClippedBy.ObjectType;
+				ClipByData.source=ko_ClippedBy.Tran;
+				ClipByData.type=ko_ClippedBy.ObjectType;
 				ClipByData.comp=ko_ClippedBy;
 				ClipByData.tran=ko_ClippedBy.Tran;
 
@@ -2607,8 +2603,8 @@ public class kissText : kissObject
 					kissClippedBy ClipByData=new kissClippedBy();
 
 					ClipByData.bounds=new Rect(0,0,(ko_ClippedBy as kissLayout).Width,(ko_ClippedBy as kissLayout).Height);
-					ClipByData.source=(Transform)ko_ClippedBy.Tran;
-					ClipByData.type=(kissObjectType)ko_ClippedBy.ObjectType;
+					ClipByData.source=ko_ClippedBy.Tran;
+					ClipByData.type=ko_ClippedBy.ObjectType;
 					ClipByData.comp=ko_ClippedBy;
 					ClipByData.tran=ko_ClippedBy.Tran;
 
@@ -2622,8 +2618,8 @@ public class kissText : kissObject
 						kissClippedBy ClipByData=new kissClippedBy();
 
 						ClipByData.bounds=new Rect(0,0,(ko_ClippedBy as kissImage).Width,(ko_ClippedBy as kissImage).Height);
-						ClipByData.source=(Transform)ko_ClippedBy.Tran;
-						ClipByData.type=(kissObjectType)ko_ClippedBy.ObjectType;
+						ClipByData.source=ko_ClippedBy.Tran;
+						ClipByData.type=ko_ClippedBy.ObjectType;
 						ClipByData.comp=ko_ClippedBy;
 						ClipByData.tran=ko_ClippedBy.Tran;
 
@@ -2886,8 +2882,8 @@ public class kissText : kissObject
 			int elem_left=(int)txt.Tran.position.x - ((int)txt.Pivot.x - (int)txt.PivotOffset.x);
 			int elem_bottom=(int)txt.Tran.position.y - ((int)txt.Pivot.y - (int)txt.PivotOffset.y);
 
-			int elem_right=(int)(elem_left + txt.Width);
-			int elem_top=(int)(elem_bottom + txt.Height);
+			int elem_right=elem_left + txt.Width;
+			int elem_top=elem_bottom + txt.Height;
 
 			int clip_left=0, clip_right=0, clip_bottom=0, clip_top=0 ;
 
@@ -3439,7 +3435,7 @@ public class kissText : kissObject
 			float SizeXMul=1, SizeYMul=1;
 			// When the text is downscaled, its local position is scaled by DownScaledWidth and
 			// DownScaledHeight on every level except its own transform.
-			if((orig_txt.transform!=(Transform)tran) && (orig_txt.isSizeDownScaled))
+			if((orig_txt.transform!=tran) && (orig_txt.isSizeDownScaled))
 			{
 				SizeXMul=orig_txt.DownScaledWidth;
 				SizeYMul=orig_txt.DownScaledHeight;
@@ -3488,7 +3484,7 @@ public class kissText : kissObject
 			// The check walks up the parents until SourceTran. Every level has to match, and
 			// reaching the root without finding the source gives false.
 			if(!isSameLoc) return false;
-			if((Transform)tran==SourceTran) return isSameLoc;
+			if(tran==SourceTran) return isSameLoc;
 
 			if(tran.parent==null) return false;
 			isSameLoc=CB_CheckIfSourceIsSameLocation(orig_txt,tran.parent,SourceTran);
@@ -3559,14 +3555,14 @@ public class kissText : kissObject
 
 			for(int i=0; i<RootStarter.childCount; i++)
 			{
-				child_tran=(Transform)RootStarter.GetChild(i);
+				child_tran=RootStarter.GetChild(i);
 
 
 				// Siblings before bottom in child order add their sizes. Finding top stops the
 				// sum, and finding bottom goes one level up.
 				if(wasTopReached) return;
 
-				if(child_tran==(Transform)top) 
+				if(child_tran==top) 
 				{
 					wasTopReached=true;
 
@@ -3574,7 +3570,7 @@ public class kissText : kissObject
 				}
 
 
-				if(child_tran==(Transform)bottom) 
+				if(child_tran==bottom) 
 				{
 					kissText.SumPositionOffsets(top,child_tran.parent ,ref XOffset,ref YOffset,ref wasTopReached );
 					return;	

@@ -367,8 +367,7 @@ public class kissTextMesh : MonoBehaviour
         kissGlyph FullSizeQuad = new kissGlyph();
         FullSizeQuad.type = kissGlyphType.FullSize;
 
-        string charToUse = ".";
-        FullSizeQuad.Char = charToUse.ToString();
+        FullSizeQuad.Char = ".";
         FullSizeQuad.CharID = Convert.ToChar(FullSizeQuad.Char);
         FullSizeQuad.UnityFont = Parent.UnityFont;
         FullSizeQuad.BitmapFont = Parent.BitmapFont;

@@ -321,7 +321,7 @@ public class ImageTests : SceneTest
         img.Show();
         Assert.True(z.mesh_rend.enabled);
         Assert.True(z.box_cldr.enabled);
-        kissImage.HiddenBy_Add(img, (kissObject)grp);
+        kissImage.HiddenBy_Add(img, grp);
         kissImage.HiddenBy_ApplyVisibility(img);
         Assert.False(z.mesh_rend.enabled);
         img.HiddenBy[0].enabled = false;

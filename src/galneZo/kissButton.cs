@@ -497,7 +497,7 @@ namespace galneZo {
                 //add the MethodName+params to list if it doesn't already exist
 
                 MethodReturnTypeShortnameCur = GetTypesShortName(m.ReturnType);
-                ObjectClassName = ((MemberInfo)m.DeclaringType).ToString();
+                ObjectClassName = m.DeclaringType.ToString();
 
                 try
                 {
@@ -603,7 +603,7 @@ namespace galneZo {
                 ehV.isEnum = memType.IsEnum;
                 if (ehV.isEnum == true)
                 {
-                    VarTypeShortCur = ((MemberInfo)memType).Name;
+                    VarTypeShortCur = memType.Name;
 
 
                     ehV.enumNames = System.Enum.GetNames(memType);
@@ -624,7 +624,7 @@ namespace galneZo {
 
 
 
-                ObjectClassName = ((MemberInfo)mem.DeclaringType).ToString();
+                ObjectClassName = mem.DeclaringType.ToString();
 
                 try
                 {
@@ -745,8 +745,7 @@ namespace galneZo {
 
             for (int i = 0; i < oldMethod.Params.Count; i++)
             {
-                EHMethodParam new1 = new EHMethodParam(oldMethod.Params[i]);
-                this.Params.Add(new1);
+                this.Params.Add(new EHMethodParam(oldMethod.Params[i]));
             }
 
         }//end constructor

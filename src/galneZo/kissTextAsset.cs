@@ -120,11 +120,8 @@ namespace galneZo
         /// </summary>
         public static kissTextAsset GetKissTextAsset(string assetName)
         {
-            string tmpstr = assetName;
-            string path = "UIStyles/Default/" + tmpstr;
-            kissTextAsset kissta = Resources.Load(path, typeof(kissTextAsset)) as kissTextAsset;
-
-            return kissta;
+            string path = "UIStyles/Default/" + assetName;
+            return Resources.Load(path, typeof(kissTextAsset)) as kissTextAsset;
         }
     }
 

@@ -626,10 +626,9 @@ public class kissFocusGroup : MonoBehaviour
         if( Focusable == null || FocusList.Count == 0 )
             return fe_index;
 
-        kissFocusGroup _grp = this;
-        for( int i = 0; i < _grp.FocusList.Count; i++ )
+        for( int i = 0; i < FocusList.Count; i++ )
         {
-            if( _grp.FocusList[i].Self == Focusable )
+            if( FocusList[i].Self == Focusable )
             {
                 fe_index = i; 
                 break;
@@ -751,11 +750,9 @@ namespace galneZo
         /// </summary>
         public static kissLocalizedText GetkissLocalizedText( string assetName )
         {
-            string str = assetName;
-            string path = "grpStyle/" + str;
+            string path = "grpStyle/" + assetName;
 
-            kissLocalizedText lab = Resources.Load( path, typeof(kissLocalizedText) ) as kissLocalizedText;
-            return lab;
+            return Resources.Load( path, typeof(kissLocalizedText) ) as kissLocalizedText;
         }
     }
 }

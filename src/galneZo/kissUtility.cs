@@ -73,10 +73,7 @@ namespace galneZo
 
         public static Version GetVersion()
         {
-            Assembly asmbl = Assembly.GetExecutingAssembly();
-            System.Version ver = asmbl.GetName().Version;
-
-            return ver;
+            return Assembly.GetExecutingAssembly().GetName().Version;
         }
 
 
@@ -3379,15 +3376,13 @@ namespace galneZo
             isInstantiating = true;
 
             prefabRootGO = ko.gameObject;
-            GameObject go_new = GameObject.Instantiate(ko.gameObject) as GameObject;
+            GameObject go_new = GameObject.Instantiate(ko.gameObject);
 
             isInstantiating = false;
 
 
 
-            kissObject newKO = go_new.GetComponent<kissObject>();
-
-            return newKO;
+            return go_new.GetComponent<kissObject>();
         }
 
 
@@ -3470,8 +3465,7 @@ namespace galneZo
 
 
             // models/UI/folderstructure
-            string txtPost = txt_FolderStruc.text;
-            string[] fsLines = txtPost.Split('\n');
+            string[] fsLines = txt_FolderStruc.text.Split('\n');
             if (fsLines.Length == 0)
             {
                 return false;
