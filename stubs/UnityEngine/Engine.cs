@@ -195,26 +195,19 @@ namespace UnityEngine
             return messages[(type, name)] = m;
         }
 
-        // Exceptions are logged and the loop goes on, as in the engine.
         internal static void Send(Behaviour b, string message)
         {
-            if (!(b is MonoBehaviour) || b.destroyed) return;
-            MethodInfo m = FindMessage(b.GetType(), message);
-            if (m == null) return;
-            try {
-                m.Invoke(b, null);
-            } catch (TargetInvocationException e) {
-                Debug.LogError(b.GetType().Name + "." + message + ": " + e.InnerException);
-            }
+            if (b is MonoBehaviour && !b.destroyed) Send((Object)b, message);
         }
 
-        // A ScriptableObject's message (OnEnable when it is created or loaded).
-        internal static void Send(ScriptableObject so, string message)
+        // Also a ScriptableObject's OnEnable when it is created or loaded. Exceptions are logged
+        // and the loop goes on, as in the engine.
+        internal static void Send(Object target, string message)
         {
             try {
-                FindMessage(so.GetType(), message)?.Invoke(so, null);
+                FindMessage(target.GetType(), message)?.Invoke(target, null);
             } catch (TargetInvocationException e) {
-                Debug.LogError(so.GetType().Name + "." + message + ": " + e.InnerException);
+                Debug.LogError(target.GetType().Name + "." + message + ": " + e.InnerException);
             }
         }
 
