@@ -252,6 +252,10 @@ public class ImageTests : SceneTest
         Assert.Same(a.Atlas, mc.mainTexture);
         Assert.Same(ma, kissUtility.ImageBlend_GetMaterial("circle1", null));
         Assert.Same(mc, kissUtility.ImageClip_GetMaterial("circle1", null));
+        // Caching again with an image whose material has no texture keeps the others.
+        b.sliceZones[0].mesh_rend.sharedMaterial = new Material(ma) { mainTexture = null };
+        kissUtility.CacheMaterials();
+        Assert.Same(ma, kissUtility.ImageBlend_GetMaterial("circle1", null));
     }
 
     // A state set to UseCustomInfo shows its own regions (here state 0's rects with the

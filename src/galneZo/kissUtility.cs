@@ -2449,7 +2449,7 @@ namespace galneZo
                 string matName = (img.BlendType == kissImage.AlphaBlendType.AlphaClip) ? "kissImageClip" : "kissImageBlend";
 
 
-                string keyNew = matName + matDelim + matExisting.mainTexture.name;
+                string keyNew = matName + matDelim + ((matExisting.mainTexture == null) ? "" : matExisting.mainTexture.name);
 
                 if (dImageMatsCount.ContainsKey(keyNew) == false)
                 {
