@@ -1034,6 +1034,8 @@ public class kissGroup: kissObject {
 	{
 		int new_W = child_grp.Width;
 		int new_H = child_grp.Height;
+		int MaxWidthChild = 0;
+		int MaxHeightChild = 0;
 		//____horizontal img sizes
 		if(child_grp.ResizeWidthTo == kissObject.ResizeTo.ExpandToFill)
 		{
@@ -1042,7 +1044,8 @@ public class kissGroup: kissObject {
 		}
 		else if(child_grp.ResizeWidthTo == kissObject.ResizeTo.ContentSize)
 		{
-			new_W = new_W + child_grp.Padding.left + child_grp.Padding.right;
+			Group_Children_GetMaxSize(child_grp, ref MaxWidthChild, ref MaxHeightChild);
+			new_W = MaxWidthChild + child_grp.Padding.left + child_grp.Padding.right;
 		}
 		else if(child_grp.ResizeWidthTo == kissObject.ResizeTo.CustomSize)
 		{
@@ -1063,7 +1066,9 @@ public class kissGroup: kissObject {
 		}
 		else if(child_grp.ResizeHeightTo == kissObject.ResizeTo.ContentSize)
 		{
-			new_H = new_H + child_grp.Padding.bottom + child_grp.Padding.top;
+			if(MaxWidthChild == 0 && MaxHeightChild == 0)
+				Group_Children_GetMaxSize(child_grp, ref MaxWidthChild, ref MaxHeightChild);
+			new_H = MaxHeightChild + child_grp.Padding.bottom + child_grp.Padding.top;
 		}
 		else if(child_grp.ResizeHeightTo == kissObject.ResizeTo.CustomSize)
 		{

@@ -213,12 +213,21 @@ public class LayoutTests : SceneTest
         kissGroup c2 = Sized(outer, "c2", 60, 30);
         outer.ResizeWidthTo = kissObject.ResizeTo.ContentSize;
         outer.ResizeHeightTo = kissObject.ResizeTo.ContentSize;
+        kissImage pic = NewImage(cam, "pic");
+        kissGroup fit = NewGroup(pic, "fit");
+        Sized(fit, "c", 70, 30);
+        fit.ResizeWidthTo = fit.ResizeHeightTo = kissObject.ResizeTo.ContentSize;
+        fit.Padding.left = fit.Padding.right = fit.Padding.top = fit.Padding.bottom = 5;
         Play();
         Assert.Equal(new[] { 120, 90 }, new[] { outer.Width, outer.Height });
         c2.Width = 200;
         c2.Refresh();
         Frames(1);
         Assert.Equal(new[] { 200, 90 }, new[] { outer.Width, outer.Height });
+        // Sized for its image again and again: the content plus its padding each time.
+        kissGroup.Group_InImage_SetSize(pic, fit);
+        kissGroup.Group_InImage_SetSize(pic, fit);
+        Assert.Equal(new[] { 80, 40 }, new[] { fit.Width, fit.Height });
     }
 
     [Fact]
