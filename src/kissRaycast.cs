@@ -3251,6 +3251,8 @@ public class kissRaycast : MonoBehaviour {
                                     MonoBehaviour oM = oC as MonoBehaviour;
                                     if (oM != null) {
                                         isActive = oM.isActiveAndEnabled;
+                                    } else {
+                                        isActive = oC is GameObject;
                                     }
                                 }
 
@@ -3416,8 +3418,7 @@ public class kissRaycast : MonoBehaviour {
 
 
                                 // Calls are made only when the target component is an active and
-                                // enabled MonoBehaviour; a GameObject target is not a
-                                // MonoBehaviour, so it never gets called here.
+                                // enabled MonoBehaviour, or the target's GameObject itself.
                                 if (isActive && foundRuntimeIssue == false && foundEntryIssue == 0) {
                                     // Parameterless void methods are called through delegates
                                     // cached per target, component and method; everything else goes

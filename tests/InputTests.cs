@@ -412,12 +412,19 @@ public class InputTests : SceneTest
             kissInputHandlerEntry e = Entry(h, i, go, kiAction.CallFunction);
             e.Method_Index = e.ehMethods.FindIndex(m => m.sName == "Ping");
         }
+        // The GameObject row calls the target object's own method.
+        kissInputHandlerEntry hide = Entry(h, 2, go2, kiAction.CallFunction);
+        hide.COMP_Index = hide.COMP_Names.IndexOf("GameObject");
+        hide.RePopulate_Methods();
+        hide.Method_Index = hide.ehMethods.FindIndex(m => m.sName == "SetActive");
+        hide.ehMethods[hide.Method_Index].Params[0].sValue = "false";
         a.listMouseHandlers.Add(h);
         Start();
         Mouse(EventType.MouseMove, 120, 60);
         Mouse(EventType.MouseDown, 120, 60);
         Assert.Equal("ping", p1.last);
         Assert.Equal("ping", p2.last);
+        Assert.False(go2.activeSelf);
     }
 
     // OnUserInput gets one entry per live input (and none for played-back input); the
